@@ -1,0 +1,28 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// The 7 passed to Purchase is a product number whose meaning is held by PurchaseManager.
+/// </summary>
+public class DiamondPopUpManager : PopUpManager
+{
+    public static GameObject OpenDiamondPopUpPanel(GameObject parent, Action _onPurchase, Action _onClose)
+    {
+        return null;
+    }
+
+    protected override void Init()
+    {
+        base.Init();
+    }
+
+    public void Purchase()
+    {
+        // The callback needs onPurchase to be set.
+        PurchaseManager.Purchase(7, () =>
+        {
+            onPurchase();
+            Close();
+        }, null);
+    }
+}

@@ -1,0 +1,60 @@
+using System.Collections;
+using UnityEngine;
+
+public class NetworkRequestMask : MonoBehaviour {
+    private float startTime;
+
+    /// <summary>
+    /// While the mask is up, the 3D button, skill camera or weapon preview of the current panel is
+    /// switched off so it cannot be clicked or drawn over the mask; OnDisable switches it back.
+    /// </summary>
+    private void OnEnable() {
+        if (UIManager.currentPanel != null) {
+            if (UIManager.currentPanel.name.Equals("MainMenuPanel")) {
+                UIManager.currentPanel.GetComponent<MainMenuUIManager>().Switch3DButton(false);
+            } else if (UIManager.currentPanel.name.Equals("CharacterPanel")) {
+                UIManager.currentPanel.GetComponent<CharacterUIManager>().SwitchSkillCamera(false);
+            } else if (UIManager.currentPanel.name.Equals("WeaponPanel")) {
+                UIManager.currentPanel.GetComponent<WeaponUIManager>().SwitchWeapon(false);
+            }
+        }
+
+        StartCoroutine(TimeOut());
+    }
+
+    /// <summary>
+    /// The mask destroys itself after 5 seconds, or at once when there is no network, so a request
+    /// that never answers cannot leave the screen blocked.
+    /// </summary>
+    private IEnumerator TimeOut() {
+        startTime = Time.time;
+
+        while (true) {
+            if (Time.time - startTime >= 5) {
+                break;
+            }
+
+            if (Application.internetReachability == NetworkReachability.NotReachable) {
+                break;
+            }
+
+            yield return new WaitForEndOfFrame();
+        }
+
+        Destroy(gameObject);
+    }
+
+    private void OnDisable() {
+        if (UIManager.currentPanel != null) {
+            if (UIManager.currentPanel.name.Equals("MainMenuPanel")) {
+                UIManager.currentPanel.GetComponent<MainMenuUIManager>().Switch3DButton(true);
+            } else if (UIManager.currentPanel.name.Equals("CharacterPanel")) {
+                UIManager.currentPanel.GetComponent<CharacterUIManager>().SwitchSkillCamera(true);
+            } else if (UIManager.currentPanel.name.Equals("WeaponPanel")) {
+                UIManager.currentPanel.GetComponent<WeaponUIManager>().SwitchWeapon(true);
+            }
+        }
+        // StopCoroutine is handed a fresh enumerator here, not the one started in OnEnable.
+        StopCoroutine(TimeOut());
+    }
+}
