@@ -8,7 +8,13 @@ public class CoinPopUpManager : PopUpManager
 {
     public static GameObject OpenCoinPopUpPanel(GameObject parent, Action _onPurchase, Action _onClose)
     {
-        return null;
+        GameObject go = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/PopUp/CoinPopUpPanel"));
+        go.name = "CoinPopUpPanel";
+        CoinPopUpManager _target = go.GetComponent<CoinPopUpManager>();
+        _target.onPurchase = _onPurchase;
+        _target.onClose = _onClose;
+        _target.Init();
+        return go;
     }
 
     protected override void Init()

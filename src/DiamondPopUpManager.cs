@@ -6,9 +6,15 @@ using System;
 /// </summary>
 public class DiamondPopUpManager : PopUpManager
 {
-    public static GameObject OpenDiamondPopUpPanel(GameObject parent, Action _onPurchase, Action _onClose)
+    public static GameObject OpenDiamondPopUpPanel(GameObject parent, Action _onPurchase, Action _onClose = null)
     {
-        return null;
+        GameObject go = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/PopUp/DiamondPopUpPanel"));
+        go.name = "DiamondPopUpPanel";
+        DiamondPopUpManager _target = go.GetComponent<DiamondPopUpManager>();
+        _target.onPurchase = _onPurchase;
+        _target.onClose = _onClose;
+        _target.Init();
+        return go;
     }
 
     protected override void Init()

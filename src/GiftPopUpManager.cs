@@ -8,7 +8,13 @@ public class GiftPopUpManager : PopUpManager
 {
     public static GameObject OpenGiftPopUpPanel(GameObject parent, Action _onPurchase, Action _onClose)
     {
-        return null;
+        GameObject go = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/PopUp/GiftPopUpPanel"));
+        go.name = "GiftPopUpPanel";
+        GiftPopUpManager _target = go.GetComponent<GiftPopUpManager>();
+        _target.onPurchase = _onPurchase;
+        _target.onClose = _onClose;
+        _target.Init();
+        return go;
     }
 
     protected override void Init()

@@ -49,8 +49,8 @@ public class Lilith : PlayerController
 		// The effect position is taken before this 0.3 lift, so the effect ends up 0.4 below the
 		// character.
 		transform.position = transform.position + new Vector3(0, 0.3f, 0);
-		// Reparenting here checks isOnUI, not isShowByUI, which the preview setup sets.
-		if (PlayerControllerBase.isOnUI && UIManager.effectRoot != null)
+		// Only menu previews (isShowByUI) reparent the effect under the UI effect layer.
+		if (PlayerControllerBase.isShowByUI && UIManager.effectRoot != null)
 		{
 			go.transform.parent = UIManager.effectRoot.transform;
 		}
@@ -63,7 +63,7 @@ public class Lilith : PlayerController
 		GameObject res = Resources.Load<GameObject>("Prefabs/Lilith/skills/LilithSkillEffect2");
 		GameObject go = GameObject.Instantiate(res, this.transform.position + new Vector3(0, 0, 0), Quaternion.identity);
 
-		if (PlayerControllerBase.isOnUI && UIManager.effectRoot != null)
+		if (PlayerControllerBase.isShowByUI && UIManager.effectRoot != null)
 		{
 			go.transform.parent = UIManager.effectRoot.transform;
 		}

@@ -1,9 +1,6 @@
-using Model;
-using Service;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// 主游戏结算界面管理器

@@ -31,7 +31,19 @@ public class MaterialPopUpManager : PopUpManager
         string _equipmentInfo, List<int> _materials, DyRole _dyRole,
         int _fightpoint, int _nextFightpoint, bool _isWeapon = false)
     {
-        return null;
+        GameObject go = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/PopUp/MaterialPopUpPanel"));
+        go.name = "MaterialPopUpPanel";
+        MaterialPopUpManager _target = go.GetComponent<MaterialPopUpManager>();
+        _target.onPurchase = _onPurchase;
+        _target.onClose = _onClose;
+        _target.equipmentInfo = _equipmentInfo;
+        _target.materials = _materials;
+        _target.dyRole = _dyRole;
+        _target.fightpoint = _fightpoint;
+        _target.nextFightpoint = _nextFightpoint;
+        _target.isWeapon = _isWeapon;
+        _target.Init();
+        return go;
     }
 
     protected override void Init()

@@ -49,7 +49,7 @@ public class Nana : PlayerController
 		}
 		GameObject res = Resources.Load<GameObject>("Prefabs/Nana/skills/NanaSkillEffect1");
 		GameObject go = GameObject.Instantiate(res, this.transform.position + new Vector3(0, 0, 0), Quaternion.Euler(0, rotationY, 0));
-		if (PlayerControllerBase.isOnUI && UIManager.effectRoot != null)
+		if (PlayerControllerBase.isShowByUI && UIManager.effectRoot != null)
 		{
 			go.transform.parent = UIManager.effectRoot.transform;
 		}
@@ -68,7 +68,7 @@ public class Nana : PlayerController
 			float z = UnityEngine.Random.Range(-170, -140);
 			GameObject res = Resources.Load<GameObject>("Prefabs/Nana/skills/arrow");
 			GameObject go;
-			if (PlayerControllerBase.isOnUI && UIManager.effectRoot != null)
+			if (PlayerControllerBase.isShowByUI && UIManager.effectRoot != null)
 			{
 				// In a menu, arrows are centred on the "skillcamera2" target X, spread by an
 				// integer -5..4, at height 7.5 and Z 0.

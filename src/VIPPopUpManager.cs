@@ -1,7 +1,19 @@
 using UnityEngine;
+using System;
 
 public class VIPPopUpManager : PopUpManager
 {
+    public static GameObject OpenVIPPopUpPanel(GameObject parent, Action _onPurchase, Action _onClose)
+    {
+        GameObject go = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/PopUp/VIPPopUpPanel"));
+        go.name = "VIPPopUpPanel";
+        VIPPopUpManager _target = go.GetComponent<VIPPopUpManager>();
+        _target.onPurchase = _onPurchase;
+        _target.onClose = _onClose;
+        _target.Init();
+        return go;
+    }
+
     protected override void Init()
     {
         base.Init();

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,6 +19,17 @@ public class WeaponPopUpManager : PopUpManager
     }
 
 
+
+    public static GameObject OpenWeaponPopUpPanel(GameObject parent, Action _onPurchase, Action _onClose)
+    {
+        GameObject go = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/PopUp/WeaponPopUpPanel"));
+        go.name = "WeaponPopUpPanel";
+        WeaponPopUpManager _target = go.GetComponent<WeaponPopUpManager>();
+        _target.onPurchase = _onPurchase;
+        _target.onClose = _onClose;
+        _target.Init();
+        return go;
+    }
 
     protected override void Init()
     {

@@ -1,0 +1,48 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// 战斗公共函数：射线检测、命中与伤害
+/// </summary>
+public static class GeneralFunction
+{
+    /// <summary>
+    /// Casts a ray from origin along direction over length against mask; the nearest object hit,
+    /// or null.
+    /// </summary>
+    public static HitBox DrawDebugRay(Vector3 origin, Vector3 direction, float length, LayerMask mask, bool debug, Color color)
+    {
+        RaycastHit hit;
+        if (Physics.Raycast(origin, direction, out hit, length, mask.value))
+        {
+            HitBox hitBox = new HitBox();
+            hitBox.value = hit.collider.gameObject;
+            return hitBox;
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Hit chance in percent of an attacker's accuracy against a target's dodge.
+    /// </summary>
+    public static int GetRealAccuracy(int accuracy, int dodge)
+    {
+        throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// True with a chance of accuracy percent.
+    /// </summary>
+    public static bool CheckHit(int accuracy)
+    {
+        return UnityEngine.Random.Range(1, 101) <= accuracy;
+    }
+
+    /// <summary>
+    /// Damage of an attack against a defense.
+    /// </summary>
+    public static int GetRealAttack(int attack, int defense)
+    {
+        throw new NotImplementedException();
+    }
+}

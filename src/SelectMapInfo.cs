@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// 当前地图信息：起点（其 z 为游戏平面）
+/// </summary>
+public class SelectMapInfo
+{
+    public Vector3 StartPoint { get; set; }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// 战斗操作按钮的容器
+/// </summary>
+public class UI_Container : MonoBehaviour
+{
+    public UI_GameBase[] items;
+}

@@ -1,0 +1,423 @@
+// Stand-in for the NGUI plug-in (plain: only what the game calls), written from the game's
+// calls and NGUI's documented behaviour. Global namespace, as the real plug-in is.
+// Tweens: a tween moves its factor from 0 to 1 (or back) over `duration` seconds, one step each
+// Update, and writes the value between `from` and `to` that the factor gives.
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Base of the tweens. An enabled tween runs while its object is active (so a tween left
+/// enabled in a prefab plays when the object becomes active). A Once tween, at its end, writes
+/// the end value, disables itself and runs onFinished (with UITweener.current set to it).
+/// </summary>
+public abstract class UITweener : MonoBehaviour
+{
+    public enum Style { Once, Loop, PingPong }
+    public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
+
+    /// <summary>The tween whose onFinished is running.</summary>
+    public static UITweener current;
+
+    public Method method = Method.Linear;
+    public Style style = Style.Once;
+    /// <summary>Maps the eased factor (0..1) to the value's factor; null leaves it as it is.</summary>
+    public AnimationCurve animationCurve;
+    /// <summary>Use the unscaled frame time (the tween runs while the game is paused).</summary>
+    public bool ignoreTimeScale = true;
+    /// <summary>Seconds to wait after the tween starts playing.</summary>
+    public float delay = 0f;
+    /// <summary>Seconds from 0 to 1.</summary>
+    public float duration = 1f;
+    /// <summary>A number to tell tweens of one object apart.</summary>
+    public int tweenGroup = 0;
+    /// <summary>Run when a Once tween ends.</summary>
+    public List<EventDelegate> onFinished = new List<EventDelegate>();
+
+    [SerializeField] private float mFactor = 0f;
+    [SerializeField] private int mDirection = 1;
+    private bool mStarted = false;
+    private float mDelayLeft = 0f;
+
+    /// <summary>Where the tween is, 0 (from) .. 1 (to).</summary>
+    public float tweenFactor
+    {
+        get { return mFactor; }
+        set { mFactor = Clamp01(value); }
+    }
+
+    /// <summary>True while playing forward (toward `to`).</summary>
+    public bool isForward { get { return mDirection >= 0; } }
+
+    /// <summary>Factor change per second (negative when playing in reverse).</summary>
+    public float amountPerDelta
+    {
+        get { return (mDirection < 0 ? -1f : 1f) * (duration > 0f ? 1f / duration : 1000f); }
+    }
+
+    void Update()
+    {
+        float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+        if (!mStarted)
+        {
+            mStarted = true;
+            mDelayLeft = delay;
+        }
+        if (mDelayLeft > 0f)
+        {
+            mDelayLeft -= delta;
+            return;
+        }
+
+        mFactor += amountPerDelta * delta;
+
+        if (style == Style.Loop)
+        {
+            if (mFactor > 1f || mFactor < 0f) mFactor -= (float)System.Math.Floor(mFactor);
+        }
+        else if (style == Style.PingPong)
+        {
+            if (mFactor > 1f)
+            {
+                mFactor = Clamp01(2f - mFactor);
+                mDirection = -mDirection;
+            }
+            else if (mFactor < 0f)
+            {
+                mFactor = Clamp01(-mFactor);
+                mDirection = -mDirection;
+            }
+        }
+
+        if (style == Style.Once && (mDirection >= 0 ? mFactor >= 1f : mFactor <= 0f))
+        {
+            mFactor = Clamp01(mFactor);
+            Sample(mFactor, true);
+            enabled = false;
+            UITweener before = current;
+            current = this;
+            try
+            {
+                EventDelegate.Execute(onFinished);
+            }
+            finally
+            {
+                current = before;
+            }
+        }
+        else
+        {
+            Sample(mFactor, false);
+        }
+    }
+
+    /// <summary>Plays toward `to` from where the tween is.</summary>
+    public void PlayForward() { Play(true); }
+
+    /// <summary>Plays toward `from` from where the tween is.</summary>
+    public void PlayReverse() { Play(false); }
+
+    /// <summary>Sets the direction and enables the tween (its delay starts again if it was stopped).</summary>
+    public void Play(bool forward)
+    {
+        mDirection = forward ? 1 : -1;
+        if (!enabled)
+        {
+            mStarted = false;
+            enabled = true;
+        }
+    }
+
+    /// <summary>Turns the direction round and plays.</summary>
+    public void Toggle()
+    {
+        Play(mDirection < 0);
+    }
+
+    /// <summary>
+    /// Goes back to the start of the current direction (from when playing forward, to when in
+    /// reverse) and writes that value; the delay starts again.
+    /// </summary>
+    public void ResetToBeginning()
+    {
+        mStarted = false;
+        mFactor = mDirection < 0 ? 1f : 0f;
+        Sample(mFactor, false);
+    }
+
+    /// <summary>Writes the value for the factor (after the method's easing and the curve).</summary>
+    public void Sample(float factor, bool isFinished)
+    {
+        float val = Clamp01(factor);
+        const float halfPi = (float)(System.Math.PI * 0.5);
+        switch (method)
+        {
+            case Method.EaseIn: val = 1f - (float)System.Math.Cos(val * halfPi); break;
+            case Method.EaseOut: val = (float)System.Math.Sin(val * halfPi); break;
+            case Method.EaseInOut: val = 0.5f - 0.5f * (float)System.Math.Cos(val * System.Math.PI); break;
+            case Method.BounceIn: val = 1f - BounceOut(1f - val); break;
+            case Method.BounceOut: val = BounceOut(val); break;
+        }
+        if (animationCurve != null) val = animationCurve.Evaluate(val);
+        OnUpdate(val, isFinished);
+    }
+
+    /// <summary>Writes the value for the (eased) factor.</summary>
+    protected abstract void OnUpdate(float factor, bool isFinished);
+
+    /// <summary>Empties onFinished, then adds the callback.</summary>
+    public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
+
+    /// <summary>Empties onFinished, then adds the delegate.</summary>
+    public void SetOnFinished(EventDelegate del) { EventDelegate.Set(onFinished, del); }
+
+    /// <summary>Adds the callback to onFinished (unless an equal one is there).</summary>
+    public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
+
+    /// <summary>Adds the delegate to onFinished (unless an equal one is there).</summary>
+    public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
+
+    /// <summary>Removes the delegate from onFinished.</summary>
+    public void RemoveOnFinished(EventDelegate del) { EventDelegate.Remove(onFinished, del); }
+
+    /// <summary>
+    /// The tween T of the object (tween group 0; added when there is none), set to play Once
+    /// forward from 0 over duration seconds.
+    /// </summary>
+    public static T Begin<T>(GameObject go, float duration) where T : UITweener, new()
+    {
+        T comp = null;
+        T[] all = go.GetComponents<T>();
+        if (all != null)
+        {
+            foreach (T t in all)
+            {
+                if (t != null && t.tweenGroup == 0)
+                {
+                    comp = t;
+                    break;
+                }
+            }
+        }
+        if (comp == null) comp = go.AddComponent<T>();
+        comp.mStarted = false;
+        comp.duration = duration;
+        comp.mFactor = 0f;
+        comp.mDirection = 1;
+        comp.style = Style.Once;
+        comp.enabled = true;
+        return comp;
+    }
+
+    internal static float Clamp01(float v)
+    {
+        return v < 0f ? 0f : (v > 1f ? 1f : v);
+    }
+
+    internal static float Lerp(float a, float b, float t)
+    {
+        return a + (b - a) * t;
+    }
+
+    internal static Vector3 Lerp(Vector3 a, Vector3 b, float t)
+    {
+        return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+    }
+
+    private static float BounceOut(float v)
+    {
+        const float k = 7.5625f;
+        if (v < 1f / 2.75f) return k * v * v;
+        if (v < 2f / 2.75f) { v -= 1.5f / 2.75f; return k * v * v + 0.75f; }
+        if (v < 2.5f / 2.75f) { v -= 2.25f / 2.75f; return k * v * v + 0.9375f; }
+        v -= 2.625f / 2.75f;
+        return k * v * v + 0.984375f;
+    }
+}
+
+/// <summary>Tweens the local position (the world position when worldSpace).</summary>
+public class TweenPosition : UITweener
+{
+    public Vector3 from;
+    public Vector3 to;
+    public bool worldSpace = false;
+
+    public Vector3 value
+    {
+        get { return worldSpace ? transform.position : transform.localPosition; }
+        set
+        {
+            if (worldSpace) transform.position = value;
+            else transform.localPosition = value;
+        }
+    }
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        value = Lerp(from, to, factor);
+    }
+
+    /// <summary>Plays the object's position from where it is to pos over duration seconds.</summary>
+    public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
+    {
+        TweenPosition comp = Begin<TweenPosition>(go, duration);
+        comp.from = comp.value;
+        comp.to = pos;
+        if (duration <= 0f)
+        {
+            comp.Sample(1f, true);
+            comp.enabled = false;
+        }
+        return comp;
+    }
+}
+
+/// <summary>Tweens the local scale.</summary>
+public class TweenScale : UITweener
+{
+    public Vector3 from = new Vector3(1f, 1f, 1f);
+    public Vector3 to = new Vector3(1f, 1f, 1f);
+
+    public Vector3 value
+    {
+        get { return transform.localScale; }
+        set { transform.localScale = value; }
+    }
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        value = Lerp(from, to, factor);
+    }
+
+    /// <summary>Plays the object's scale from what it is to scale over duration seconds.</summary>
+    public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+    {
+        TweenScale comp = Begin<TweenScale>(go, duration);
+        comp.from = comp.value;
+        comp.to = scale;
+        if (duration <= 0f)
+        {
+            comp.Sample(1f, true);
+            comp.enabled = false;
+        }
+        return comp;
+    }
+}
+
+/// <summary>Tweens the colour of the widget on the same object.</summary>
+public class TweenColor : UITweener
+{
+    public Color from = new Color(1f, 1f, 1f, 1f);
+    public Color to = new Color(1f, 1f, 1f, 1f);
+
+    private Color mOwnColor = new Color(1f, 1f, 1f, 1f);
+
+    public Color value
+    {
+        get
+        {
+            UIWidget w = GetComponent<UIWidget>();
+            return w != null ? w.color : mOwnColor;
+        }
+        set
+        {
+            UIWidget w = GetComponent<UIWidget>();
+            if (w != null) w.color = value;
+            else mOwnColor = value;
+        }
+    }
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        value = new Color(Lerp(from.r, to.r, factor), Lerp(from.g, to.g, factor),
+            Lerp(from.b, to.b, factor), Lerp(from.a, to.a, factor));
+    }
+
+    /// <summary>Plays the widget's colour from what it is to color over duration seconds.</summary>
+    public static TweenColor Begin(GameObject go, float duration, Color color)
+    {
+        TweenColor comp = Begin<TweenColor>(go, duration);
+        comp.from = comp.value;
+        comp.to = color;
+        if (duration <= 0f)
+        {
+            comp.Sample(1f, true);
+            comp.enabled = false;
+        }
+        return comp;
+    }
+}
+
+/// <summary>Tweens the alpha of the widget or panel on the same object.</summary>
+public class TweenAlpha : UITweener
+{
+    public float from = 1f;
+    public float to = 1f;
+
+    private float mOwnAlpha = 1f;
+
+    public float value
+    {
+        get
+        {
+            UIRect r = GetComponent<UIRect>();
+            return r != null ? r.alpha : mOwnAlpha;
+        }
+        set
+        {
+            UIRect r = GetComponent<UIRect>();
+            if (r != null) r.alpha = value;
+            else mOwnAlpha = value;
+        }
+    }
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        value = Lerp(from, to, factor);
+    }
+
+    /// <summary>Plays the alpha from what it is to alpha over duration seconds.</summary>
+    public static TweenAlpha Begin(GameObject go, float duration, float alpha)
+    {
+        TweenAlpha comp = Begin<TweenAlpha>(go, duration);
+        comp.from = comp.value;
+        comp.to = alpha;
+        if (duration <= 0f)
+        {
+            comp.Sample(1f, true);
+            comp.enabled = false;
+        }
+        return comp;
+    }
+}
+
+/// <summary>Tweens the local rotation, between two sets of Euler angles.</summary>
+public class TweenRotation : UITweener
+{
+    public Vector3 from;
+    public Vector3 to;
+
+    public Quaternion value
+    {
+        get { return transform.localRotation; }
+        set { transform.localRotation = value; }
+    }
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        value = Quaternion.Euler(Lerp(from, to, factor));
+    }
+
+    /// <summary>Plays the rotation from what it is to rot over duration seconds.</summary>
+    public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
+    {
+        TweenRotation comp = Begin<TweenRotation>(go, duration);
+        comp.from = comp.value.eulerAngles;
+        comp.to = rot.eulerAngles;
+        if (duration <= 0f)
+        {
+            comp.Sample(1f, true);
+            comp.enabled = false;
+        }
+        return comp;
+    }
+}

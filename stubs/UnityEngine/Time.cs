@@ -1,0 +1,25 @@
+// Stand-in for the Unity engine (not Unity's code): one frame is 1/30 s times timeScale.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public const float FrameSeconds = 1f / 30f;
+        public static float timeScale = 1f;
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get { return FrameSeconds; } }
+        public static float realtimeSinceStartup { get { return unscaledTime; } }
+        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
+        public static float fixedDeltaTime = FrameSeconds;
+        public static int frameCount { get { return Engine.frameCount; } }
+        internal static float levelLoadTime;
+
+        internal static void Advance()
+        {
+            deltaTime = FrameSeconds * timeScale;
+            time += deltaTime;
+            unscaledTime += FrameSeconds;
+        }
+    }
+}
