@@ -17,5 +17,20 @@ public static class World
         }
     }
 
+    /// <summary>A returning player (with a team name, changed first by setup if given) in the UI scene's main menu.</summary>
+    public static void StartMenu(Action<PlayerInfo> setup = null)
+    {
+        Start();
+        PlayerInfo info = LocalDataService.GetPlayerInfo();
+        info.teamname = "Tester";
+        if (setup != null) setup(info);
+        LocalDataService.UpdatePlayerInfo(info);
+        Host.LoadScene("UI");
+        Host.Frame();
+    }
+
     public static GameObject Find(string name) { return Host.Find(name); }
+
+    /// <summary>A command of the example, as a player types it.</summary>
+    public static string Run(string command) { return Program.Run(command); }
 }

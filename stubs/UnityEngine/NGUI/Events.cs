@@ -207,15 +207,6 @@ public class EventDelegate
         }
     }
 
-    /// <summary>Whether any delegate of the list can be called.</summary>
-    public static bool IsValid(List<EventDelegate> list)
-    {
-        if (list == null) return false;
-        foreach (EventDelegate del in list)
-            if (del != null && del.isValid) return true;
-        return false;
-    }
-
     /// <summary>Empties the list, then adds the callback.</summary>
     public static EventDelegate Set(List<EventDelegate> list, Callback callback)
     {

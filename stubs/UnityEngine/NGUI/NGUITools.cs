@@ -70,22 +70,4 @@ public static class NGUITools
     {
         if (go != null) go.SetActive(state);
     }
-
-    /// <summary>Activates or deactivates the object (compatibilityMode is ignored).</summary>
-    public static void SetActive(GameObject go, bool state, bool compatibilityMode)
-    {
-        SetActive(go, state);
-    }
-
-    /// <summary>Whether the object is active in the hierarchy.</summary>
-    public static bool GetActive(GameObject go)
-    {
-        return go != null && go.activeInHierarchy;
-    }
-}
-
-/// <summary>Marks the root of a UI tree ("UI Root"). No behaviour of its own here.</summary>
-public class UIRoot : MonoBehaviour
-{
-    public int manualHeight = 720;
 }

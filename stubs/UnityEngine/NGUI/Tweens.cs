@@ -20,7 +20,7 @@ public abstract class UITweener : MonoBehaviour
 
     public Method method = Method.Linear;
     public Style style = Style.Once;
-    /// <summary>Maps the eased factor (0..1) to the value's factor; null leaves it as it is.</summary>
+    /// <summary>Maps the eased factor (0..1) to the value's factor; null or keyless leaves it as it is.</summary>
     public AnimationCurve animationCurve;
     /// <summary>Use the unscaled frame time (the tween runs while the game is paused).</summary>
     public bool ignoreTimeScale = true;
@@ -127,12 +127,6 @@ public abstract class UITweener : MonoBehaviour
         }
     }
 
-    /// <summary>Turns the direction round and plays.</summary>
-    public void Toggle()
-    {
-        Play(mDirection < 0);
-    }
-
     /// <summary>
     /// Goes back to the start of the current direction (from when playing forward, to when in
     /// reverse) and writes that value; the delay starts again.
@@ -157,7 +151,7 @@ public abstract class UITweener : MonoBehaviour
             case Method.BounceIn: val = 1f - BounceOut(1f - val); break;
             case Method.BounceOut: val = BounceOut(val); break;
         }
-        if (animationCurve != null) val = animationCurve.Evaluate(val);
+        if (animationCurve != null && animationCurve.length > 0) val = animationCurve.Evaluate(val);
         OnUpdate(val, isFinished);
     }
 

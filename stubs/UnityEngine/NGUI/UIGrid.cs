@@ -74,13 +74,6 @@ public class UIGrid : MonoBehaviour
         return list;
     }
 
-    /// <summary>The child in the index-th cell, or null.</summary>
-    public Transform GetChild(int index)
-    {
-        List<Transform> list = GetChildList();
-        return index >= 0 && index < list.Count ? list[index] : null;
-    }
-
     /// <summary>
     /// Lays out the children now: the i-th at (column * cellWidth, -row * cellHeight), its z kept,
     /// then the block is moved for the pivot.
