@@ -1,11 +1,14 @@
 using System;
+using System.Diagnostics;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Text;
 using UnityEngine;
 
 /// <summary>
 /// The host: plays the engine's part. It builds the Logo scene, runs frames and reads commands:
-/// click NAME, press NAME, release NAME, key space, event NAME METHOD, wait SECONDS, screen, quit.
+/// click NAME (NAME#N: the Nth of that name), press NAME, release NAME, key space, event NAME METHOD, wait SECONDS, screen, quit.
 /// `--data DIR` sets the folder of the saved game.
 /// </summary>
 public static class Program
@@ -15,6 +18,7 @@ public static class Program
         int d = Array.IndexOf(args, "--data");
         if (d >= 0 && d + 1 < args.Length) Application.persistentDataPath = Path.GetFullPath(args[d + 1]);
         Scenes.Register();
+        StartServer(Resources.Load<TextAsset>("Settings/server").text.Trim());
         Host.LoadScene("Logo");
         Host.Wait(0.1f);
         Console.WriteLine("ready: click NAME | press NAME | release NAME | key space | event NAME METHOD | wait SECONDS | screen | quit");
@@ -30,6 +34,25 @@ public static class Program
             if (Application.isQuitRequested) { Console.WriteLine("the game quit"); break; }
         }
         return 0;
+    }
+
+    /// <summary>
+    /// Starts the web server's stand-in (stubs/GameServer) at url and waits until it serves. It
+    /// reads our pipe and ends with it, so it ends when this process ends (the pipe is held here,
+    /// or a collected Process would close it).
+    /// </summary>
+    private static readonly List<Process> servers = new List<Process>();
+
+    public static Process StartServer(string url, [CallerFilePath] string self = "")
+    {
+        string project = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(self)), "stubs", "GameServer");
+        Process server = Process.Start(new ProcessStartInfo("dotnet") { ArgumentList = { "run", "--project", project,
+            "--artifacts-path", Path.Combine(AppContext.BaseDirectory, "GameServer"), "--", url },
+            RedirectStandardInput = true, RedirectStandardOutput = true });
+        servers.Add(server);
+        string line;
+        while ((line = server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening")) { }
+        return server;
     }
 
     /// <summary>Runs one command and returns what it prints.</summary>
@@ -61,11 +84,26 @@ public static class Program
         return string.Empty;
     }
 
+    /// <summary>The active object named so; NAME#N is the Nth of that name (tiles share one).</summary>
     private static GameObject Need(string name)
     {
-        GameObject go = Host.Find(name);
+        int hash = name.LastIndexOf('#'), n;
+        GameObject go = hash > 0 && int.TryParse(name.Substring(hash + 1), out n) ? Nth(name.Substring(0, hash), n) : Host.Find(name);
         if (go == null) throw new ArgumentException("no active object named " + name);
         return go;
+    }
+
+    private static GameObject Nth(string name, int n)
+    {
+        List<Transform> open = new List<Transform>();
+        foreach (GameObject root in Host.Roots) if (root.activeSelf) open.Add(root.transform);
+        for (int i = 0; i < open.Count; i++)
+        {
+            if (open[i].name == name && --n == 0) return open[i].gameObject;
+            int at = i + 1;
+            foreach (Transform c in open[i]) if (c.gameObject.activeSelf) open.Insert(at++, c);
+        }
+        return null;
     }
 
     /// <summary>A 3D button is hit through the camera's ray; anything else gets an NGUI touch.</summary>

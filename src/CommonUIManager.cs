@@ -29,4 +29,18 @@ public class CommonUIManager : GameCtrlBase
         this["diamond"].Set(UIManager.playerInfo.diamond);
         this["sp"].Set(UIManager.playerInfo.sp);
     }
+
+    /// <summary>
+    /// The bar's settings button (nothing else opens SettingPanel); the main menu's 3D buttons
+    /// wait while it is open, as they do for the menu's other pop-ups.
+    /// </summary>
+    public void OpenSettingPanel()
+    {
+        MainMenuUIManager menu = UIManager.currentPanel.GetComponent<MainMenuUIManager>();
+        if (menu != null) menu.Switch3DButton(false);
+        SettingUIManager.ShowSettingPanel(UIManager.uiRoot, () =>
+        {
+            if (menu != null) menu.Switch3DButton(true);
+        });
+    }
 }

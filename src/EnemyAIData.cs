@@ -32,8 +32,21 @@ public class EnemyAIData : MonoBehaviour
     public int DataDefense;
     public int DataDodge;
 
+    /// <summary>
+    /// Takes the damage; the boss's HP goes to the HUD's bar.
+    /// </summary>
     public void Damage(int damage)
     {
         DataHp -= damage;
+        if (LevelManager.Instance.BossData == this)
+        {
+            MainGameUIManager.Instance.UpdateBossHp();
+        }
+    }
+
+    void OnDestroy()
+    {
+        // 离开本波
+        LevelManager.Instance.enemys.Remove(this);
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -7,11 +6,12 @@ using UnityEngine;
 public class EnemyControll : MonoBehaviour
 {
     /// <summary>
-    /// Animator parameters: move speed (float), attack and hurt (triggers).
+    /// Animator parameters: move speed (float), attack and hurt (triggers, and the states they
+    /// play).
     /// </summary>
     public string ani_MoveSpeed = "MoveSpeed";
-    public string ani_Attack = "Attack";
-    public string ani_Hurt = "Hurt";
+    public string ani_Attack = "attack";
+    public string ani_Hurt = "hurt";
     /// <summary>
     /// Touching a wall on that side.
     /// </summary>
@@ -49,12 +49,27 @@ public class EnemyControll : MonoBehaviour
         set { m_Direction = value; }
     }
 
+    void Update()
+    {
+        // 动画：攻击、受伤播完一遍后回到 idle 或 walk（随 MoveSpeed）
+        AnimatorStateInfo info = MAnimator.GetCurrentAnimatorStateInfo(0);
+        if (!info.IsName(ani_Attack) && !info.IsName(ani_Hurt) || info.normalizedTime >= 1)
+        {
+            MAnimator.Play(MAnimator.GetFloat(ani_MoveSpeed) > 0 ? "walk" : "idle");
+        }
+        // 两侧 0.1 以内的墙
+        int wall = 1 << LayerMask.NameToLayer("Wall");
+        float reach = MCollider.bounds.size.x / 2 + 0.1f;
+        m_ColliderLeft = Physics.Raycast(GetColliderCenter(), Vector3.left, reach, wall);
+        m_ColliderRight = Physics.Raycast(GetColliderCenter(), Vector3.right, reach, wall);
+    }
+
     /// <summary>
-    /// Moves the enemy along x with that force (its sign is the direction).
+    /// Moves the enemy along x at that speed for this frame (its sign is the direction).
     /// </summary>
     public void HorizonalForce(float force)
     {
-        throw new NotImplementedException();
+        transform.position += new Vector3(force * Time.deltaTime, 0, 0);
     }
 
     public Vector3 GetColliderCenter()
@@ -62,8 +77,11 @@ public class EnemyControll : MonoBehaviour
         return MCollider.bounds.center;
     }
 
+    /// <summary>
+    /// Blood at the body's centre, gone after a second.
+    /// </summary>
     public void ShowDeathEffect()
     {
-        throw new NotImplementedException();
+        Destroy(Instantiate(Resources.Load<GameObject>("Effects/Effect_Blood"), GetColliderCenter(), Quaternion.identity), 1f);
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -13,6 +12,10 @@ public static class GeneralFunction
     public static HitBox DrawDebugRay(Vector3 origin, Vector3 direction, float length, LayerMask mask, bool debug, Color color)
     {
         RaycastHit hit;
+        if (debug)
+        {
+            Debug.DrawRay(origin, direction * length, color);
+        }
         if (Physics.Raycast(origin, direction, out hit, length, mask.value))
         {
             HitBox hitBox = new HitBox();
@@ -23,11 +26,11 @@ public static class GeneralFunction
     }
 
     /// <summary>
-    /// Hit chance in percent of an attacker's accuracy against a target's dodge.
+    /// Hit chance in percent of an attacker's accuracy against a target's dodge: accuracy - dodge.
     /// </summary>
     public static int GetRealAccuracy(int accuracy, int dodge)
     {
-        throw new NotImplementedException();
+        return accuracy - dodge;
     }
 
     /// <summary>
@@ -39,10 +42,10 @@ public static class GeneralFunction
     }
 
     /// <summary>
-    /// Damage of an attack against a defense.
+    /// Damage of an attack against a defense: attack * 100 / (100 + defense), at least 1.
     /// </summary>
     public static int GetRealAttack(int attack, int defense)
     {
-        throw new NotImplementedException();
+        return Mathf.Max(1, attack * 100 / (100 + defense));
     }
 }

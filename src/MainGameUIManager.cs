@@ -688,7 +688,7 @@ public class MainGameUIManager : GameCtrlBase
         this["level1"].Set(dyRole.level);
         this["name"].Set(LocalDataService.GetStRoleById(LevelManager.Instance.playerInfo.character1id).name);
         //切换枪械
-        PlayerControllerBase.curPlayer.ChangeWeapon((dyRole.gun_id - 1) % 8);
+        PlayerControllerBase.curPlayer.ChangeWeapon((dyRole.gun_id - 1) % 8 + 1);
         ShowSkillAndAttackUI();
         UpdateHp();
     }

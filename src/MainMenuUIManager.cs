@@ -198,6 +198,8 @@ public class MainMenuUIManager : GameCtrlBase
 	{
 		UpdateEquipmentReminderState();
 		UpdateWeaponReminderState();
+		StartCoroutine(UpdateRankReminderState());
+		StartCoroutine(UpdateEventReminderState());
 		DyRole[] dyRoles = LocalDataService.GetAllDyRoles();
 		if (UIManager.playerInfo.guidestep == 0)
 		{

@@ -3,19 +3,22 @@ using UnityEngine;
 
 public class NetworkRequestMask : MonoBehaviour {
     private float startTime;
+    private GameObject panel;
 
     /// <summary>
     /// While the mask is up, the 3D button, skill camera or weapon preview of the current panel is
-    /// switched off so it cannot be clicked or drawn over the mask; OnDisable switches it back.
+    /// switched off so it cannot be clicked or drawn over the mask; OnDisable switches back that
+    /// panel's, not another one's that became current meanwhile.
     /// </summary>
     private void OnEnable() {
-        if (UIManager.currentPanel != null) {
-            if (UIManager.currentPanel.name.Equals("MainMenuPanel")) {
-                UIManager.currentPanel.GetComponent<MainMenuUIManager>().Switch3DButton(false);
-            } else if (UIManager.currentPanel.name.Equals("CharacterPanel")) {
-                UIManager.currentPanel.GetComponent<CharacterUIManager>().SwitchSkillCamera(false);
-            } else if (UIManager.currentPanel.name.Equals("WeaponPanel")) {
-                UIManager.currentPanel.GetComponent<WeaponUIManager>().SwitchWeapon(false);
+        panel = UIManager.currentPanel;
+        if (panel != null) {
+            if (panel.name.Equals("MainMenuPanel")) {
+                panel.GetComponent<MainMenuUIManager>().Switch3DButton(false);
+            } else if (panel.name.Equals("CharacterPanel")) {
+                panel.GetComponent<CharacterUIManager>().SwitchSkillCamera(false);
+            } else if (panel.name.Equals("WeaponPanel")) {
+                panel.GetComponent<WeaponUIManager>().SwitchWeapon(false);
             }
         }
 
@@ -45,13 +48,13 @@ public class NetworkRequestMask : MonoBehaviour {
     }
 
     private void OnDisable() {
-        if (UIManager.currentPanel != null) {
-            if (UIManager.currentPanel.name.Equals("MainMenuPanel")) {
-                UIManager.currentPanel.GetComponent<MainMenuUIManager>().Switch3DButton(true);
-            } else if (UIManager.currentPanel.name.Equals("CharacterPanel")) {
-                UIManager.currentPanel.GetComponent<CharacterUIManager>().SwitchSkillCamera(true);
-            } else if (UIManager.currentPanel.name.Equals("WeaponPanel")) {
-                UIManager.currentPanel.GetComponent<WeaponUIManager>().SwitchWeapon(true);
+        if (panel != null) {
+            if (panel.name.Equals("MainMenuPanel")) {
+                panel.GetComponent<MainMenuUIManager>().Switch3DButton(true);
+            } else if (panel.name.Equals("CharacterPanel")) {
+                panel.GetComponent<CharacterUIManager>().SwitchSkillCamera(true);
+            } else if (panel.name.Equals("WeaponPanel")) {
+                panel.GetComponent<WeaponUIManager>().SwitchWeapon(true);
             }
         }
         // StopCoroutine is handed a fresh enumerator here, not the one started in OnEnable.

@@ -13,8 +13,9 @@ public class RandomMap : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Expects exactly ten GameCtrlBase children in hierarchy order, each holding one "line",
-	/// "levelname", "levelid" and "mapinfo"; fewer makes the fixed loops below throw.
+	/// Expects exactly ten GameCtrlBase children in hierarchy order (the page's own MapCtrl left
+	/// out, as SetScript skips it), each holding one "line", "levelname", "levelid" and "mapinfo";
+	/// fewer makes the fixed loops below throw.
 	/// </summary>
 	public void RandomMapChildPos()
 	{
@@ -23,7 +24,7 @@ public class RandomMap : MonoBehaviour
 		List<Transform> levelNameList=new List<Transform>();
 		List<Transform> levelIdList=new List<Transform>();
 		List<Transform> mapInfoList=new List<Transform>();
-		GameCtrlBase[] children=GetComponentsInChildren<GameCtrlBase>();
+		GameCtrlBase[] children=System.Array.FindAll(GetComponentsInChildren<GameCtrlBase>(),c=>c.gameObject!=gameObject);
 		for (int i=0; i<children.Length; i++) {
 			// The first and last stages keep their authored heights so the path always starts and
 			// ends at fixed points.

@@ -125,8 +125,7 @@ public class SelectCharacterUIManager : GameCtrlBase
                 }
                 else
                 {
-                    // Unlike the unlocked branch, this does not clear onClick first, and
-                    // UnlockCharacter has an empty body.
+                    // Unlike the unlocked branch, this does not clear onClick first.
                     this["char" + index + "button"].target.GetComponent<UIButton>().onClick.Add(
                         new EventDelegate(delegate
                         {
@@ -218,6 +217,20 @@ public class SelectCharacterUIManager : GameCtrlBase
 
     public void UnlockCharacter()
     {
-
+        // As CharacterUIManager.UnlockCharacter: roles 1 and 4 together, guns 25 and 17 at level 7.
+        UnlockRolePopUpManager.OpenUnlockRolePopUpPanel(UIManager.uiRoot, () =>
+        {
+            foreach (int id in new int[] { 1, 4 })
+            {
+                DyRole role = LocalDataService.GetDyRoleByStId(id);
+                role.unlock = true;
+                role.lastGainExpTime = DateTime.Now.ToString();
+                LocalDataService.UpdateDyRole(role);
+                DyGun gun = LocalDataService.GetDyGunByStId(id == 1 ? 25 : 17);
+                gun.level = 7;
+                LocalDataService.UpdateDyGun(gun);
+            }
+            UpdateUI();
+        }, null);
     }
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 战斗中的背包：拾取的金币、每个角色的背包枪、各增益的剩余时间
+/// 战斗中的背包：拾取的金币、每个角色的背包枪、本局各增益的数值
 /// </summary>
 public class WeaponBackpack
 {
@@ -23,7 +23,8 @@ public class WeaponBackpack
     }
 
     /// <summary>
-    /// Time left of a buff; 0 when it is not active.
+    /// A buff's value this run (its percent, as the configure panel gives it); 0 when it is not
+    /// active.
     /// </summary>
     public float this[Buff_Type_Enum type]
     {

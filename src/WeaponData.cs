@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// 角色背包枪的状态：枪 id、是否计时、当前位置（1 在手上）、剩余携带时间与使用时间
+/// 角色背包枪的状态：枪（StGun id - 1）、是否计时、当前位置（1 在手上，0 在背包）、
+/// 在手上还能用的时间与留在背包里的时间
 /// </summary>
 public class WeaponData
 {

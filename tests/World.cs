@@ -10,6 +10,8 @@ public static class World
         Host.Reset();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Scenes.Register();
+        // No web server unless a test starts one: requests fail at once and leave their results empty.
+        WebService.url = "http://127.0.0.1:9/";
         if (scene != null)
         {
             Host.LoadScene(scene);

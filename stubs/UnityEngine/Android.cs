@@ -26,6 +26,7 @@ namespace UnityEngine
                 case "GetSDK": return Sdk;
                 case "GetShopControl": return ShopControl;
                 case "Purchase": return Paid;
+                case "Quit": Application.Quit(); break;
             }
             return null;
         }

@@ -200,7 +200,7 @@ namespace UnityEngine
             object w = co.waitFor;
             if (w is WaitForSeconds) return Time.time + 1e-4f >= co.resumeAt;
             if (w is Coroutine c) return c.done;
-            if (w is WWW www) return www.isDone;
+            if (w is WWW www) { www.Wait(); return true; }
             if (w is AsyncOperation op) return op.isDone;
             return frameCount > co.yieldFrame;
         }

@@ -45,7 +45,7 @@ namespace UnityEngine
             Engine.Reset();
             Application.Reset();
             Input.EndFrame();
-            Time.timeScale = 1f;
+            Time.Reset();
             Errors.Clear();
         }
     }

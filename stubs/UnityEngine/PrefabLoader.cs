@@ -29,6 +29,11 @@ namespace UnityEngine
                 copy.name = Path.GetFileName(path);
                 return copy;
             }
+            GameObject outer = Current;
+            Dictionary<object, Dictionary<string, IList>> outerArrays = arrays;
+            List<Action> outerSets = arraySets;
+            arrays = new Dictionary<object, Dictionary<string, IList>>();
+            arraySets = new List<Action>();
             List<Action> deferred = new List<Action>();
             List<GameObject> stack = new List<GameObject>();
             GameObject root = null;
@@ -45,11 +50,17 @@ namespace UnityEngine
             }
             Current = root;
             foreach (Action a in deferred) a();
-            Current = null;
+            foreach (Action a in arraySets) a();
+            Current = outer;
+            arrays = outerArrays;
+            arraySets = outerSets;
             return root;
         }
 
         private static GameObject Current;
+        /// <summary>The elements of array fields (`field+=value`) being read, set once the tree is built.</summary>
+        private static Dictionary<object, Dictionary<string, IList>> arrays = new Dictionary<object, Dictionary<string, IList>>();
+        private static List<Action> arraySets = new List<Action>();
 
         private static GameObject ParseNode(string line, GameObject parent, List<Action> deferred)
         {
@@ -127,27 +138,31 @@ namespace UnityEngine
             Type elem = ft.IsArray ? ft.GetElementType() : (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null);
             if (elem != null)
             {
-                IList list = get() as IList;
-                if (ft.IsArray || list == null || !append)
+                IList list;
+                bool pending = ft.IsArray && arrays.TryGetValue(target, out Dictionary<string, IList> fields) && fields.TryGetValue(key, out list);
+                if (!pending || !append)
                 {
-                    IList fresh = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(elem));
-                    if (append && list != null) foreach (object o in list) fresh.Add(o);
-                    list = fresh;
+                    list = ft.IsArray ? null : get() as IList;
+                    if (list == null || !append) list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(elem));
+                    if (ft.IsArray)
+                    {
+                        if (!arrays.ContainsKey(target)) arrays[target] = new Dictionary<string, IList>();
+                        arrays[target][key] = list;
+                        IList items = list;
+                        arraySets.Add(() =>
+                        {
+                            Array a = Array.CreateInstance(elem, items.Count);
+                            items.CopyTo(a, 0);
+                            set(a);
+                        });
+                    }
+                    else set(list);
                 }
+                else list = arrays[target][key];
                 int index = list.Count;
                 list.Add(elem.IsValueType ? Activator.CreateInstance(elem) : null);
                 IList target2 = list;
                 Convert(value, elem, node, deferred, v => target2[index] = v);
-                if (ft.IsArray)
-                {
-                    deferred.Add(() =>
-                    {
-                        Array a = Array.CreateInstance(elem, target2.Count);
-                        target2.CopyTo(a, 0);
-                        set(a);
-                    });
-                }
-                else set(list);
                 return;
             }
             Convert(value, ft, node, deferred, set);

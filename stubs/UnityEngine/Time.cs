@@ -5,9 +5,10 @@ namespace UnityEngine
     {
         public const float FrameSeconds = 1f / 30f;
         public static float timeScale = 1f;
-        public static float time { get; private set; }
+        private static double clock, unscaledClock;
+        public static float time { get { return (float)clock; } }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
+        public static float unscaledTime { get { return (float)unscaledClock; } }
         public static float unscaledDeltaTime { get { return FrameSeconds; } }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
@@ -18,8 +19,10 @@ namespace UnityEngine
         internal static void Advance()
         {
             deltaTime = FrameSeconds * timeScale;
-            time += deltaTime;
-            unscaledTime += FrameSeconds;
+            clock += (double)timeScale / 30;
+            unscaledClock += 1.0 / 30;
         }
+
+        internal static void Reset() { clock = unscaledClock = levelLoadTime = 0; timeScale = 1f; }
     }
 }

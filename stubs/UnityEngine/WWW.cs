@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): WWW does a real HTTP request with HttpClient;
-// a coroutine that yields it waits until it is done.
+// a coroutine that yields it waits until it is done (the frame waits for the answer).
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -51,6 +51,9 @@ namespace UnityEngine
                 _error = ex.Message;
             }
         }
+
+        /// <summary>The host's frames are faster than the network: a coroutine waiting on the request holds the frame until it ends.</summary>
+        internal void Wait() { task.Wait(); }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
         public void Dispose() { }

@@ -7,7 +7,7 @@ public static class NGUITools
 {
     /// <summary>
     /// Copies the prefab under the parent: local position zero, rotation identity, scale one,
-    /// the parent's layer, and the prefab's own name (no "(Clone)"). The copy is made in place
+    /// the parent's layer; the copy is named as Instantiate names it ("Name(Clone)"). The copy is made in place
     /// under the parent, so it wakes (Awake, OnEnable) there, and only if the parent is active.
     /// Null when the prefab is null.
     /// </summary>
@@ -18,7 +18,6 @@ public static class NGUITools
             ? UnityEngine.Object.Instantiate(prefab, parent.transform)
             : UnityEngine.Object.Instantiate(prefab);
         if (go == null) return null;
-        go.name = prefab.name;
         if (parent != null)
         {
             Transform t = go.transform;
