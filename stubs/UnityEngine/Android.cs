@@ -11,21 +11,19 @@ namespace UnityEngine
     {
         /// <summary>Every call made on the activity: the method name, then its arguments.</summary>
         public static readonly List<string> Calls = new List<string>();
-        public static int Sdk { get { return 0; } }
-        public static int ShopControl { get { return 1; } }
-        public static bool Paid { get; private set; }
+        private static bool paid;
 
         /// <summary>For tests only: the billing answers paid (true) or unpaid (false) from now on.</summary>
-        public static void SetPaidForTest(bool paid) { Paid = paid; }
+        public static void SetPaidForTest(bool p) { paid = p; }
 
         internal static object Call(string method, object[] args)
         {
             Calls.Add(method + (args.Length > 0 ? "(" + string.Join(",", args) + ")" : ""));
             switch (method)
             {
-                case "GetSDK": return Sdk;
-                case "GetShopControl": return ShopControl;
-                case "Purchase": return Paid;
+                case "GetSDK": return 0;
+                case "GetShopControl": return 1;
+                case "Purchase": return paid;
                 case "Quit": Application.Quit(); break;
             }
             return null;
@@ -35,7 +33,7 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         protected readonly string className;
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public AndroidJavaObject(string className) { this.className = className; }
 
         public void Call(string methodName, params object[] args) { Invoke(methodName, args); }
         public T Call<T>(string methodName, params object[] args)
@@ -43,9 +41,6 @@ namespace UnityEngine
             object r = Invoke(methodName, args);
             return r is T t ? t : default(T);
         }
-        public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-        public T Get<T>(string fieldName) { return default(T); }
         public T GetStatic<T>(string fieldName)
         {
             if (className == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity" && typeof(T) == typeof(AndroidJavaObject))

@@ -16,9 +16,7 @@ namespace UnityEngine
 
         public static int loadedLevel { get; private set; } = -1;
         public static string loadedLevelName { get; private set; }
-        public static bool isPlaying { get { return true; } }
         public static bool isQuitRequested { get; private set; }
-        public static int targetFrameRate = 30;
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         /// <summary>The folder of saved data: the host sets it (a temporary folder by default).</summary>
@@ -37,14 +35,12 @@ namespace UnityEngine
         }
 
         public static void LoadLevel(string name) { pendingScene = name; }
-        public static void LoadLevel(int index) { LoadLevel(buildList[index]); }
         public static AsyncOperation LoadLevelAsync(string name)
         {
             AsyncOperation op = new AsyncOperation { scene = name };
             loading.Add(op);
             return op;
         }
-        public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(buildList[index]); }
         public static void Quit() { isQuitRequested = true; }
 
         internal static void EndOfFrame()
@@ -97,6 +93,5 @@ namespace UnityEngine
         public float progress { get; internal set; }
         public bool isDone { get; internal set; }
         public bool allowSceneActivation = true;
-        public int priority;
     }
 }

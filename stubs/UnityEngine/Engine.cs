@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): the player loop that the host drives frame
-// by frame: lifecycle messages, coroutines, Invoke, delayed Destroy and scene switches.
+// by frame: lifecycle messages, coroutines, delayed Destroy and scene switches.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,11 +12,8 @@ namespace UnityEngine
         internal static readonly List<GameObject> roots = new List<GameObject>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
-        private static readonly List<Invocation> invokes = new List<Invocation>();
         private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         internal static int frameCount;
-
-        private class Invocation { public MonoBehaviour owner; public string method; public float at; public float repeat; }
 
         /// <summary>Live objects, depth first from the roots; only active ones unless asked.</summary>
         internal static IEnumerable<GameObject> AllLive(bool includeInactive)
@@ -124,13 +121,12 @@ namespace UnityEngine
                 if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed)
                 {
                     mb.started = true;
-                    if (CallMessage(mb, "Start", null) is IEnumerator e) StartCoroutine(mb, e, "Start");
+                    if (CallMessage(mb, "Start", null) is IEnumerator e) StartCoroutine(mb, e);
                 }
             Run(list, "Update");
             Run(list, "FixedUpdate");
             Physics.Step();
             RunCoroutines();
-            RunInvokes();
             Run(list, "LateUpdate");
             EndOfFrame();
             Input.EndFrame();
@@ -150,7 +146,7 @@ namespace UnityEngine
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!owner.gameObject.activeInHierarchy)
@@ -158,7 +154,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { owner = owner, root = routine, method = method };
+            Coroutine co = new Coroutine { owner = owner, root = routine };
             co.stack.Push(routine);
             Step(co);
             if (!co.done) coroutines.Add(co);
@@ -216,30 +212,6 @@ namespace UnityEngine
             }
         }
 
-        // ---- Invoke ----
-        internal static void Schedule(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-        }
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(i => i.owner == (object)owner && i.method == method);
-        }
-        private static void RunInvokes()
-        {
-            foreach (Invocation i in invokes.ToArray())
-            {
-                if (i.owner.destroyed) { invokes.Remove(i); continue; }
-                if (Time.time + 1e-4f < i.at || !i.owner.isActiveAndEnabled) continue;
-                if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
-                CallMessage(i.owner, i.method, null);
-            }
-        }
-
         // ---- destroy ----
         internal static void Destroy(Object obj, float t)
         {
@@ -289,7 +261,6 @@ namespace UnityEngine
             foreach (GameObject r in roots.ToArray())
                 if (!r.keepOnLoad) DestroyNow(r);
             pendingDestroy.RemoveAll(p => Object.IsNull(p.Key));
-            invokes.RemoveAll(i => i.owner.destroyed);
         }
 
         internal static void Reset()
@@ -298,7 +269,6 @@ namespace UnityEngine
             roots.Clear();
             coroutines.Clear();
             pendingDestroy.Clear();
-            invokes.Clear();
         }
     }
 }

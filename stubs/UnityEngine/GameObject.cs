@@ -17,12 +17,7 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool live)
         {
             this.name = name;
@@ -32,7 +27,6 @@ namespace UnityEngine
             if (live) { this.live = true; Engine.roots.Add(this); }
         }
 
-        public GameObject gameObject { get { return this; } }
         public Transform transform { get { return _transform; } }
         public bool activeSelf { get { return activeSelfField; } }
         public bool activeInHierarchy
@@ -44,7 +38,6 @@ namespace UnityEngine
                 return p == null || p.gameObject.activeInHierarchy;
             }
         }
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {
@@ -54,12 +47,9 @@ namespace UnityEngine
             Engine.ActiveChanged(this, was);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
-        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-        public Component AddComponent(Type type)
+        public T AddComponent<T>() where T : Component
         {
-            Component c = (Component)Activator.CreateInstance(type, true);
+            T c = (T)Activator.CreateInstance(typeof(T), true);
             c.Attach(this);
             components.Add(c);
             if (activeInHierarchy) Engine.Wake(c);
@@ -73,23 +63,10 @@ namespace UnityEngine
                 if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-                if (!c.destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
         public T[] GetComponents<T>() { return Collect<T>(this, false, true, false).ToArray(); }
-        public Component[] GetComponents(Type type)
+        public T GetComponentInChildren<T>()
         {
-            List<Component> list = new List<Component>();
-            foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
-        }
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            List<T> all = Collect<T>(this, true, includeInactive, true);
+            List<T> all = Collect<T>(this, true, false, true);
             return all.Count > 0 ? all[0] : default(T);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -125,18 +102,11 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour mb && !c.destroyed) Engine.CallMessage(mb, methodName, value);
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            SendMessage(methodName, value, options);
-            foreach (Transform ch in transform.children.ToArray()) ch.gameObject.BroadcastMessage(methodName, value, options);
         }
 
         /// <summary>An active object by name, or by a path "Root/Child" from a root.</summary>
@@ -156,18 +126,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.AllLive(false))
                 if (go.name == name) return go;
             return null;
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.AllLive(false)) if (go.tag == tag) return go;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Engine.AllLive(false)) if (go.tag == tag) list.Add(go);
-            return list.ToArray();
         }
     }
 }

@@ -52,10 +52,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
-        public static void Log(object message) { }
-        public static void LogFormat(string format, params object[] args) { }
-        public static void LogWarning(object message) { }
         public static void LogError(object message)
         {
             Host.Errors.Add(Convert.ToString(message));
@@ -66,8 +62,6 @@ namespace UnityEngine
             Host.Errors.Add(ex.ToString());
             Console.Error.WriteLine("exception: " + ex);
         }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 }

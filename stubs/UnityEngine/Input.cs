@@ -8,14 +8,9 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         private static readonly HashSet<int> buttonsDown = new HashSet<int>();
         public static Vector3 mousePosition { get; private set; }
-        public static bool anyKeyDown { get { return keysDown.Count > 0 || buttonsDown.Count > 0; } }
-        public static int touchCount { get { return 0; } }
 
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return buttonsDown.Contains(button); }
-        public static bool GetMouseButton(int button) { return buttonsDown.Contains(button); }
-        public static float GetAxis(string axis) { return 0f; }
 
         /// <summary>Host: the key goes down in the next frame.</summary>
         public static void PressKey(KeyCode key) { keysDown.Add(key); }

@@ -66,7 +66,6 @@ namespace UnityEngine
             get { float m = magnitude; return m > kEpsilon ? this / m : zero; }
         }
 
-        public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 
@@ -284,13 +283,6 @@ namespace UnityEngine
         // Unity's Round rounds halves to the even number (as System.Math.Round): 2.5 -> 2.
         public static float Round(float f) { return (float)Math.Round(f); }
 
-        public static int Clamp(int value, int min, int max)
-        {
-            if (value < min) value = min;
-            else if (value > max) value = max;
-            return value;
-        }
-
         public static float Clamp01(float value)
         {
             if (value < 0f) return 0f;
@@ -507,22 +499,8 @@ namespace UnityEngine
         FreezeRotation = 112,
     }
 
-    public enum Space
-    {
-        World = 0,
-    }
-
     public enum SendMessageOptions
     {
-        RequireReceiver = 0,
         DontRequireReceiver = 1,
-    }
-
-    public enum ForceMode
-    {
-        Force = 0,
-        Acceleration = 5,
-        Impulse = 1,
-        VelocityChange = 2,
     }
 }

@@ -1,8 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): the base of every engine object, with
 // Unity's null semantics for destroyed objects, Destroy and Instantiate.
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Object
@@ -24,11 +21,9 @@ namespace UnityEngine
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
-        public int GetInstanceID() { return base.GetHashCode(); }
 
         /// <summary>Destroys at the end of the frame, or once t seconds have passed.</summary>
         public static void Destroy(Object obj, float t = 0f) { Engine.Destroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -38,18 +33,5 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, null, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, position, rotation, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, null, null, parent); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, position, rotation, parent); }
-        public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, position, rotation, null); }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in Engine.AllLive(true))
-            {
-                T c = go.GetComponent(typeof(T)) as T;
-                if (c != null) return c;
-            }
-            return null;
-        }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
         public bool enabled { get { return enabledField; } set { enabledField = value; } }
         public bool isTrigger;
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
-        public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
     }
 
     public class BoxCollider : Collider
@@ -22,74 +21,38 @@ namespace UnityEngine
     }
 
     public class MeshCollider : BoxCollider { }
-    public class CapsuleCollider : BoxCollider { }
-    public class SphereCollider : BoxCollider { }
 
     public struct RaycastHit
     {
         public Collider collider { get; set; }
         public Vector3 point { get; set; }
         public float distance { get; set; }
-        public Vector3 normal { get; set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public bool useGravity = true;
         public bool isKinematic;
-        public float mass = 1f;
-        public float drag;
         public RigidbodyConstraints constraints;
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            if (mode == ForceMode.Impulse) velocity += force / mass;
-            else if (mode == ForceMode.VelocityChange) velocity += force;
-            else if (mode == ForceMode.Acceleration) velocity += force * Time.deltaTime;
-            else velocity += force / mass * Time.deltaTime;
-        }
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void Sleep() { velocity = Vector3.zero; }
-        public void WakeUp() { }
     }
 
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-        public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
 
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
         {
             return Cast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
         }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Cast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask)
         {
             return Cast(origin, direction, out hit, maxDistance, layerMask);
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
         {
             RaycastHit hit;
             return Cast(origin, direction, out hit, maxDistance, layerMask);
-        }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Hits(ray.origin, ray.direction, maxDistance, layerMask).ToArray();
-        }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Hits(origin, direction, maxDistance, layerMask).ToArray();
         }
 
         private static bool Cast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask)
@@ -173,13 +136,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5f;
-        public bool orthographic;
-        public float fieldOfView = 60f;
-        public float depth;
-        public int cullingMask = ~0;
-        public Color backgroundColor;
-
         /// <summary>The first enabled camera tagged MainCamera, else the first enabled one.</summary>
         public static Camera main
         {
@@ -201,13 +157,9 @@ namespace UnityEngine
                 return list.ToArray();
             }
         }
-        public static Camera current { get { return main; } }
-        public int allCamerasCount { get { return allCameras.Length; } }
 
         /// <summary>Screen x,y are world x,y; the camera looks along +z.</summary>
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(new Vector3(p.x, p.y, transform.position.z), Vector3.forward); }
         public Vector3 WorldToScreenPoint(Vector3 p) { return new Vector3(p.x, p.y, p.z - transform.position.z); }
-        public Vector3 ScreenToWorldPoint(Vector3 p) { return new Vector3(p.x, p.y, transform.position.z + p.z); }
-        public Vector3 WorldToViewportPoint(Vector3 p) { return WorldToScreenPoint(p); }
     }
 }

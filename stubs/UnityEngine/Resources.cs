@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): Resources.Load over the folder Host.ResourcesPath.
 // A GameObject comes from <path>.prefab (the text form that PrefabLoader reads) as a template that is
-// not in the world; art (Sprite, Material, AudioClip, Texture2D) is a blank placeholder named after
+// not in the world; art (Sprite, Material, AudioClip) is a blank placeholder named after
 // the file where a file <path>.* exists; a TextAsset holds <path>.txt.
 using System;
 using System.Collections.Generic;
@@ -48,27 +48,15 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static void UnloadUnusedAssets() { }
     }
 
     /// <summary>Blank art: only its name.</summary>
     public class Sprite : Object { }
-    public class Texture : Object { public int width, height; }
-    public class Texture2D : Texture { }
-    public class AudioClip : Object { public float length; }
-    public class Material : Object
-    {
-        public Color color = Color.white;
-        public Texture mainTexture;
-        public Material() { }
-        public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
-    }
+    public class AudioClip : Object { }
+    public class Material : Object { }
     public class TextAsset : Object
     {
         public string text { get; private set; }
-        public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
-        public override string ToString() { return text; }
     }
 }

@@ -5,24 +5,19 @@ namespace UnityEngine
     {
         public const float FrameSeconds = 1f / 30f;
         public static float timeScale = 1f;
-        private static double clock, unscaledClock;
+        private static double clock;
         public static float time { get { return (float)clock; } }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get { return (float)unscaledClock; } }
         public static float unscaledDeltaTime { get { return FrameSeconds; } }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-        public static float fixedDeltaTime = FrameSeconds;
-        public static int frameCount { get { return Engine.frameCount; } }
         internal static float levelLoadTime;
 
         internal static void Advance()
         {
             deltaTime = FrameSeconds * timeScale;
             clock += (double)timeScale / 30;
-            unscaledClock += 1.0 / 30;
         }
 
-        internal static void Reset() { clock = unscaledClock = levelLoadTime = 0; timeScale = 1f; }
+        internal static void Reset() { clock = levelLoadTime = 0; timeScale = 1f; }
     }
 }

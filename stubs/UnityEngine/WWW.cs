@@ -8,27 +8,16 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private readonly Task task;
         private string _text = string.Empty, _error;
-        private byte[] _bytes = new byte[0];
 
-        public string url { get; private set; }
-        public bool isDone { get { return task.IsCompleted; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public string text { get { return _text; } }
-        public byte[] bytes { get { return _bytes; } }
         public string error { get { return _error; } }
 
-        public WWW(string url) : this(url, (byte[])null) { }
-        public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data) { }
-        public WWW(string url, byte[] postData)
-        {
-            this.url = url;
-            task = Send(url, postData);
-        }
+        public WWW(string url, WWWForm form) { task = Send(url, form == null ? null : form.data); }
 
         private async Task Send(string url, byte[] postData)
         {
@@ -42,8 +31,8 @@ namespace UnityEngine
                     body.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
                     res = await client.PostAsync(url, body).ConfigureAwait(false);
                 }
-                _bytes = await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                _text = Encoding.UTF8.GetString(_bytes);
+                byte[] bytes = await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                _text = Encoding.UTF8.GetString(bytes);
                 if (!res.IsSuccessStatusCode) _error = (int)res.StatusCode + " " + res.ReasonPhrase;
             }
             catch (Exception ex)
@@ -54,9 +43,6 @@ namespace UnityEngine
 
         /// <summary>The host's frames are faster than the network: a coroutine waiting on the request holds the frame until it ends.</summary>
         internal void Wait() { task.Wait(); }
-
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public void Dispose() { }
     }
 
     public class WWWForm

@@ -44,9 +44,6 @@ public class EventDelegate
         this.methodName = methodName;
     }
 
-    /// <summary>The callback, when this delegate was made from one.</summary>
-    public Callback callback { get { return mCallback; } }
-
     /// <summary>Whether there is something to call (a live callback, or a live target and a name).</summary>
     public bool isValid
     {
@@ -184,12 +181,6 @@ public class EventDelegate
         return methodName != null ? methodName.GetHashCode() : 0;
     }
 
-    public override string ToString()
-    {
-        if (mCallback != null) return mCallback.Method.Name;
-        return (target != null ? target.GetType().Name : "null") + "/" + methodName;
-    }
-
     /// <summary>
     /// Runs every delegate of the list (those that were in it when the call began and are still
     /// in it); one-shot ones are removed after they run.
@@ -207,37 +198,13 @@ public class EventDelegate
         }
     }
 
-    /// <summary>Empties the list, then adds the callback.</summary>
-    public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return null;
-        EventDelegate del = new EventDelegate(callback);
-        list.Clear();
-        list.Add(del);
-        return del;
-    }
-
-    /// <summary>Empties the list, then adds the delegate.</summary>
-    public static void Set(List<EventDelegate> list, EventDelegate del)
-    {
-        if (list == null) return;
-        list.Clear();
-        if (del != null) list.Add(del);
-    }
-
     /// <summary>Adds the callback unless an equal one is already there; returns the list's entry.</summary>
     public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-    {
-        return Add(list, callback, false);
-    }
-
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
     {
         if (list == null || callback == null) return null;
         foreach (EventDelegate d in list)
             if (d != null && d.Equals(callback)) return d;
         EventDelegate del = new EventDelegate(callback);
-        del.oneShot = oneShot;
         list.Add(del);
         return del;
     }
@@ -245,46 +212,10 @@ public class EventDelegate
     /// <summary>Adds the delegate unless an equal one is already there.</summary>
     public static void Add(List<EventDelegate> list, EventDelegate ev)
     {
-        Add(list, ev, ev != null && ev.oneShot);
-    }
-
-    public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
-    {
         if (list == null || ev == null) return;
         foreach (EventDelegate d in list)
             if (d != null && d.Equals(ev)) return;
-        ev.oneShot = oneShot;
         list.Add(ev);
-    }
-
-    /// <summary>Removes the entry made from the callback; true when one was removed.</summary>
-    public static bool Remove(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return false;
-        for (int i = 0; i < list.Count; i++)
-        {
-            if (list[i] != null && list[i].Equals(callback))
-            {
-                list.RemoveAt(i);
-                return true;
-            }
-        }
-        return false;
-    }
-
-    /// <summary>Removes the entry equal to the delegate; true when one was removed.</summary>
-    public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-    {
-        if (list == null || ev == null) return false;
-        for (int i = 0; i < list.Count; i++)
-        {
-            if (list[i] != null && list[i].Equals(ev))
-            {
-                list.RemoveAt(i);
-                return true;
-            }
-        }
-        return false;
     }
 
     private static bool ContainsSame(List<EventDelegate> list, EventDelegate del)
@@ -304,7 +235,6 @@ public class UIButton : MonoBehaviour
     /// <summary>The button whose onClick is running.</summary>
     public static UIButton current;
 
-    /// <summary>Run on click.</summary>
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
     /// <summary>
@@ -380,7 +310,7 @@ public class UIEventTrigger : MonoBehaviour
 
 /// <summary>
 /// The UI camera's touch. Here the host tells it what the finger does, one object at a time:
-/// Press, Move, Drag, Release, Click. It sends the messages NGUI sends (OnPress(bool), OnClick(),
+/// Press, Drag, Release, Click. It sends the messages NGUI sends (OnPress(bool), OnClick(),
 /// OnDragStart(), OnDrag(Vector2), OnDragEnd()) and keeps lastHit, the hit of the object under
 /// the finger.
 /// </summary>
@@ -392,9 +322,6 @@ public class UICamera : MonoBehaviour
     private static GameObject mPressed;
     private static bool mDragStarted;
 
-    /// <summary>The object pressed now (null when the finger is up).</summary>
-    public static GameObject pressedObject { get { return mPressed; } }
-
     /// <summary>The finger goes down on go: lastHit is go's, and go gets OnPress(true).</summary>
     public static void Press(GameObject go)
     {
@@ -402,12 +329,6 @@ public class UICamera : MonoBehaviour
         mPressed = go;
         mDragStarted = false;
         if (go != null) go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-    }
-
-    /// <summary>The finger, held down, moves over go: lastHit becomes go's. Nothing is sent.</summary>
-    public static void Move(GameObject go)
-    {
-        SetHit(go);
     }
 
     /// <summary>

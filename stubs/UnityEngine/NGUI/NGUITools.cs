@@ -2,7 +2,6 @@
 // calls and NGUI's documented behaviour. Global namespace, as the real plug-in is.
 using UnityEngine;
 
-/// <summary>NGUI's helper functions that the game calls.</summary>
 public static class NGUITools
 {
     /// <summary>
@@ -64,7 +63,6 @@ public static class NGUITools
         }
     }
 
-    /// <summary>Activates or deactivates the object.</summary>
     public static void SetActive(GameObject go, bool state)
     {
         if (go != null) go.SetActive(state);

@@ -6,14 +6,13 @@ using UnityEngine;
 
 /// <summary>
 /// A draggable panel (on the object of the UIPanel). The host drags it through a
-/// UIDragScrollView child (UICamera.Press/Drag/Release) or directly: Press(true), Drag(delta),
-/// Press(false), or Swipe(delta) for the whole gesture. The first Drag of a touch calls
+/// UIDragScrollView child (UICamera.Press/Drag/Release). The first Drag of a touch calls
 /// onDragStarted; lifting the finger after dragging calls onDragFinished, and the
 /// UICenterOnChild of the content then recenters.
 /// </summary>
 public class UIScrollView : MonoBehaviour
 {
-    public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
+    public enum Movement { Horizontal, Vertical, Custom }
     public delegate void OnDragNotification();
 
     /// <summary>Which axes a drag moves.</summary>
@@ -31,11 +30,7 @@ public class UIScrollView : MonoBehaviour
     private bool mPressed;
     private bool mDragStarted;
 
-    /// <summary>The panel this view moves.</summary>
     public UIPanel panel { get { return GetComponent<UIPanel>(); } }
-
-    /// <summary>True from the first drag of a touch until the finger is lifted.</summary>
-    public bool isDragging { get { return mPressed && mDragStarted; } }
 
     /// <summary>The finger goes down (true) or up (false) on the view's content.</summary>
     public void Press(bool pressed)
@@ -55,7 +50,7 @@ public class UIScrollView : MonoBehaviour
         if (dragged)
         {
             if (onDragFinished != null) onDragFinished();
-            UICenterOnChild[] centers = GetComponentsInChildren<UICenterOnChild>(false);
+            UICenterOnChild[] centers = GetComponentsInChildren<UICenterOnChild>();
             if (centers != null)
             {
                 foreach (UICenterOnChild c in centers)
@@ -84,14 +79,6 @@ public class UIScrollView : MonoBehaviour
             case Movement.Custom: dx *= customMovement.x; dy *= customMovement.y; break;
         }
         MoveRelative(new Vector3(dx, dy, 0f));
-    }
-
-    /// <summary>A whole drag gesture: Press(true), Drag(delta), Press(false).</summary>
-    public void Swipe(Vector2 delta)
-    {
-        Press(true);
-        Drag(delta);
-        Press(false);
     }
 
     /// <summary>Moves the content by relative: the transform by it, the clip offset against it.</summary>
@@ -196,7 +183,6 @@ public class SpringPanel : MonoBehaviour
 /// </summary>
 public class UICenterOnChild : MonoBehaviour
 {
-    /// <summary>Strength of the spring that moves the panel.</summary>
     public float springStrength = 8f;
     /// <summary>Called when the panel has reached the centred child.</summary>
     public SpringPanel.OnFinished onFinished;
@@ -271,24 +257,15 @@ public class UICenterOnChild : MonoBehaviour
     }
 }
 
-/// <summary>The tooltip. Show keeps the text shown, readable in shownText; Hide clears it.</summary>
+/// <summary>The tooltip. Show keeps the text shown, readable in shownText.</summary>
 public class UITooltip : MonoBehaviour
 {
     /// <summary>The text shown now (null when hidden).</summary>
     public static string shownText;
 
-    /// <summary>Whether a tooltip is shown.</summary>
-    public static bool isVisible { get { return !string.IsNullOrEmpty(shownText); } }
-
     /// <summary>Shows the text (an empty text hides the tooltip).</summary>
     public static void Show(string text)
     {
         shownText = string.IsNullOrEmpty(text) ? null : text;
-    }
-
-    /// <summary>Hides the tooltip.</summary>
-    public static void Hide()
-    {
-        shownText = null;
     }
 }

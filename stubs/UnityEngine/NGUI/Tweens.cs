@@ -28,8 +28,6 @@ public abstract class UITweener : MonoBehaviour
     public float delay = 0f;
     /// <summary>Seconds from 0 to 1.</summary>
     public float duration = 1f;
-    /// <summary>A number to tell tweens of one object apart.</summary>
-    public int tweenGroup = 0;
     /// <summary>Run when a Once tween ends.</summary>
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
@@ -37,16 +35,6 @@ public abstract class UITweener : MonoBehaviour
     [SerializeField] private int mDirection = 1;
     private bool mStarted = false;
     private float mDelayLeft = 0f;
-
-    /// <summary>Where the tween is, 0 (from) .. 1 (to).</summary>
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set { mFactor = Clamp01(value); }
-    }
-
-    /// <summary>True while playing forward (toward `to`).</summary>
-    public bool isForward { get { return mDirection >= 0; } }
 
     /// <summary>Factor change per second (negative when playing in reverse).</summary>
     public float amountPerDelta
@@ -158,49 +146,11 @@ public abstract class UITweener : MonoBehaviour
     /// <summary>Writes the value for the (eased) factor.</summary>
     protected abstract void OnUpdate(float factor, bool isFinished);
 
-    /// <summary>Empties onFinished, then adds the callback.</summary>
-    public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-
-    /// <summary>Empties onFinished, then adds the delegate.</summary>
-    public void SetOnFinished(EventDelegate del) { EventDelegate.Set(onFinished, del); }
-
     /// <summary>Adds the callback to onFinished (unless an equal one is there).</summary>
     public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 
     /// <summary>Adds the delegate to onFinished (unless an equal one is there).</summary>
     public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
-
-    /// <summary>Removes the delegate from onFinished.</summary>
-    public void RemoveOnFinished(EventDelegate del) { EventDelegate.Remove(onFinished, del); }
-
-    /// <summary>
-    /// The tween T of the object (tween group 0; added when there is none), set to play Once
-    /// forward from 0 over duration seconds.
-    /// </summary>
-    public static T Begin<T>(GameObject go, float duration) where T : UITweener, new()
-    {
-        T comp = null;
-        T[] all = go.GetComponents<T>();
-        if (all != null)
-        {
-            foreach (T t in all)
-            {
-                if (t != null && t.tweenGroup == 0)
-                {
-                    comp = t;
-                    break;
-                }
-            }
-        }
-        if (comp == null) comp = go.AddComponent<T>();
-        comp.mStarted = false;
-        comp.duration = duration;
-        comp.mFactor = 0f;
-        comp.mDirection = 1;
-        comp.style = Style.Once;
-        comp.enabled = true;
-        return comp;
-    }
 
     internal static float Clamp01(float v)
     {
@@ -235,33 +185,11 @@ public class TweenPosition : UITweener
     public Vector3 to;
     public bool worldSpace = false;
 
-    public Vector3 value
-    {
-        get { return worldSpace ? transform.position : transform.localPosition; }
-        set
-        {
-            if (worldSpace) transform.position = value;
-            else transform.localPosition = value;
-        }
-    }
-
     protected override void OnUpdate(float factor, bool isFinished)
     {
-        value = Lerp(from, to, factor);
-    }
-
-    /// <summary>Plays the object's position from where it is to pos over duration seconds.</summary>
-    public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-    {
-        TweenPosition comp = Begin<TweenPosition>(go, duration);
-        comp.from = comp.value;
-        comp.to = pos;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
+        Vector3 v = Lerp(from, to, factor);
+        if (worldSpace) transform.position = v;
+        else transform.localPosition = v;
     }
 }
 
@@ -271,29 +199,9 @@ public class TweenScale : UITweener
     public Vector3 from = new Vector3(1f, 1f, 1f);
     public Vector3 to = new Vector3(1f, 1f, 1f);
 
-    public Vector3 value
-    {
-        get { return transform.localScale; }
-        set { transform.localScale = value; }
-    }
-
     protected override void OnUpdate(float factor, bool isFinished)
     {
-        value = Lerp(from, to, factor);
-    }
-
-    /// <summary>Plays the object's scale from what it is to scale over duration seconds.</summary>
-    public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-    {
-        TweenScale comp = Begin<TweenScale>(go, duration);
-        comp.from = comp.value;
-        comp.to = scale;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
+        transform.localScale = Lerp(from, to, factor);
     }
 }
 
@@ -303,41 +211,12 @@ public class TweenColor : UITweener
     public Color from = new Color(1f, 1f, 1f, 1f);
     public Color to = new Color(1f, 1f, 1f, 1f);
 
-    private Color mOwnColor = new Color(1f, 1f, 1f, 1f);
-
-    public Color value
-    {
-        get
-        {
-            UIWidget w = GetComponent<UIWidget>();
-            return w != null ? w.color : mOwnColor;
-        }
-        set
-        {
-            UIWidget w = GetComponent<UIWidget>();
-            if (w != null) w.color = value;
-            else mOwnColor = value;
-        }
-    }
-
     protected override void OnUpdate(float factor, bool isFinished)
     {
-        value = new Color(Lerp(from.r, to.r, factor), Lerp(from.g, to.g, factor),
+        Color c = new Color(Lerp(from.r, to.r, factor), Lerp(from.g, to.g, factor),
             Lerp(from.b, to.b, factor), Lerp(from.a, to.a, factor));
-    }
-
-    /// <summary>Plays the widget's colour from what it is to color over duration seconds.</summary>
-    public static TweenColor Begin(GameObject go, float duration, Color color)
-    {
-        TweenColor comp = Begin<TweenColor>(go, duration);
-        comp.from = comp.value;
-        comp.to = color;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
+        UIWidget w = GetComponent<UIWidget>();
+        if (w != null) w.color = c;
     }
 }
 
@@ -347,40 +226,10 @@ public class TweenAlpha : UITweener
     public float from = 1f;
     public float to = 1f;
 
-    private float mOwnAlpha = 1f;
-
-    public float value
-    {
-        get
-        {
-            UIRect r = GetComponent<UIRect>();
-            return r != null ? r.alpha : mOwnAlpha;
-        }
-        set
-        {
-            UIRect r = GetComponent<UIRect>();
-            if (r != null) r.alpha = value;
-            else mOwnAlpha = value;
-        }
-    }
-
     protected override void OnUpdate(float factor, bool isFinished)
     {
-        value = Lerp(from, to, factor);
-    }
-
-    /// <summary>Plays the alpha from what it is to alpha over duration seconds.</summary>
-    public static TweenAlpha Begin(GameObject go, float duration, float alpha)
-    {
-        TweenAlpha comp = Begin<TweenAlpha>(go, duration);
-        comp.from = comp.value;
-        comp.to = alpha;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
+        UIRect r = GetComponent<UIRect>();
+        if (r != null) r.alpha = Lerp(from, to, factor);
     }
 }
 
@@ -390,28 +239,8 @@ public class TweenRotation : UITweener
     public Vector3 from;
     public Vector3 to;
 
-    public Quaternion value
-    {
-        get { return transform.localRotation; }
-        set { transform.localRotation = value; }
-    }
-
     protected override void OnUpdate(float factor, bool isFinished)
     {
-        value = Quaternion.Euler(Lerp(from, to, factor));
-    }
-
-    /// <summary>Plays the rotation from what it is to rot over duration seconds.</summary>
-    public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
-    {
-        TweenRotation comp = Begin<TweenRotation>(go, duration);
-        comp.from = comp.value.eulerAngles;
-        comp.to = rot.eulerAngles;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
+        transform.localRotation = Quaternion.Euler(Lerp(from, to, factor));
     }
 }

@@ -9,11 +9,11 @@ using UnityEngine;
 /// </summary>
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
+    public enum Arrangement { Horizontal }
     public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
     public delegate void OnReposition();
 
-    /// <summary>Horizontal: rows of maxPerLine columns. Vertical: columns of maxPerLine rows.</summary>
+    /// <summary>Horizontal: rows of maxPerLine columns.</summary>
     public Arrangement arrangement = Arrangement.Horizontal;
     public Sorting sorting = Sorting.None;
     /// <summary>Where the laid-out block sits against the grid's origin (TopLeft: it starts there).</summary>
@@ -26,7 +26,6 @@ public class UIGrid : MonoBehaviour
     public bool hideInactive = true;
     /// <summary>Set to lay out the children on the grid's next Update.</summary>
     public bool repositionNow = false;
-    /// <summary>Called after each Reposition.</summary>
     public OnReposition onReposition;
     /// <summary>The order for Sorting.Custom.</summary>
     public System.Comparison<Transform> onCustomSort;

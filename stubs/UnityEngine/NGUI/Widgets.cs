@@ -11,7 +11,7 @@ public abstract class UIRect : MonoBehaviour
     public abstract float alpha { get; set; }
 }
 
-/// <summary>A rectangle of the UI: size, colour, depth and pivot.</summary>
+/// <summary>A rectangle of the UI: size, colour and pivot.</summary>
 public class UIWidget : UIRect
 {
     public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
@@ -22,8 +22,6 @@ public class UIWidget : UIRect
     public int width = 100;
     /// <summary>Height in pixels.</summary>
     public int height = 100;
-    /// <summary>Draw order among widgets.</summary>
-    public int depth = 0;
     /// <summary>The point of the rectangle that sits at the transform's position.</summary>
     public Pivot pivot = Pivot.Center;
 
@@ -83,14 +81,11 @@ public class UIWidget : UIRect
 /// <summary>Base of the sprite widgets: how the sprite is drawn and filled.</summary>
 public abstract class UIBasicSprite : UIWidget
 {
-    public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
-    public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+    public enum Type { Simple, Filled }
 
     public Type type = Type.Simple;
-    public FillDirection fillDirection = FillDirection.Radial360;
     /// <summary>How much of a Filled sprite shows (0..1).</summary>
     public float fillAmount = 1f;
-    public bool invert = false;
 }
 
 /// <summary>A sprite of an atlas, named by spriteName.</summary>
@@ -105,7 +100,6 @@ public class UI2DSprite : UIBasicSprite
     public Sprite sprite2D;
 }
 
-/// <summary>A text widget.</summary>
 public class UILabel : UIWidget
 {
     public string text = "";
@@ -115,8 +109,6 @@ public class UILabel : UIWidget
 public class UIPanel : UIRect
 {
     [SerializeField] private float mAlpha = 1f;
-    /// <summary>Draw order among panels.</summary>
-    public int depth = 0;
     /// <summary>Offset of the clip region; a scroll view moves it against the transform.</summary>
     public Vector2 clipOffset = new Vector2(0f, 0f);
     /// <summary>Clip region in the panel's space: x, y its centre, z, w its size.</summary>
