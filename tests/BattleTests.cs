@@ -8,19 +8,11 @@ public class BattleTests
     /// <summary>A battle as the team set-up starts it: the lead Hanano, Lilith on the bench.</summary>
     private static void Battle(Action<PlayerInfo> setup = null, int level = 1, PLAY_MODE_ENUM mode = PLAY_MODE_ENUM.play_mode_customs, string enemies = null, Difficulty_Type_Enum diff = Difficulty_Type_Enum.E_Normal)
     {
-        World.Start();
-        UnityEngine.Random.InitState(7);
-        PlayerInfo info = LocalDataService.GetPlayerInfo();
-        info.teamname = "Tester";
-        info.guidestep = 30;
-        info.character2id = 3;
-        if (setup != null) setup(info);
-        LocalDataService.UpdatePlayerInfo(info);
-        UIManager.playerInfo = info;
-        StMap map = LocalDataService.GetStMapById(level);
-        UIManager.gameData = new GameData { GameMode = mode, Difficulty = diff, CurrentLevel = level, BossId = mode == PLAY_MODE_ENUM.play_mode_customs ? map.boss : 0, Wave = map.wave, EnemyList = (enemies ?? map.enemyIDs).Split(',') };
-        Host.LoadScene("Shooting2D");
-        Host.Frame();
+        World.StartBattle(() =>
+        {
+            StMap map = LocalDataService.GetStMapById(level);
+            return new GameData { GameMode = mode, Difficulty = diff, CurrentLevel = level, BossId = mode == PLAY_MODE_ENUM.play_mode_customs ? map.boss : 0, Wave = map.wave, EnemyList = (enemies ?? map.enemyIDs).Split(',') };
+        }, info => { UnityEngine.Random.InitState(7); if (setup != null) setup(info); });
     }
 
     private static PlayerController Hero { get { return (PlayerController)PlayerControllerBase.curPlayer; } }

@@ -10,18 +10,11 @@ public class ResultTests
     /// <summary>A battle as the team set-up starts it: Hanano leads, Lilith on the bench.</summary>
     private static void Battle(PLAY_MODE_ENUM mode, int level, Action<PlayerInfo> setup = null)
     {
-        World.Start();
-        PlayerInfo info = LocalDataService.GetPlayerInfo();
-        info.teamname = "Tester";
-        info.guidestep = 30;
-        info.character2id = 3;
-        if (setup != null) setup(info);
-        LocalDataService.UpdatePlayerInfo(info);
-        UIManager.playerInfo = info;
-        StMap map = LocalDataService.GetStMapById(Math.Min(level, 100));
-        UIManager.gameData = new GameData { GameMode = mode, CurrentLevel = level, BossId = map.boss, Wave = map.wave, EnemyList = (mode == Stage ? map.enemyIDs : map.endlessEnemyIDs).Split(',') };
-        Host.LoadScene("Shooting2D");
-        Host.Frame();
+        World.StartBattle(() =>
+        {
+            StMap map = LocalDataService.GetStMapById(Math.Min(level, 100));
+            return new GameData { GameMode = mode, CurrentLevel = level, BossId = map.boss, Wave = map.wave, EnemyList = (mode == Stage ? map.enemyIDs : map.endlessEnemyIDs).Split(',') };
+        }, setup);
     }
 
     /// <summary>Every enemy in play dies, wave after wave, until done holds; then the results open.</summary>

@@ -31,6 +31,22 @@ public static class World
         Host.Frame();
     }
 
+    /// <summary>A battle as the team set-up starts it (Hanano leads, Lilith on the bench), with the game data made once the save exists.</summary>
+    public static void StartBattle(Func<GameData> data, Action<PlayerInfo> setup = null)
+    {
+        Start();
+        PlayerInfo info = LocalDataService.GetPlayerInfo();
+        info.teamname = "Tester";
+        info.guidestep = 30;
+        info.character2id = 3;
+        if (setup != null) setup(info);
+        LocalDataService.UpdatePlayerInfo(info);
+        UIManager.playerInfo = info;
+        UIManager.gameData = data();
+        Host.LoadScene("Shooting2D");
+        Host.Frame();
+    }
+
     public static GameObject Find(string name) { return Host.Find(name); }
 
     /// <summary>A command of the example, as a player types it.</summary>
