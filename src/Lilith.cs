@@ -42,13 +42,13 @@ public class Lilith : PlayerController
 		// Camera shake only runs in game, never in a menu preview.
 		if (UIManager.IsGame) CameraFollowNew.Instance.Shake();
 		// Freezes X and Z and leaves Y free, so the character can only move vertically during the
-		// skill.
-		MRigidbody.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
+		// skill; a menu preview has no Rigidbody and no lock.
+		if (MRigidbody != null) MRigidbody.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
 		GameObject res = Resources.Load<GameObject>("Prefabs/Lilith/skills/LilithSkillEffect1");
 		GameObject go = GameObject.Instantiate(res, this.transform.position + new Vector3(0, -0.1f, 0), Quaternion.identity);
 		// The effect position is taken before this 0.3 lift, so the effect ends up 0.4 below the
-		// character.
-		transform.position = transform.position + new Vector3(0, 0.3f, 0);
+		// character; a preview, with no gravity to bring it down, is not lifted each loop.
+		if (MRigidbody != null) transform.position = transform.position + new Vector3(0, 0.3f, 0);
 		// Only menu previews (isShowByUI) reparent the effect under the UI effect layer.
 		if (PlayerControllerBase.isShowByUI && UIManager.effectRoot != null)
 		{
@@ -79,6 +79,6 @@ public class Lilith : PlayerController
 		go.transform.parent = transform;
 		GameObject.Destroy(go, 1f);
 		// Releases the X lock from SkillEvent1 while keeping rotation and Z frozen.
-		MRigidbody.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
+		if (MRigidbody != null) MRigidbody.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
 	}
 }

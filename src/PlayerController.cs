@@ -86,7 +86,11 @@ public class PlayerController : PlayerControllerBase
             conAttack = false;
             Shoot(finalBulletPrefab, DataAttack * 2);
         }
-        // 背包枪：在手上时用完 PackTime 换回自己的枪并提示购买；在背包里 UseTime 用完即消失
+        // 背包枪：战斗进行中才计时；在手上时用完 PackTime 换回自己的枪并提示购买；在背包里 UseTime 用完即消失
+        if (LevelManager.Instance.GameState != Game_State_Enum.S_Running)
+        {
+            return;
+        }
         WeaponData pack = backpack.GetPackWeaponId(playerType);
         if (pack.NeedCheck && pack.NowWhere == 1 && (pack.PackTime -= Time.deltaTime) <= 0)
         {
@@ -107,11 +111,13 @@ public class PlayerController : PlayerControllerBase
     private void Shoot(GameObject bullet, int damage)
     {
         Vector3 from = transform.position + Vector3.up;
+        Vector3 facing = direction == PlayerDirection.left ? Vector3.left : Vector3.right;
         if (bullet != null)
         {
             Destroy(Instantiate(bullet, from, transform.rotation), 0.2f);
         }
-        HitBox hit = GeneralFunction.DrawDebugRay(from, direction == PlayerDirection.left ? Vector3.left : Vector3.right, 10, 1 << LayerMask.NameToLayer("Enemy"), true, Color.yellow);
+        // 射线从角色背后一个单位起，贴身（框里含着射击点）的敌人也能打到
+        HitBox hit = GeneralFunction.DrawDebugRay(from - facing, facing, 11, 1 << LayerMask.NameToLayer("Enemy"), true, Color.yellow);
         if (hit == null)
         {
             return;

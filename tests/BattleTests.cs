@@ -29,6 +29,12 @@ public class BattleTests
         return e;
     }
 
+    private static void Until(Func<bool> done)
+    {
+        for (int i = 0; i < 900 && !done(); i++) Host.Frame();
+        Assert.True(done());
+    }
+
     private static void KillWave()
     {
         while (Level.enemys.Count > 0)
@@ -81,16 +87,16 @@ public class BattleTests
     }
 
     [Fact]
-    public void HoldingFireShootsTheFirstEnemyAlongTheFacing()
+    public void HoldingFireShootsTheFirstEnemyAlongTheFacingATouchingOneToo()
     {
         Battle(enemies: "1");
-        EnemyAIData near = FirstEnemy(2.5f), far = Level.enemys[1];
+        EnemyAIData near = FirstEnemy(0.2f), far = Level.enemys[1];
         far.transform.position = new Vector3(4, 0, 0);
         ((Behaviour)far.GetComponent<ITakeDamage>()).enabled = false;
+        Hero.WuDi(10);
         World.Run("press BtnAttack");
-        Host.Wait(3);
+        Until(() => near.DataHp <= 0);
         World.Run("release BtnAttack");
-        Assert.True(near.DataHp < near.DataMaxHp);
         Assert.Equal(far.DataMaxHp, far.DataHp);
         string[] fonts = World.Find("FontCreate").transform.Cast<Transform>().Select(t => t.name + t.GetComponent<UILabel>().text).ToArray();
         Assert.Contains("number21", fonts);
@@ -108,6 +114,7 @@ public class BattleTests
         EnemyAIData enemy = FirstEnemy(2.5f);
         enemy.DataDodge = -1000;
         Hero.DataCritical = 0;
+        Hero.WuDi(100);
         World.Run("click BtnSkill1");
         Assert.Equal(enemy.DataMaxHp - 42, enemy.DataHp);
         World.Run("click BtnSkill1");
@@ -211,11 +218,11 @@ public class BattleTests
         World.Run("press head2");
         World.Run("release head2");
         Assert.Equal(Player_Type_Enum.player_type_Lilith, Hero.playerType);
-        Hero.Damage(Hero.gameObject, 100000, 1000, DAMAGE_TYPE_ENUM.damage_type_normal, 0);
-        Assert.Equal(Game_State_Enum.S_Over, Level.GameState);
+        Hero.DataHp = 30;
+        Until(() => Level.GameState == Game_State_Enum.S_Over);
         Assert.False(Level.CanInput);
         Host.Wait(2);
-        Assert.NotNull(World.Find("MainGameResultPanel"));
+        Assert.Equal("DEFEAT", Label("title1"));
     }
 
     [Fact]
@@ -269,12 +276,16 @@ public class BattleTests
         ((Behaviour)other.GetComponent<ITakeDamage>()).enabled = false;
         enemy.DataAccuracy = 1000;
         enemy.DataCritical = 0;
-        Host.Wait(1.6f);
-        Assert.Equal("attack", enemy.GetComponent<Animator>().state);
-        World.Run("event 1 AttackCallBack");
+        Animator animator = enemy.GetComponent<Animator>();
+        Until(() => animator.state == "attack");
+        Host.Wait(0.3f);
+        Assert.Equal(500, Hero.DataHp);
+        Host.Wait(0.2f);
         Assert.Equal(500 - 18, Hero.DataHp);
+        Until(() => animator.state != "attack");
+        Until(() => animator.state == "attack");
         Hero.transform.position = new Vector3(-5, 0, 0);
-        World.Run("event 1 AttackCallBack");
+        Host.Wait(0.5f);
         Assert.Equal(500 - 18, Hero.DataHp);
         Host.Wait(1.1f);
         enemy.DataDodge = -1000;
@@ -293,48 +304,54 @@ public class BattleTests
         ((Behaviour)Level.enemys[1].GetComponent<ITakeDamage>()).enabled = false;
         enemy.DataAccuracy = 1000;
         enemy.DataCritical = 0;
-        Host.Wait(0.2f);
-        World.Run("event 3 AttackCallBack");
-        Assert.NotNull(World.Find("EnemyBullet(Clone)"));
-        Assert.Equal(500 - 21, Hero.DataHp);
+        Until(() => World.Find("EnemyBullet(Clone)") != null);
+        Until(() => Hero.DataHp == 500 - 21);
     }
 
     [Fact]
-    public void SkillEventsSpawnTheirEffectsLilithLocksTheMoveAndShakesTheCamera()
+    public void TheSkillsClipSpawnsTheEffectsLilithLocksTheMoveAndShakesTheCamera()
     {
         Battle(info => { info.character1id = 1; info.character3id = 4; });
-        World.Run("event Kelly SkillEvent1");
-        World.Run("event Kelly SkillEvent3");
-        Assert.NotNull(World.Find("KellySkillEffect1(Clone)"));
+        Hero.WuDi(100);
+        World.Run("click BtnSkill2");
+        Host.Wait(1.1f);
+        foreach (int k in new[] { 1, 2, 3, 4 }) Assert.NotNull(World.Find("KellySkillEffect" + k + "(Clone)"));
         Host.Wait(1.5f);
-        Assert.Null(World.Find("KellySkillEffect3(Clone)"));
-        Host.Wait(2);
+        Assert.Null(World.Find("KellySkillEffect4(Clone)"));
+        Host.Wait(1.5f);
         Assert.Null(World.Find("KellySkillEffect1(Clone)"));
 
+        Host.Wait(26);
         World.Run("press head2");
         World.Run("release head2");
-        World.Run("event Lilith SkillEvent1");
+        Hero.WuDi(100);
+        float x = Hero.transform.position.x;
+        World.Run("click BtnSkill2");
+        Host.Wait(0.2f);
         Assert.NotNull(World.Find("LilithSkillEffect1(Clone)"));
         Assert.NotEqual(0, Camera.main.transform.position.y);
         World.Run("press JoyRight");
         Host.Wait(0.5f);
-        Assert.Equal(0, Hero.transform.position.x, 2);
-        World.Run("event Lilith SkillEvent3");
+        Assert.Equal(x, Hero.transform.position.x, 2);
+        Host.Wait(0.4f);
         Assert.Equal(Hero.transform, World.Find("LilithSkillEffect3(Clone)").transform.parent);
         Host.Wait(0.5f);
         World.Run("release JoyRight");
-        Assert.True(Hero.transform.position.x > 1);
+        Assert.True(Hero.transform.position.x > x + 1);
         Host.Wait(2);
         Assert.Null(World.Find("LilithSkillEffect1(Clone)"));
         Assert.Null(World.Find("LilithSkillEffect3(Clone)"));
         Assert.Equal(0, Camera.main.transform.position.y);
 
+        Host.Wait(27);
         World.Run("press head3");
         World.Run("release head3");
-        World.Run("event Nana SkillEvent2");
+        World.Run("click BtnSkill2");
+        Host.Wait(0.7f);
         Assert.Equal(40, Host.Roots.Count(r => r.name == "arrow(Clone)"));
         Host.Wait(3.1f);
         Assert.Equal(0, Host.Roots.Count(r => r.name == "arrow(Clone)"));
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
@@ -386,6 +403,7 @@ public class BattleTests
     public void ThePackWeaponDropsIsTakenInHandAndRunsOut()
     {
         Battle();
+        Hero.WuDi(100);
         for (int i = 0; i < 30 && World.Find("drop") == null; i++) Level.TryDropWeapon(new Vector3(3, 1, 0));
         Assert.NotNull(World.Find("drop"));
         AndroidActivity.Calls.Clear();
@@ -412,7 +430,17 @@ public class BattleTests
         Assert.False(pack.NeedCheck);
         Assert.Equal("", Sprite("changeweapon"));
         for (int i = 0; i < 30; i++) Level.TryDropWeapon(new Vector3(3, 1, 0));
-        Assert.NotNull(World.Find("drop"));
+        Hero.transform.position = World.Find("drop").transform.position;
+        Host.Wait(1);
+        Assert.True(pack.NeedCheck);
+        while (Level.GameState == Game_State_Enum.S_Running)
+        {
+            Host.Wait(1.1f);
+            KillWave();
+        }
+        Host.Wait(25);
+        Assert.Equal(Game_State_Enum.S_Win, Level.GameState);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

@@ -34,10 +34,19 @@ public class CharacterTests
         Assert.Equal("莉莉丝", Text("name"));
         Assert.Equal("Lilith", World.Find("characterGrid").transform.GetChild(0).name);
         Assert.Equal("Lilith", World.Find("skill2").transform.GetChild(0).name);
+        Assert.Equal(UIManager.effectRoot.transform, World.Find("LilithSkillEffect1(Clone)").transform.parent);
+        Assert.Equal(UIManager.effectRoot.transform, World.Find("LilithSkillEffect2(Clone)").transform.parent);
+        Assert.Equal("Lilith", World.Find("LilithSkillEffect3(Clone)").transform.parent.name);
+        World.Run("click char4");
+        Host.Wait(1);
+        Assert.NotNull(World.Find("NanaSkillEffect1(Clone)"));
+        Assert.Equal(40, UIManager.effectRoot.transform.Cast<Transform>().Count(t => t.name == "arrow(Clone)"));
 
         World.Run("click char1");
         Host.Wait(1);
         Assert.True(Shown("unlock") && !Shown("equipbottom"));
+        Assert.NotNull(World.Find("KellySkillEffect1(Clone)"));
+        Assert.NotNull(World.Find("KellySkillEffect4(Clone)"));
         World.Run("click unlock");
         World.Run("click Btn_Buy");
         Assert.False(Role(1).unlock);

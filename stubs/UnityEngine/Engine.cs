@@ -114,9 +114,11 @@ namespace UnityEngine
             frameCount++;
             Time.Advance();
             List<MonoBehaviour> list = new List<MonoBehaviour>();
+            List<Animator> animators = new List<Animator>();
             foreach (GameObject go in AllLive(false))
                 foreach (Component c in go.components)
                     if (c is MonoBehaviour mb && mb.enabledField && !mb.destroyed) list.Add(mb);
+                    else if (c is Animator a) animators.Add(a);
             foreach (MonoBehaviour mb in list)
                 if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed)
                 {
@@ -127,6 +129,8 @@ namespace UnityEngine
             Run(list, "FixedUpdate");
             Physics.Step();
             RunCoroutines();
+            foreach (Animator a in animators)
+                if (a.isActiveAndEnabled && !a.destroyed) a.Step();
             Run(list, "LateUpdate");
             EndOfFrame();
             Input.EndFrame();
