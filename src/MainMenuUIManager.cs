@@ -192,14 +192,13 @@ public class MainMenuUIManager : GameCtrlBase
 
 	/// <summary>
 	/// Lights the upgrade reminders, then starts the tutorial overlay for the saved guide step.
-	/// Each overlay disables the 3D buttons so clicks cannot pass through.
+	/// Each overlay disables the 3D buttons so clicks cannot pass through; the rank and event
+	/// reminders, whose web requests switch them back on, start only when no overlay opened.
 	/// </summary>
 	private void UpdateReminderState()
 	{
 		UpdateEquipmentReminderState();
 		UpdateWeaponReminderState();
-		StartCoroutine(UpdateRankReminderState());
-		StartCoroutine(UpdateEventReminderState());
 		DyRole[] dyRoles = LocalDataService.GetAllDyRoles();
 		if (UIManager.playerInfo.guidestep == 0)
 		{
@@ -262,6 +261,11 @@ public class MainMenuUIManager : GameCtrlBase
 					OpenEndlessUI();
 				});
 			}
+		}
+		if (UIManager.uiRoot.transform.Find("GuidePanel") == null)
+		{
+			StartCoroutine(UpdateRankReminderState());
+			StartCoroutine(UpdateEventReminderState());
 		}
 	}
 

@@ -10,7 +10,7 @@ using Xunit;
 /// <summary>Events, ranks, the PVP lobby and the menu's reminders, with the web server's stand-in on a free port.</summary>
 public class EventRankTests
 {
-    static readonly string Url = StartServer();
+    internal static readonly string Url = StartServer();
 
     static string StartServer()
     {

@@ -119,9 +119,12 @@ public class MenuTests
     [Fact]
     public void TutorialStepsRunTheirGuidesThenOpenTheirScreens()
     {
-        World.StartMenu();
+        World.StartMenu(i => WebService.url = EventRankTests.Url);
+        Host.Wait(1);
         Assert.True(Live("step1") && !Live("Btn_Endless"));
         Assert.False(On("Btn_Map"));
+        World.Run("click Btn_Map");
+        Assert.False(Live("MapPanel"));
         World.Run("click step1event");
         Host.Frame();
         Assert.Equal("六边形白框", Sprite("char3bg"));
@@ -138,11 +141,13 @@ public class MenuTests
             World.StartMenu(i =>
             {
                 i.guidestep = step;
+                WebService.url = EventRankTests.Url;
                 DyRole nana = LocalDataService.GetDyRoleByStId(4);
                 nana.unlock = true;
                 LocalDataService.UpdateDyRole(nana);
             });
-            Assert.True(Live("step" + (step + 1)), s[0]);
+            Host.Wait(1);
+            Assert.True(Live("step" + (step + 1)) && !On("Btn_Map") && !On("Btn_PVP"), s[0]);
             World.Run("click step" + (step + 1) + "event");
             Reached(s[1], s[2]);
         }
