@@ -327,6 +327,7 @@ public class ConfigureUIManager : GameCtrlBase {
 
         LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
         UpdateUI();
+        UIManager.currentCommonPanel.UpdateUI();
     }
 
     public void OpenChooseDifficult() {

@@ -78,6 +78,7 @@ public class EndlessUIManager : GameCtrlBase {
         if (UIManager.playerInfo.diamond >= 100) {
             UIManager.playerInfo.diamond-=100;
             LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
+            UIManager.currentCommonPanel.UpdateUI();
         } else {
             DiamondPopUpManager.OpenDiamondPopUpPanel(UIManager.uiRoot,delegate() {
                 UIManager.playerInfo.diamond += 500;

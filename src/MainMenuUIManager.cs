@@ -811,6 +811,8 @@ public class MainMenuUIManager : GameCtrlBase
 			{
 				GameObject gameObject = MainMenuUIManager.OpenMainMenuPanel(UIManager.uiRoot);
 				UIManager.ChangePanel(gameObject, true);
+				// 活动奖励加的金币、钻石
+				UIManager.currentCommonPanel.UpdateUI();
 			});
 		UIManager.ChangePanel(go, false);
 		Close();

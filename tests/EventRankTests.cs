@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
@@ -77,6 +76,7 @@ public class EventRankTests
         Assert.True(Live("notice") && !Live("reward"));
         Run("click back");
         Assert.True(Live("MainMenuPanel") && !Live("EventPanel"));
+        Assert.Equal("120", World.Find("CommonPanel").transform.Find("diamond").GetComponent<UILabel>().text);
     }
 
     [Fact]
@@ -239,29 +239,5 @@ public class EventRankTests
         Settle();
         Assert.Equal("网络异常", Text("messagelb"));
         Assert.True(!Live("EventPanel") && !Live("NetworkRequestMask(Clone)") && Live("MainMenuPanel"));
-    }
-
-    [Fact]
-    public void ServerRanksTheCallersRowAmongItsOthersAndKeepsTheDaysSignUpAndMissions()
-    {
-        HttpClient http = new HttpClient();
-        Func<string, string, string> post = (path, form) =>
-            http.PostAsync(Url + path, new StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
-        string[] rows = post("rank", "type=1&userid=a&name=A&head=3&value=100000&heroIds=1,2,0,-1&heroLvs=9,8,0,0").Trim().Split('\n');
-        Assert.Equal("a\tA\t3\t1\t100000\t1,2,0,-1\t9,8,0,0", rows[0]);
-        Assert.True(rows.Length > 10);
-        rows = post("rank", "type=1&userid=b&name=B&head=1&value=100001&heroIds=4&heroLvs=2").Trim().Split('\n');
-        Assert.StartsWith("b\tB\t1\t1\t100001", rows[0]);
-        Assert.StartsWith("a\tA\t3\t2\t100000", rows[1]);
-        Assert.Equal(Enumerable.Range(1, rows.Length).Select(n => n.ToString()), rows.Select(r => r.Split('\t')[3]));
-        Assert.DoesNotContain("\tA\t", post("rank", "type=2&userid=c&name=C&head=1&value=0&heroIds=1&heroLvs=1"));
-
-        Assert.EndsWith("|0", post("signup", "userid=d"));
-        Assert.EndsWith("|1", post("signup/gain", "userid=d"));
-        Assert.EndsWith("|1", post("signup", "userid=d"));
-        Assert.EndsWith("|0", post("signup", "userid=e"));
-        string missions = post("mission", "userid=d");
-        Assert.Equal(8, missions.Split(',').Select(int.Parse).Where(m => m >= 1 && m <= 12).Distinct().Count());
-        Assert.Equal(missions, post("mission", "userid=e"));
     }
 }

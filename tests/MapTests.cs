@@ -170,6 +170,7 @@ public class MapTests
 
         Run("click challengeBest");
         Assert.Equal(50, P.diamond);
+        Assert.Equal("50", World.Find("CommonPanel").transform.Find("diamond").GetComponent<UILabel>().text);
         Assert.Equal("层数7", Cfg("levelinfoLabel"));
         Assert.Equal("困难", Cfg("diffcultLabel"));
         Run("click back");
@@ -239,6 +240,7 @@ public class MapTests
         Assert.Equal("是否花费200钻石解锁该支援栏位？", Msg());
         Run("click OkBtn");
         Assert.Equal(400, P.diamond);
+        Assert.Equal("400", World.Find("CommonPanel").transform.Find("diamond").GetComponent<UILabel>().text);
         Assert.Equal(0, GetPlayerInfo().character3id);
         Assert.Equal("1/3", Cfg("characterNum"));
         Run("click char4lock");
