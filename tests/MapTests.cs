@@ -56,6 +56,16 @@ public class MapTests
         Assert.Equal(new[] { false, true, true }, Stars(Stage(3, 2)));
         Assert.True(On(Stage(3, 4), "unlock") && !On(Stage(3, 4), "normal"));
         Assert.Equal(new[] { false, false, false }, Stars(Stage(3, 4)));
+        for (int page = 1; page <= 10; page++)
+            for (int k = 1; k <= 10; k++)
+                Assert.Equal(page + "-" + k + " " + k, Stage(page, k).Find("levelname").GetComponent<UILabel>().text + " " + Stage(page, k).Find("levelid").GetComponent<UILabel>().text);
+        for (int k = 1; k < 10; k++)
+        {
+            Transform line = Stage(3, k).Find("line");
+            Vector3 d = Stage(3, k + 1).localPosition - Stage(3, k).localPosition;
+            float a = line.localEulerAngles.z * Mathf.Deg2Rad, w = line.GetComponent<UISprite>().width;
+            Assert.InRange(Mathf.Abs(Mathf.Cos(a) * w - d.x) + Mathf.Abs(Mathf.Sin(a) * w - d.y), 0f, 2f);
+        }
 
         StMap map = GetStMapById(23);
         Assert.Equal(GetStEnemyById(map.boss).name, Map("bossname"));

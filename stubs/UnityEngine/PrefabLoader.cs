@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (not Unity's code): reads the plain text form of a prefab
 // (shared/DESIGN.md, "Prefabs") into a template tree that is not in the world.
 //   Name [off] [layer=3DUI] [tag=Player]: Type(field=value, list+=value) Type2
-// Two spaces of indent make a child; `variant: Path` as the first line copies another prefab.
+// Two spaces of indent make a child; `variant: Path` as the first line copies another prefab, and
+// the lines after it, `Node/Path: Type(field=value)`, set fields of the copy's components.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,6 +28,14 @@ namespace UnityEngine
                 GameObject baseTemplate = Resources.Load<GameObject>(lines[first].Trim().Substring(8).Trim());
                 GameObject copy = Cloner.CloneTree(baseTemplate, new Dictionary<object, object>(), true);
                 copy.name = Path.GetFileName(path);
+                List<Action> later = new List<Action>();
+                foreach (string raw in lines.Skip(first + 1).Where(l => l.Trim().Length > 0 && !l.TrimStart().StartsWith("#")))
+                {
+                    string node = raw.Substring(0, TopLevelIndex(raw, ':')).Trim();
+                    GameObject go = node == copy.name ? copy : copy.transform.Find(node).gameObject;
+                    Components(go, raw.Substring(TopLevelIndex(raw, ':') + 1), raw, later, true);
+                }
+                foreach (Action a in later) a();
                 return copy;
             }
             GameObject outer = Current;
@@ -83,6 +92,13 @@ namespace UnityEngine
                 else if (flag.StartsWith("layer=")) go.layer = LayerMask.NameToLayer(flag.Substring(6));
                 else if (flag.StartsWith("tag=")) go.tag = flag.Substring(4);
             }
+            Components(go, body, line, deferred, false);
+            return go;
+        }
+
+        /// <summary>Reads a list of components with their fields: new ones, or those the node has.</summary>
+        private static void Components(GameObject go, string body, string line, List<Action> deferred, bool existing)
+        {
             int i = 0;
             while (i < body.Length)
             {
@@ -102,6 +118,7 @@ namespace UnityEngine
                 if (type == null) throw new FormatException("Unknown component type " + typeName + " in: " + line);
                 Component c;
                 if (type == typeof(Transform)) c = go.transform;
+                else if (existing) c = go.GetComponent(type);
                 else
                 {
                     c = (Component)Activator.CreateInstance(type, true);
@@ -112,7 +129,6 @@ namespace UnityEngine
                     foreach (string arg in SplitTop(args, ','))
                         Assign(c, go, arg.Trim(), deferred);
             }
-            return go;
         }
 
         private static void Assign(object target, GameObject node, string arg, List<Action> deferred)
