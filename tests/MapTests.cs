@@ -25,6 +25,20 @@ public class MapTests
     static int Pops() => World.Find("UI Root").GetComponentsInChildren<PopUpManager>().Length;
     static bool Lit(int buff) => Node(C, "buff" + buff + "color").GetComponent<UISprite>().color == Color.white;
     static void UnlockNana() { DyRole r = GetDyRoleByStId(4); r.unlock = true; UpdateDyRole(r); }
+    static string BarDiamond() => World.Find("CommonPanel").transform.Find("diamond").GetComponent<UILabel>().text;
+
+    /// <summary>Each stage's line, as wide as the gap and turned to it, joins it to the next.</summary>
+    static void LinesJoin(Transform[] st)
+    {
+        for (int i = 0; i < 9; i++)
+        {
+            Transform line = st[i].Find("line");
+            Vector3 d = st[i + 1].localPosition - st[i].localPosition;
+            float a = line.localEulerAngles.z * Mathf.Deg2Rad, w = line.GetComponent<UISprite>().width;
+            Assert.Equal((int)d.magnitude, (int)w);
+            Assert.InRange(Mathf.Abs(Mathf.Cos(a) * w - d.x) + Mathf.Abs(Mathf.Sin(a) * w - d.y), 0f, 2f);
+        }
+    }
 
     /// <summary>A player who reached stage last (stage n has n % 4 stars) opens the map.</summary>
     static void OpenMap(int last, Action<PlayerInfo> setup = null)
@@ -59,13 +73,7 @@ public class MapTests
         for (int page = 1; page <= 10; page++)
             for (int k = 1; k <= 10; k++)
                 Assert.Equal(page + "-" + k + " " + k, Stage(page, k).Find("levelname").GetComponent<UILabel>().text + " " + Stage(page, k).Find("levelid").GetComponent<UILabel>().text);
-        for (int k = 1; k < 10; k++)
-        {
-            Transform line = Stage(3, k).Find("line");
-            Vector3 d = Stage(3, k + 1).localPosition - Stage(3, k).localPosition;
-            float a = line.localEulerAngles.z * Mathf.Deg2Rad, w = line.GetComponent<UISprite>().width;
-            Assert.InRange(Mathf.Abs(Mathf.Cos(a) * w - d.x) + Mathf.Abs(Mathf.Sin(a) * w - d.y), 0f, 2f);
-        }
+        LinesJoin(Enumerable.Range(1, 10).Select(k => Stage(3, k)).ToArray());
 
         StMap map = GetStMapById(23);
         Assert.Equal(GetStEnemyById(map.boss).name, Map("bossname"));
@@ -146,13 +154,8 @@ public class MapTests
             Assert.InRange(y, -535f, 0f);
             if (i > 0 && i < 9) Assert.Equal(y >= -267.5f ? -85f : 115f, st[i].Find("mapinfo").localPosition.y);
             Assert.Equal("3-" + (i + 1) + " " + (i + 1), st[i].Find("levelname").GetComponent<UILabel>().text + " " + st[i].Find("levelid").GetComponent<UILabel>().text);
-            if (i == 9) break;
-            Transform line = st[i].Find("line");
-            Vector3 d = st[i + 1].localPosition - st[i].localPosition;
-            float a = line.localEulerAngles.z * Mathf.Deg2Rad, w = line.GetComponent<UISprite>().width;
-            Assert.Equal((int)d.magnitude, (int)w);
-            Assert.InRange(Mathf.Abs(Mathf.Cos(a) * w - d.x) + Mathf.Abs(Mathf.Sin(a) * w - d.y), 0f, 2f);
         }
+        LinesJoin(st);
 
         // SetScript, with the slots shown as the editor shows them, binds what the page lists.
         MapCtrl ctrl = page.GetComponent<MapCtrl>();
@@ -180,7 +183,7 @@ public class MapTests
 
         Run("click challengeBest");
         Assert.Equal(50, P.diamond);
-        Assert.Equal("50", World.Find("CommonPanel").transform.Find("diamond").GetComponent<UILabel>().text);
+        Assert.Equal("50", BarDiamond());
         Assert.Equal("层数7", Cfg("levelinfoLabel"));
         Assert.Equal("困难", Cfg("diffcultLabel"));
         Run("click back");
@@ -250,7 +253,7 @@ public class MapTests
         Assert.Equal("是否花费200钻石解锁该支援栏位？", Msg());
         Run("click OkBtn");
         Assert.Equal(400, P.diamond);
-        Assert.Equal("400", World.Find("CommonPanel").transform.Find("diamond").GetComponent<UILabel>().text);
+        Assert.Equal("400", BarDiamond());
         Assert.Equal(0, GetPlayerInfo().character3id);
         Assert.Equal("1/3", Cfg("characterNum"));
         Run("click char4lock");

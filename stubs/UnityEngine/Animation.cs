@@ -23,13 +23,15 @@ namespace UnityEngine
         public void Play(string stateName) { state = stateName; stateTime = Time.time; stepped = -1; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {
-            AnimatorState s = states.Find(x => x.name == state);
-            return new AnimatorStateInfo(state, (Time.time - stateTime) / (s != null ? s.length : 1f));
+            return new AnimatorStateInfo(state, (Time.time - stateTime) / (Clip != null ? Clip.length : 1f));
         }
+
+        /// <summary>The current state's clip, if the prefab gives one.</summary>
+        private AnimatorState Clip { get { return states.Find(x => x.name == state); } }
 
         internal void Step()
         {
-            AnimatorState s = states.Find(x => x.name == state);
+            AnimatorState s = Clip;
             float before = stepped, now = stepped = Time.time - stateTime;
             if (s == null) return;
             foreach (AnimationEvent e in s.events)

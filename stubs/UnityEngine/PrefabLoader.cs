@@ -31,9 +31,10 @@ namespace UnityEngine
                 List<Action> later = new List<Action>();
                 foreach (string raw in lines.Skip(first + 1).Where(l => l.Trim().Length > 0 && !l.TrimStart().StartsWith("#")))
                 {
-                    string node = raw.Substring(0, TopLevelIndex(raw, ':')).Trim();
+                    int colon = TopLevelIndex(raw, ':');
+                    string node = raw.Substring(0, colon).Trim();
                     GameObject go = node == copy.name ? copy : copy.transform.Find(node).gameObject;
-                    Components(go, raw.Substring(TopLevelIndex(raw, ':') + 1), raw, later, true);
+                    Components(go, raw.Substring(colon + 1), raw, later, true);
                 }
                 foreach (Action a in later) a();
                 return copy;
