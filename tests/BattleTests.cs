@@ -370,8 +370,8 @@ public class BattleTests
         Host.Wait(1.1f);
         Assert.Equal(5, Level.enemys.Count);
         Assert.Equal("钢铁巨兽", Label("namelabel"));
-        Assert.Equal(new[] { 61, 104, 765 }, new[] { Level.BossData.DataAttack, Level.BossData.DataDefense, Level.BossData.DataMaxHp });
-        Level.BossData.Damage(383);
+        Assert.Equal(new[] { 39, 52, 306 }, new[] { Level.BossData.DataAttack, Level.BossData.DataDefense, Level.BossData.DataMaxHp });
+        Level.BossData.Damage(153);
         Assert.Equal("50%", Label("bosshprate"));
         foreach (EnemyAIData e in Level.enemys.Where(e => e != Level.BossData).ToArray()) UnityEngine.Object.Destroy(e.gameObject);
         Host.Frame();
@@ -382,6 +382,26 @@ public class BattleTests
         Assert.Equal(new[] { 500, (int)Time.timeSinceLevelLoad }, new[] { Level.GetResultData().Hp, Level.GetResultData().PlayTime });
         Host.Wait(2);
         Assert.NotNull(World.Find("MainGameResultPanel"));
+    }
+
+    [Fact]
+    public void TheLevelOneTeamWinsStageOneFiringTurningWithBothSkillsAndSwitchingWhenLow()
+    {
+        Battle();
+        World.Run("press BtnAttack");
+        for (int turn = 0; turn < 100 && Level.GameState == Game_State_Enum.S_Running; turn++)
+        {
+            string joy = turn % 2 == 0 ? "JoyLeft" : "JoyRight";
+            World.Run("press " + joy);
+            Host.Wait(0.1f);
+            World.Run("release " + joy);
+            World.Run("click BtnSkill1");
+            World.Run("click BtnSkill2");
+            if (Hero.DataHp < 200) { World.Run("press head2"); World.Run("release head2"); }
+            Host.Wait(1.4f);
+        }
+        Host.Wait(2);
+        Assert.Equal("VICTORY", Label("title1"));
     }
 
     [Fact]
