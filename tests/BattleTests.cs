@@ -47,7 +47,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void TheHudShowsTheTeamLevelSkillsHpTimeAndTheRound()
+    public void TheHudShowsTheTeamLevelSkillsHpTimeAndTheRoundAndTakesFireAndJoystickApart()
     {
         Battle();
         Host.Wait(1.1f);
@@ -58,7 +58,35 @@ public class BattleTests
         Assert.Null(World.Find("head3"));
         Assert.Equal(2, Level.enemys.Count);
         Assert.Equal(Hero.transform.position.x, Camera.main.transform.position.x);
+
+        World.Run("press BtnAttack");
+        World.Run("press JoyRight");
+        Host.Wait(0.3f);
+        World.Run("release JoyRight");
+        float x = Hero.transform.position.x;
+        Assert.True(x > 1 && Fires());
+        Assert.Equal(x, Hero.transform.position.x);
+        World.Run("release BtnAttack");
+        Assert.False(Fires());
+        World.Run("press BtnAttack");
+        World.Run("press JoyLeft");
+        World.Run("release BtnAttack");
+        Assert.False(Fires());
+        Assert.True(Hero.transform.position.x < x - 2);
+        World.Run("release JoyLeft");
+        x = Hero.transform.position.x;
+        Host.Wait(0.5f);
+        Assert.Equal(x, Hero.transform.position.x);
         Assert.Empty(Host.Errors);
+    }
+
+    /// <summary>Whether the hero shoots in the next 0.6 s, once the bullets of the last 0.3 s are gone.</summary>
+    private static bool Fires()
+    {
+        Host.Wait(0.3f);
+        for (int i = 0; i < 18; i++, Host.Frame())
+            if (Host.Roots.Any(r => r.name.Contains("NormalBullet"))) return true;
+        return false;
     }
 
     [Fact]

@@ -319,50 +319,52 @@ public class UICamera : MonoBehaviour
     /// <summary>The hit of the object last touched (collider null when it has none).</summary>
     public static RaycastHit lastHit;
 
-    private static GameObject mPressed;
-    private static bool mDragStarted;
+    // One finger a pressed object, in the order pressed; the dragged ones among them.
+    private static readonly List<GameObject> mPressed = new List<GameObject>();
+    private static readonly List<GameObject> mDragged = new List<GameObject>();
 
-    /// <summary>The finger goes down on go: lastHit is go's, and go gets OnPress(true).</summary>
+    /// <summary>A finger goes down on go: lastHit is go's, and go gets OnPress(true).</summary>
     public static void Press(GameObject go)
     {
         SetHit(go);
-        mPressed = go;
-        mDragStarted = false;
-        if (go != null) go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        mPressed.Remove(go);
+        mDragged.Remove(go);
+        if (go == null) return;
+        mPressed.Add(go);
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>
-    /// The finger drags by delta over go (pressing go first when nothing is pressed): the pressed
-    /// object gets OnDragStart() on the first drag of the touch, then OnDrag(delta).
+    /// The finger pressed last drags by delta over go (pressing go first when nothing is
+    /// pressed; a destroyed object's finger is gone): it gets OnDragStart() on the first drag of
+    /// the touch, then OnDrag(delta).
     /// </summary>
     public static void Drag(GameObject go, Vector2 delta)
     {
-        if (mPressed == null) Press(go);
+        mPressed.RemoveAll(p => p == null);
+        if (mPressed.Count == 0) Press(go);
         else SetHit(go);
-        GameObject target = mPressed;
-        if (target == null) return;
-        if (!mDragStarted)
+        if (mPressed.Count == 0) return;
+        GameObject target = mPressed[mPressed.Count - 1];
+        if (!mDragged.Contains(target))
         {
-            mDragStarted = true;
+            mDragged.Add(target);
             target.SendMessage("OnDragStart", null, SendMessageOptions.DontRequireReceiver);
         }
         if (target != null) target.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>
-    /// The finger is lifted over go: lastHit becomes go's, and the object pressed last gets
-    /// OnDragEnd() (when it was dragged) and OnPress(false).
+    /// The finger on go is lifted: lastHit becomes go's, and go alone gets OnDragEnd() (when it
+    /// was dragged) and OnPress(false); nothing when go is not pressed.
     /// </summary>
     public static void Release(GameObject go)
     {
         SetHit(go);
-        GameObject pressed = mPressed;
-        bool dragged = mDragStarted;
-        mPressed = null;
-        mDragStarted = false;
-        if (pressed == null) return;
-        if (dragged) pressed.SendMessage("OnDragEnd", null, SendMessageOptions.DontRequireReceiver);
-        if (pressed != null) pressed.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        bool dragged = mDragged.Remove(go);
+        if (go == null || !mPressed.Remove(go)) return;
+        if (dragged) go.SendMessage("OnDragEnd", null, SendMessageOptions.DontRequireReceiver);
+        if (go != null) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>A tap on go: Press(go), Release(go), then OnClick() to go.</summary>
