@@ -330,45 +330,46 @@ public class EventUIManager : GameCtrlBase
         }
         LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
         // Shows the 7-day week containing signUpDay, e.g. signUpDay 10 shows ids 8 to 14 in slots
-        // 1 to 7.
-        for (int i = 1 + UIManager.playerInfo.signUpDay / 7 * 7; i < 8 + UIManager.playerInfo.signUpDay / 7 * 7; i++)
+        // 1 to 7; on the day the 28th is claimed it stays on the last week, ids 22 to 28.
+        int week = Mathf.Min(UIManager.playerInfo.signUpDay, 27) / 7 * 7;
+        for (int i = 1 + week; i < 8 + week; i++)
         {
             StSignUp stSignUp = LocalDataService.GetStSignUpById(i);
             // Ids 997, 998 and 999 stand for coin, diamond and key; any other id is a material
             // sprite named "material"+id.
             if (stSignUp.st_id == 997)
             {
-                this["signupIcon" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].Set("coin");
-                this["signupIcon" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].target.GetComponent<UISprite>().SetRect(-47, 0, 94, 94);
+                this["signupIcon" + (i - week)].Set("coin");
+                this["signupIcon" + (i - week)].target.GetComponent<UISprite>().SetRect(-47, 0, 94, 94);
             }
             else if (stSignUp.st_id == 998)
             {
-                this["signupIcon" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].Set("diamond");
-                this["signupIcon" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].target.GetComponent<UISprite>().SetRect(-61, 0, 121, 105);
+                this["signupIcon" + (i - week)].Set("diamond");
+                this["signupIcon" + (i - week)].target.GetComponent<UISprite>().SetRect(-61, 0, 121, 105);
             }
             else if (stSignUp.st_id == 999)
             {
-                this["signupIcon" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].Set("key");
-                this["signupIcon" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].target.GetComponent<UISprite>().SetRect(-73, 0, 145, 145);
+                this["signupIcon" + (i - week)].Set("key");
+                this["signupIcon" + (i - week)].target.GetComponent<UISprite>().SetRect(-73, 0, 145, 145);
             }
             else
             {
-                this["signupIcon" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].Set("material" + stSignUp.st_id);
-                this["signupIcon" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].target.GetComponent<UISprite>().MakePixelPerfect();
+                this["signupIcon" + (i - week)].Set("material" + stSignUp.st_id);
+                this["signupIcon" + (i - week)].target.GetComponent<UISprite>().MakePixelPerfect();
             }
-            this["signupInfo" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].Set(stSignUp.name);
+            this["signupInfo" + (i - week)].Set(stSignUp.name);
             // Days up to signUpDay are already claimed and shown highlighted and marked gained.
             if (i <= UIManager.playerInfo.signUpDay)
             {
-                this["signupNode" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].Set(new Color(251f / 255f, 1f, 0));
-                this["signupGain" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].target.gameObject.SetActive(true);
-                this["signupBtn" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].target.gameObject.SetActive(false);
+                this["signupNode" + (i - week)].Set(new Color(251f / 255f, 1f, 0));
+                this["signupGain" + (i - week)].target.gameObject.SetActive(true);
+                this["signupBtn" + (i - week)].target.gameObject.SetActive(false);
             }
             else
             {
-                this["signupNode" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].Set(Color.gray);
-                this["signupGain" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].target.gameObject.SetActive(false);
-                this["signupBtn" + (i - UIManager.playerInfo.signUpDay / 7 * 7)].target.gameObject.SetActive(true);
+                this["signupNode" + (i - week)].Set(Color.gray);
+                this["signupGain" + (i - week)].target.gameObject.SetActive(false);
+                this["signupBtn" + (i - week)].target.gameObject.SetActive(true);
             }
         }
         if (!pkId.Split('|')[1].Equals("1"))

@@ -88,7 +88,7 @@ public class CharacterTests
             DyRole r = Role(2);
             r.equip1 = "4-5";
             LocalDataService.UpdateDyRole(Tools.CalcRoleProperty(r));
-            LocalDataService.InsertDyMaterial(new DyMaterial { st_id = 1, num = material1 });
+            LocalDataService.UpdateDyMaterial(new DyMaterial { st_id = 1, num = material1 });
             setup(i);
         });
         World.Run("click slot2");

@@ -94,6 +94,18 @@ public class EventRankTests
         Run("click signupBtn4");
         Assert.Equal(10, Saved().signUpDay);
         Assert.Equal(140, Saved().diamond);
+
+        // The 28th day: the week stays on days 22-28, all claimed, and a second claim is refused.
+        Menu(i => { i.signUpDay = 27; i.lastSignUpDay = DateTime.Now.Day % 28 + 1; });
+        Run("click Btn_Signup");
+        Run("click signupBtn7");
+        Run("click back");
+        Run("click Btn_Signup");
+        World.Find("EventPanel").GetComponent<EventUIManager>().GainSignUpReward("7");
+        Assert.Empty(Host.Errors);
+        Assert.Equal(new[] { 28, 4 }, new[] { Saved().signUpDay, Saved().key });
+        Assert.True(Live("signupGain7") && !Live("signupBtn7") && Live("signedup"));
+        Assert.Equal("钥匙x4", Text("signupInfo7"));
     }
 
     [Fact]

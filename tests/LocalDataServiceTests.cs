@@ -41,7 +41,7 @@ public class LocalDataServiceTests : IDisposable
         Assert.All(roles, r => Assert.NotNull(LocalDataService.GetDyGunByStId(r.gun_id)));
         Assert.NotNull(LocalDataService.GetDyGunByStId(17));
         Assert.NotNull(LocalDataService.GetDyGunByStId(25));
-        Assert.NotNull(LocalDataService.GetDyMaterialByStId(9));
+        Assert.Equal(new[] { 0, 20, 0 }, new[] { 1, 9, 10 }.Select(m => LocalDataService.GetDyMaterialByStId(m).num));
         Assert.Equal(1, LocalDataService.GetLastDyMap().id);
         for (int i = 1; i <= 8; i++)
         {
@@ -79,11 +79,10 @@ public class LocalDataServiceTests : IDisposable
     public void PlayerLookupsReturnNullForWhatThePlayerLacks()
     {
         Assert.Null(LocalDataService.GetDyGunByStId(5));
-        Assert.Null(LocalDataService.GetDyMaterialByStId(1));
         Assert.Null(LocalDataService.GetDyMapById(2));
         Assert.Null(LocalDataService.GetStMissionById(0));
 
-        LocalDataService.InsertDyMaterial(new DyMaterial { st_id = 1, num = 5 });
+        LocalDataService.UpdateDyMaterial(new DyMaterial { st_id = 1, num = 5 });
         DyMaterial material = LocalDataService.GetDyMaterialByStId(1);
         material.num += 5;
         LocalDataService.UpdateDyMaterial(material);

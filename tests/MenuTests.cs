@@ -87,9 +87,9 @@ public class MenuTests
         World.StartMenu(i => { i.guidestep = 1; i.coin = 499; });
         Assert.False(Live("characterReminder"));
         // Gun level 0 -> 0-1 needs 10 of material 7 and 500 coins.
-        World.StartMenu(i => { i.guidestep = 1; LocalDataService.InsertDyMaterial(new DyMaterial { st_id = 7, num = 10 }); });
+        World.StartMenu(i => { i.guidestep = 1; LocalDataService.UpdateDyMaterial(new DyMaterial { st_id = 7, num = 10 }); });
         Assert.True(Live("weaponReminder"));
-        World.StartMenu(i => { i.guidestep = 1; i.coin = 499; LocalDataService.InsertDyMaterial(new DyMaterial { st_id = 7, num = 10 }); });
+        World.StartMenu(i => { i.guidestep = 1; i.coin = 499; LocalDataService.UpdateDyMaterial(new DyMaterial { st_id = 7, num = 10 }); });
         Assert.False(Live("weaponReminder"));
     }
 

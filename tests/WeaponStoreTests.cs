@@ -9,7 +9,7 @@ public class WeaponStoreTests
     static bool Live(string n) { return World.Find(n) != null; }
     static GameObject Tile(int i) { return World.Find("gunsGrid").transform.GetChild(i).gameObject; }
     static bool TileHas(int i, string mark) { return Tile(i).transform.Find(mark).gameObject.activeSelf; }
-    static int Num(int material) { DyMaterial m = LocalDataService.GetDyMaterialByStId(material); return m == null ? 0 : m.num; }
+    static int Num(int material) { return LocalDataService.GetDyMaterialByStId(material).num; }
     static int Level(int gun) { return LocalDataService.GetDyGunByStId(gun).level; }
 
     static void Menu(Action<PlayerInfo> setup)
@@ -19,9 +19,7 @@ public class WeaponStoreTests
 
     static void Give(int material, int num)
     {
-        DyMaterial m = LocalDataService.GetDyMaterialByStId(material);
-        if (m == null) LocalDataService.InsertDyMaterial(new DyMaterial { st_id = material, num = num });
-        else { m.num = num; LocalDataService.UpdateDyMaterial(m); }
+        LocalDataService.UpdateDyMaterial(new DyMaterial { st_id = material, num = num });
     }
 
     static void SetGun(int gun, int level)
@@ -86,6 +84,7 @@ public class WeaponStoreTests
         World.Run("click compose");
         Assert.True(Live("CoinPopUpPanel"));
         Assert.Null(LocalDataService.GetDyGunByStId(10));
+        World.Run("click exit");
 
         UIManager.playerInfo.coin = 5000;
         World.Run("click compose");
@@ -100,6 +99,11 @@ public class WeaponStoreTests
         World.Run("click compose");
         Assert.True(Live("MaterialPopUpPanel"));
         Assert.Null(LocalDataService.GetDyGunByStId(11));
+        AndroidActivity.SetPaidForTest(true);
+        try { World.Run("click Btn_Buy"); }
+        finally { AndroidActivity.SetPaidForTest(false); }
+        Assert.Equal(new[] { 50, 14000, 200 }, new[] { Num(2), LocalDataService.GetPlayerInfo().coin, LocalDataService.GetPlayerInfo().diamond });
+        Assert.False(Live("MaterialPopUpPanel"));
 
         UICamera.Click(Tile(1));
         World.Run("click equip");
