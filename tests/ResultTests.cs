@@ -53,7 +53,7 @@ public class ResultTests
     }
 
     private static string Text(string name) { return World.Find(name).GetComponent<UILabel>().text; }
-    private static int Material(int id) { DyMaterial m = LocalDataService.GetDyMaterialByStId(id); return m == null ? 0 : m.num; }
+    private static int Material(int id) { return LocalDataService.GetDyMaterialByStId(id).num; }
     private static DyRole Role(int id) { return LocalDataService.GetDyRoleByStId(id); }
     private static bool Lit(int star) { return World.Find("star" + star).GetComponent<UISprite>().color == new Color(1f, 210f / 255f, 146f / 255f); }
 
