@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class EquipmentCtrl : GameCtrlBase
@@ -129,7 +130,7 @@ public class EquipmentCtrl : GameCtrlBase
         // Stat value is base + growth * stars^exponent, from the "base,growth,exponent" list in
         // property; e.g. "10,4,2" at 3 stars gives 10 + 4*9 = 46, truncated toward zero by the int
         // cast.
-        int currentPropertyNum = (int)(float.Parse(temp1[0]) + float.Parse(temp1[1]) * Mathf.Pow(float.Parse(temp[1]), float.Parse(temp1[2])));
+        int currentPropertyNum = (int)(float.Parse(temp1[0], CultureInfo.InvariantCulture) + float.Parse(temp1[1], CultureInfo.InvariantCulture) * Mathf.Pow(float.Parse(temp[1], CultureInfo.InvariantCulture), float.Parse(temp1[2], CultureInfo.InvariantCulture)));
         this["propertyNum"].Set(currentPropertyNum);
         if (stEquipment.propertyType.Equals("evd"))
         {
@@ -155,11 +156,11 @@ public class EquipmentCtrl : GameCtrlBase
         if (int.Parse(temp[1]) == 5 && int.Parse(temp[0]) % 5 != 0)
         {
             // Pow(1, x) is always 1, so the tier-up preview is base + growth of the next item.
-            nextPropertyNum = (int)(float.Parse(temp2[0]) + float.Parse(temp2[1]) * Mathf.Pow(1, float.Parse(temp2[2])));
+            nextPropertyNum = (int)(float.Parse(temp2[0], CultureInfo.InvariantCulture) + float.Parse(temp2[1], CultureInfo.InvariantCulture) * Mathf.Pow(1, float.Parse(temp2[2], CultureInfo.InvariantCulture)));
         }
         else
         {
-            nextPropertyNum = (int)(float.Parse(temp2[0]) + float.Parse(temp2[1]) * Mathf.Pow(int.Parse(temp[1]) + 1, float.Parse(temp2[2])));
+            nextPropertyNum = (int)(float.Parse(temp2[0], CultureInfo.InvariantCulture) + float.Parse(temp2[1], CultureInfo.InvariantCulture) * Mathf.Pow(int.Parse(temp[1]) + 1, float.Parse(temp2[2], CultureInfo.InvariantCulture)));
         }
         switch (stEquipment.propertyType)
         {

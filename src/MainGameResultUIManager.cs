@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -558,12 +559,12 @@ public class MainGameResultUIManager : GameCtrlBase
                 // Drop chance in percent grows with floors cleared: rate "a,b" gives a * (level -
                 // 1) + b. With "1.5,10" and MCurrentLevel 11, the threshold is (int)(1.5 * 10 +
                 // 10) = 25, so a roll of 1..25 keeps the drop and 26..100 skips it.
-                if (UnityEngine.Random.Range(1, 101) > (int)(float.Parse(arrayRateStr[0]) * (LevelManager.Instance.MCurrentLevel - 1) + int.Parse(arrayRateStr[1])))
+                if (UnityEngine.Random.Range(1, 101) > (int)(float.Parse(arrayRateStr[0], CultureInfo.InvariantCulture) * (LevelManager.Instance.MCurrentLevel - 1) + int.Parse(arrayRateStr[1])))
                     continue;
                 string[] arrayNumStr = endlessNumList[i].Split(',');
                 // Amount uses the same "a,b" form on floors cleared. With "0.5,3" at MCurrentLevel
                 // 11 it is (int)(0.5 * 10 + 3) = 8. Material 1 is always fixed at 5.
-                int num = endlessDropList[i] == 1 ? 5 : (int)(float.Parse(arrayNumStr[0]) * (LevelManager.Instance.MCurrentLevel - 1) + int.Parse(arrayNumStr[1]));
+                int num = endlessDropList[i] == 1 ? 5 : (int)(float.Parse(arrayNumStr[0], CultureInfo.InvariantCulture) * (LevelManager.Instance.MCurrentLevel - 1) + int.Parse(arrayNumStr[1]));
 
                 // 名字
                 this["itemGrid"].target.transform.GetChild(itemCount).GetChild(0).GetComponent<UILabel>().text = UIManager.playerInfo.vip ? material.name + " x" + num + "\n(vip x 2)" : material.name + " x" + num;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Chapter map screen. Its static fields are shared with MapCtrl pages and hold the current page,
@@ -322,8 +323,8 @@ public class MapUIManager : GameCtrlBase {
         //生成UIEnemy预制体刷新模型的方式
         GameObject go = NGUITools.AddChild(this["enemy"].target.gameObject, Resources.Load<GameObject>("Prefabs/Enemy/UIEnemy" + curStMap.boss));
         //显示UIEnemy的UI
-        go.transform.localPosition = new Vector3(float.Parse(stEnemy.pos.Split(',')[0]), float.Parse(stEnemy.pos.Split(',')[1]), float.Parse(stEnemy.pos.Split(',')[2]));
-        go.transform.localScale = new Vector3(float.Parse(stEnemy.scale.Split(',')[0]), float.Parse(stEnemy.scale.Split(',')[1]), float.Parse(stEnemy.scale.Split(',')[2]));
+        go.transform.localPosition = new Vector3(float.Parse(stEnemy.pos.Split(',')[0], CultureInfo.InvariantCulture), float.Parse(stEnemy.pos.Split(',')[1], CultureInfo.InvariantCulture), float.Parse(stEnemy.pos.Split(',')[2], CultureInfo.InvariantCulture));
+        go.transform.localScale = new Vector3(float.Parse(stEnemy.scale.Split(',')[0], CultureInfo.InvariantCulture), float.Parse(stEnemy.scale.Split(',')[1], CultureInfo.InvariantCulture), float.Parse(stEnemy.scale.Split(',')[2], CultureInfo.InvariantCulture));
         //显示掉落材料
         materialIds.Clear();
         materialIds.Add(curStMap.drop1);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -91,7 +92,7 @@ public static class Tools
     private static float Grow(string property, int x)
     {
         string[] p = property.Split(',');
-        return float.Parse(p[0]) + float.Parse(p[1]) * Mathf.Pow(x, float.Parse(p[2]));
+        return float.Parse(p[0], CultureInfo.InvariantCulture) + float.Parse(p[1], CultureInfo.InvariantCulture) * Mathf.Pow(x, float.Parse(p[2], CultureInfo.InvariantCulture));
     }
 
     /// <summary>

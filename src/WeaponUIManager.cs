@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class WeaponUIManager : GameCtrlBase {
 	private string outIndex = string.Empty;
@@ -244,8 +245,8 @@ public class WeaponUIManager : GameCtrlBase {
         {
             this["atkplus"].Set(atk[0]);
             this["atkplus2"].Set(atk[0]);
-            this["hitplus"].Set((float.Parse(hit[0]) * 100) + "%");
-            this["criplus"].Set((float.Parse(cri[0]) * 100) + "%");
+            this["hitplus"].Set((float.Parse(hit[0], CultureInfo.InvariantCulture) * 100) + "%");
+            this["criplus"].Set((float.Parse(cri[0], CultureInfo.InvariantCulture) * 100) + "%");
             this["upgrades"].target.gameObject.SetActive(true);
 			this["max"].target.gameObject.SetActive(false);
 			this["needbuy"].target.gameObject.SetActive(false);
@@ -277,10 +278,10 @@ public class WeaponUIManager : GameCtrlBase {
 		}
 		else
         {
-            this["atkplus"].Set(float.Parse(atk[0]) + float.Parse(atk[1]) * Mathf.Pow(curDyGun.level, float.Parse(atk[2])));
-            this["atkplus2"].Set(float.Parse(atk[0]) + float.Parse(atk[1]) * Mathf.Pow(curDyGun.level, float.Parse(atk[2])));
-			this["hitplus"].Set(((float.Parse(hit[0]) + float.Parse(hit[1]) * Mathf.Pow(curDyGun.level, float.Parse(hit[2]))) * 100) + "%");
-			this["criplus"].Set(((float.Parse(cri[0]) + float.Parse(cri[1]) * Mathf.Pow(curDyGun.level, float.Parse(cri[2]))) * 100) + "%");
+            this["atkplus"].Set(float.Parse(atk[0], CultureInfo.InvariantCulture) + float.Parse(atk[1], CultureInfo.InvariantCulture) * Mathf.Pow(curDyGun.level, float.Parse(atk[2], CultureInfo.InvariantCulture)));
+            this["atkplus2"].Set(float.Parse(atk[0], CultureInfo.InvariantCulture) + float.Parse(atk[1], CultureInfo.InvariantCulture) * Mathf.Pow(curDyGun.level, float.Parse(atk[2], CultureInfo.InvariantCulture)));
+			this["hitplus"].Set(((float.Parse(hit[0], CultureInfo.InvariantCulture) + float.Parse(hit[1], CultureInfo.InvariantCulture) * Mathf.Pow(curDyGun.level, float.Parse(hit[2], CultureInfo.InvariantCulture))) * 100) + "%");
+			this["criplus"].Set(((float.Parse(cri[0], CultureInfo.InvariantCulture) + float.Parse(cri[1], CultureInfo.InvariantCulture) * Mathf.Pow(curDyGun.level, float.Parse(cri[2], CultureInfo.InvariantCulture))) * 100) + "%");
 			this["compose"].target.gameObject.SetActive(false);
 
             // Level 9 is the cap. The upgrade button and the cost block are hidden there, and
@@ -366,8 +367,8 @@ public class WeaponUIManager : GameCtrlBase {
                 // therefore crossed.
                 case 0:
                     this["fightpoint"].Set(curDyGun == null ?
-                                                Tools.CalcFightPoint(float.Parse(atk[0]), atkratio, 0, 0, float.Parse(cri[0]), float.Parse(hit[0]), 0, quality, 0) :
-                                                Tools.CalcFightPoint(float.Parse(atk[0]) + float.Parse(atk[1]) * Mathf.Pow(curDyGun.level, float.Parse(atk[2])), atkratio, 0, 0, float.Parse(cri[0]) + float.Parse(cri[1]) * Mathf.Pow(curDyGun.level, float.Parse(cri[2])), float.Parse(hit[0]) + float.Parse(hit[1]) * Mathf.Pow(curDyGun.level, float.Parse(hit[2])), 0, quality, curDyGun.level));
+                                                Tools.CalcFightPoint(float.Parse(atk[0], CultureInfo.InvariantCulture), atkratio, 0, 0, float.Parse(cri[0], CultureInfo.InvariantCulture), float.Parse(hit[0], CultureInfo.InvariantCulture), 0, quality, 0) :
+                                                Tools.CalcFightPoint(float.Parse(atk[0], CultureInfo.InvariantCulture) + float.Parse(atk[1], CultureInfo.InvariantCulture) * Mathf.Pow(curDyGun.level, float.Parse(atk[2], CultureInfo.InvariantCulture)), atkratio, 0, 0, float.Parse(cri[0], CultureInfo.InvariantCulture) + float.Parse(cri[1], CultureInfo.InvariantCulture) * Mathf.Pow(curDyGun.level, float.Parse(cri[2], CultureInfo.InvariantCulture)), float.Parse(hit[0], CultureInfo.InvariantCulture) + float.Parse(hit[1], CultureInfo.InvariantCulture) * Mathf.Pow(curDyGun.level, float.Parse(hit[2], CultureInfo.InvariantCulture)), 0, quality, curDyGun.level));
                     UIRefreshEffect.ShowUIRefreshEffect(uiComponents[i], new Vector3(-uiComponents[i].GetComponent<UILabel>().width / 2, 0, 0), UIRefreshEffect.Alignment.Middle, uiComponents[i].GetComponent<UILabel>().height);
                     break;
                 case 1:
@@ -375,7 +376,7 @@ public class WeaponUIManager : GameCtrlBase {
                     UIRefreshEffect.ShowUIRefreshEffect(uiComponents[i], new Vector3(-uiComponents[i].GetComponent<UILabel>().width / 2, 0, 0), UIRefreshEffect.Alignment.Middle, uiComponents[i].GetComponent<UILabel>().height);
                     break;
                 case 2:
-                    this["atk"].Set(curDyGun == null ? atk[0] : (float.Parse(atk[0]) + float.Parse(atk[1]) * Mathf.Pow(curDyGun.level, float.Parse(atk[2]))).ToString());
+                    this["atk"].Set(curDyGun == null ? atk[0] : (float.Parse(atk[0], CultureInfo.InvariantCulture) + float.Parse(atk[1], CultureInfo.InvariantCulture) * Mathf.Pow(curDyGun.level, float.Parse(atk[2], CultureInfo.InvariantCulture))).ToString());
                     UIRefreshEffect.ShowUIRefreshEffect(uiComponents[i], new Vector3(-uiComponents[i].GetComponent<UILabel>().width / 2, 0, 0), UIRefreshEffect.Alignment.Left, uiComponents[i].GetComponent<UILabel>().height);                   
                     break;
                 case 3:
@@ -383,11 +384,11 @@ public class WeaponUIManager : GameCtrlBase {
                     UIRefreshEffect.ShowUIRefreshEffect(uiComponents[i], new Vector3(-uiComponents[i].GetComponent<UILabel>().width / 2, 0, 0), UIRefreshEffect.Alignment.Left, uiComponents[i].GetComponent<UILabel>().height);
                     break;
                 case 4:
-                    this["cri"].Set(curDyGun == null ? (float.Parse(cri[0]) * 100) + "%" : ((float.Parse(cri[0]) + float.Parse(cri[1]) * Mathf.Pow(curDyGun.level, float.Parse(cri[2]))) * 100) + "%");
+                    this["cri"].Set(curDyGun == null ? (float.Parse(cri[0], CultureInfo.InvariantCulture) * 100) + "%" : ((float.Parse(cri[0], CultureInfo.InvariantCulture) + float.Parse(cri[1], CultureInfo.InvariantCulture) * Mathf.Pow(curDyGun.level, float.Parse(cri[2], CultureInfo.InvariantCulture))) * 100) + "%");
                     UIRefreshEffect.ShowUIRefreshEffect(uiComponents[i], new Vector3(-uiComponents[i].GetComponent<UILabel>().width / 2, 0, 0), UIRefreshEffect.Alignment.Left, uiComponents[i].GetComponent<UILabel>().height);
                     break;
                 case 5:
-                    this["hit"].Set(curDyGun == null ? (float.Parse(hit[0]) * 100) + "%" : ((float.Parse(hit[0]) + float.Parse(hit[1]) * Mathf.Pow(curDyGun.level, float.Parse(hit[2]))) * 100) + "%");
+                    this["hit"].Set(curDyGun == null ? (float.Parse(hit[0], CultureInfo.InvariantCulture) * 100) + "%" : ((float.Parse(hit[0], CultureInfo.InvariantCulture) + float.Parse(hit[1], CultureInfo.InvariantCulture) * Mathf.Pow(curDyGun.level, float.Parse(hit[2], CultureInfo.InvariantCulture))) * 100) + "%");
                     UIRefreshEffect.ShowUIRefreshEffect(uiComponents[i], new Vector3(-uiComponents[i].GetComponent<UILabel>().width / 2, 0, 0), UIRefreshEffect.Alignment.Left, uiComponents[i].GetComponent<UILabel>().height);
                     break;
             }
@@ -922,7 +923,7 @@ public class WeaponUIManager : GameCtrlBase {
                 SwitchWeapon(true);
             }, curStGun.id + "-" + (curDyGun.level + 1), materials, curDyRole,
             int.Parse(this["fightpoint"].target.GetComponent<UILabel>().text),
-            Tools.CalcFightPoint(float.Parse(atk[0]) + float.Parse(atk[1]) * Mathf.Pow(curDyGun.level + 1, float.Parse(atk[2])), atkratio, 0, 0, float.Parse(cri[0]) + float.Parse(cri[1]) * Mathf.Pow(curDyGun.level + 1, float.Parse(cri[2])), float.Parse(hit[0]) + float.Parse(hit[1]) * Mathf.Pow(curDyGun.level + 1, float.Parse(hit[2])), 0, quality, curDyGun.level + 1), true);
+            Tools.CalcFightPoint(float.Parse(atk[0], CultureInfo.InvariantCulture) + float.Parse(atk[1], CultureInfo.InvariantCulture) * Mathf.Pow(curDyGun.level + 1, float.Parse(atk[2], CultureInfo.InvariantCulture)), atkratio, 0, 0, float.Parse(cri[0], CultureInfo.InvariantCulture) + float.Parse(cri[1], CultureInfo.InvariantCulture) * Mathf.Pow(curDyGun.level + 1, float.Parse(cri[2], CultureInfo.InvariantCulture)), float.Parse(hit[0], CultureInfo.InvariantCulture) + float.Parse(hit[1], CultureInfo.InvariantCulture) * Mathf.Pow(curDyGun.level + 1, float.Parse(hit[2], CultureInfo.InvariantCulture)), 0, quality, curDyGun.level + 1), true);
         }
         else if (isCostDiamond)
         {
