@@ -368,8 +368,7 @@ public class ConfigureUIManager : GameCtrlBase {
 
     public IEnumerator StartGameAndUpdatePlayerInfo() {
         GameAudioManager.PlayBGM("ui_click");
-        // A run costs 9 stamina unless the player is VIP, yet 9 is deducted below for VIP players
-        // too.
+        // A run costs 9 stamina unless the player is VIP.
         if (!UIManager.playerInfo.vip && UIManager.playerInfo.sp < 9) {
             MessageBoxCtrl.ShowUp("体力不足!", null);
         } else {
@@ -418,7 +417,7 @@ public class ConfigureUIManager : GameCtrlBase {
             // also empties buffs.
             UIManager.gameData.Buffs = buffs;
 
-            UIManager.playerInfo.sp -= 9;
+            if (!UIManager.playerInfo.vip) UIManager.playerInfo.sp -= 9;
             // Bought buffs last for one run only and are cleared as the run starts.
             UIManager.playerInfo.buff7 = false;
             UIManager.playerInfo.buff8 = false;

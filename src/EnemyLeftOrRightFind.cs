@@ -343,6 +343,7 @@ public class EnemyLeftOrRightFind : MonoBehaviour, ITakeDamage
                     if (!stateInfo.IsName("attack") && !stateInfo.IsName("attack1") && !stateInfo.IsName("attack2"))
                     {
                         m_EnemyControll.MAnimator.SetTrigger(m_EnemyControll.ani_Hurt); //受伤
+                        hurtCount++;
                     }
                 }
             }

@@ -320,6 +320,7 @@ public class EnemyLeftOrRightThree : MonoBehaviour, ITakeDamage
                     if (!stateInfo.IsName("attack") && !stateInfo.IsName("attack1") && !stateInfo.IsName("attack2"))
                     {
                         m_EnemyControll.MAnimator.SetTrigger(m_EnemyControll.ani_Hurt); //受伤
+                        hurtCount++;
                     }
                 }
             }

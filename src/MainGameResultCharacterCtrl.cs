@@ -63,8 +63,8 @@ public class MainGameResultCharacterCtrl : GameCtrlBase
                 yield return new WaitForFixedUpdate();
             }
             Tools.LevelUp(exp, expPlus, level, dyRole);
-            // The bottom buttons appear only when the role whose start level equals minLevel
-            // finishes without a further level-up.
+            // The bottom buttons appear when the role whose start level equals minLevel finishes
+            // its chain (here, or at the level cap below).
             if (originLevel==MainGameResultUIManager.Instance.minLevel)
             {
                 MainGameResultUIManager.Instance.SwitchBottomButton(true);
@@ -80,10 +80,15 @@ public class MainGameResultCharacterCtrl : GameCtrlBase
             }
             Tools.LevelUp(exp, (int)levelUpExp-exp, level, dyRole);
             LevelUp();
-            // Levelling stops at 99; leftover exp beyond that is not animated.
+            // Levelling stops at 99; leftover exp beyond that is not animated, and the chain ends
+            // here as it does without a level-up.
             if (level+1<99)
             {
                 StartCoroutine(ExpChangingAnimation(0, (int)(totalExp - levelUpExp), level + 1));
+            }
+            else if (originLevel==MainGameResultUIManager.Instance.minLevel)
+            {
+                MainGameResultUIManager.Instance.SwitchBottomButton(true);
             }
         }
         // Saved after each step, so every level-up in a chain persists.

@@ -495,8 +495,8 @@ public class MainGameResultUIManager : GameCtrlBase
                     else
                     {
                         // A value in 1..100 picks a random material for a "null" drop slot. 1..55
-                        // gives material 7, 56..80 gives material 8, and anything above 80 falls
-                        // to material 10.
+                        // gives material 7, 56..80 material 8, 81..90 material 9 and 91..100
+                        // material 10.
                         int value = UnityEngine.Random.Range(1, 101);
                         if (value >= 1 && value <= 55)
                         {
@@ -508,7 +508,7 @@ public class MainGameResultUIManager : GameCtrlBase
                             id = 8;
                             num = 25;
                         }
-                        else if (value >= 56 && value <= 80)
+                        else if (value >= 81 && value <= 90)
                         {
                             id = 9;
                             num = 20;
@@ -573,6 +573,7 @@ public class MainGameResultUIManager : GameCtrlBase
 
                 itemCount++;
                 settlementData.idList.Add(material.id);
+                num = UIManager.playerInfo.vip ? num * 2 : num;
                 settlementData.numList.Add(num);
             }
         }
@@ -761,12 +762,11 @@ public class MainGameResultUIManager : GameCtrlBase
     public void Restart()
     {
         GameAudioManager.PlayBGM("ui_click");
-        // VIP players may restart without enough stamina. The 9-point cost is still subtracted in
-        // that case.
+        // VIP players restart without spending stamina.
         if (UIManager.playerInfo.vip ||
             LevelManager.Instance.playerInfo.sp >= 9)
         {
-            LevelManager.Instance.playerInfo.sp -= 9;
+            if (!UIManager.playerInfo.vip) LevelManager.Instance.playerInfo.sp -= 9;
             LocalDataService.UpdatePlayerInfo(LevelManager.Instance.playerInfo);
             Time.timeScale = 1;
             Loading.NextScene = "Shooting2D";

@@ -841,13 +841,13 @@ public class MainGameUIManager : GameCtrlBase
     public void Restart()
     {
         GameAudioManager.PlayBGM("ui_click");
-        // VIP players may restart with fewer than 9 stamina, and sp can then go negative.
+        // VIP players restart without spending stamina.
         if (!UIManager.playerInfo.vip && LevelManager.Instance.playerInfo.sp < 9)
         {
             MessageBoxCtrl.ShowUp("体力不足!", null);
             return;
         }
-        LevelManager.Instance.playerInfo.sp -= 9;
+        if (!UIManager.playerInfo.vip) LevelManager.Instance.playerInfo.sp -= 9;
         LocalDataService.UpdatePlayerInfo(LevelManager.Instance.playerInfo);
         // The time scale is reset before reloading, because a restart can come from the pause
         // menu.
@@ -1075,7 +1075,9 @@ public class MainGameUIManager : GameCtrlBase
             // Indexing by buff type gives each buff's remaining time, and a positive value counts
             // as active.
             float allTime = LevelManager.Instance.MWeaponBackpack[type];
-            UISprite sprite = this["buffs"].target.gameObject.transform.Find("b" + (i + 1)).gameObject.GetComponent<UISprite>();
+            // Active buffs fill the slots from b1 in turn; an inactive one's name is overwritten or
+            // hidden.
+            UISprite sprite = this["buffs"].target.gameObject.transform.Find("b" + (num + 1)).gameObject.GetComponent<UISprite>();
             string spriteName = string.Empty;
             if (type == Buff_Type_Enum.E_Accuracy)
             {
@@ -1124,10 +1126,9 @@ public class MainGameUIManager : GameCtrlBase
             }
         }
 
-        // Only slots b2 to b10 are toggled. Slot b(i+1) is shown when i < num, so with num active
-        // buffs, b2 through b(num) are visible and b1 is never touched. The order follows the enum
-        // index, not which buffs are actually active.
-        for (int i = 1; i <= 9; i++)
+        // Slot b(i+1) is shown when i < num, so with num active buffs, b1 through b(num) are
+        // visible.
+        for (int i = 0; i <= 9; i++)
         {
             UISprite sprite = this["buffs"].target.gameObject.transform.Find("b" + (i + 1)).gameObject.GetComponent<UISprite>();
             if (i < num)

@@ -334,6 +334,18 @@ public class BattleTests
         enemy.DataCritical = 0;
         Until(() => World.Find("EnemyBullet(Clone)") != null);
         Until(() => Hero.DataHp == 500 - 21);
+
+        // Seven hits in a row each start the hurt reaction again; from the eighth on it plays on.
+        Battle(enemies: "2");
+        enemy = FirstEnemy(13.5f);
+        enemy.DataDodge = -1000;
+        animator = enemy.GetComponent<Animator>();
+        for (int i = 0; i < 8; i++)
+        {
+            Host.Frame();
+            enemy.GetComponent<ITakeDamage>().Damage(Hero.gameObject, 1, 0, DAMAGE_TYPE_ENUM.damage_type_normal, 0);
+            Assert.Equal(i < 7, animator.GetCurrentAnimatorStateInfo(0).normalizedTime == 0);
+        }
     }
 
     [Fact]

@@ -317,7 +317,7 @@ public class MapTests
         Run("click Btn_Endless");
         Run("click challengeBest");
         Run("click startgame");
-        Assert.Equal(-1, P.sp);
+        Assert.Equal(8, P.sp);
         StMap last = GetStMapById(100);
         GameData g = UIManager.gameData;
         Assert.Equal(PLAY_MODE_ENUM.play_mode_endless, g.GameMode);

@@ -78,7 +78,7 @@ public class ResultTests
         Assert.Equal("700 + 15", Text("coinNum"));
         string[] drops = Drops();
         Assert.Equal(new[] { "火药 x24", "聚能晶石 x5", "能量核心 x3" }, drops.Where((d, i) => i != 1));
-        Assert.Contains(drops[1], new[] { "铁矿石 x20", "火药 x25", "引力药剂 x15" });
+        Assert.Contains(drops[1], new[] { "铁矿石 x20", "火药 x25", "合金碎片 x20", "引力药剂 x15" });
         Assert.Null(World.Find("back"));
         Assert.Null(World.Find("restart"));
         PlayerInfo saved = LocalDataService.GetPlayerInfo();
@@ -100,6 +100,16 @@ public class ResultTests
         Assert.NotNull(World.Find("restart"));
         Assert.Contains("GameFinish", AndroidActivity.Calls);
         Assert.Empty(Host.Errors);
+
+        // Roles that reach the cap of 99 end their chain there, and the buttons come all the same.
+        Battle(Stage, 30, info =>
+        {
+            foreach (int id in new[] { 2, 3 }) { DyRole r = Role(id); r.level = 98; r.exp = Tools.CalcRoleLevelUpExp(98) - 1; LocalDataService.UpdateDyRole(r); }
+        });
+        Win();
+        Host.Wait(3);
+        Assert.True(Role(2).level == 99 && Role(3).level == 99);
+        Assert.NotNull(World.Find("back"));
     }
 
     [Fact]
@@ -151,6 +161,11 @@ public class ResultTests
             Assert.Equal(c == 3 ? "生命药水 x1\n(vip x 2)" : "生命药水 x1", drops[3]);
             Assert.Equal(factor[c] * (c == 3 ? 2 : 1), Material(1) - before);
         }
+        // The roll gives iron ore, gunpowder, alloy shards or gravity potion.
+        UnityEngine.Random.InitState(7);
+        var rolled = new System.Collections.Generic.HashSet<string>();
+        for (int i = 0; i < 40; i++) { Reopen(Difficulty_Type_Enum.E_Normal, 100); rolled.Add(Drops()[1]); }
+        Assert.True(rolled.SetEquals(new[] { "铁矿石 x20", "火药 x25", "合金碎片 x20", "引力药剂 x15" }));
 
         // Stage 1 in the tutorial: the second slot is always 20 iron ore.
         Battle(Stage, 1, info => info.guidestep = 10);
@@ -183,12 +198,20 @@ public class ResultTests
     [Fact]
     public void EndlessFloorsSetCoinsExperienceDropsAndBestFloorByDifficulty()
     {
-        // 499 floors cleared: every drop's rate passes 100 %; material 1 counts 5.
-        Battle(Endless, 500);
-        TeamDown();
+        // 499 floors cleared: every drop's rate passes 100 %; material 1 counts 5. A device that
+        // writes decimals with a comma reads the data's rates and amounts all the same.
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { Battle(Endless, 500); TeamDown(); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         Assert.Equal("499", Text("level"));
         Assert.Equal("400160", Text("coinNum"));
         Assert.Equal(new[] { "生命药水 x5", "铁矿石 x259", "火药 x259", "引力药剂 x154" }, Drops());
+        // VIP doubles what is saved, as the label says.
+        int iron = Material(7);
+        Reopen(Difficulty_Type_Enum.E_Normal, 500, true);
+        Assert.Equal("铁矿石 x259\n(vip x 2)", Drops()[1]);
+        Assert.Equal(iron + 2 * 259, Material(7));
 
         // 10 floors cleared: no material 1; Hard x1.5 and Hell x3 of coins and experience.
         string[] expected = { "353 109", "530 164", "1060 329" };
