@@ -350,6 +350,8 @@ public class EquipmentCtrl : GameCtrlBase
             else
             {
                 this["extra"].target.gameObject.SetActive(true);
+                this["confirmBg"].target.gameObject.SetActive(false);
+                this["rate"].Set("当前成功率:" + (UIManager.playerInfo.vip ? 100 : stUpgrade.rate) + "%");
                 this["price_diamond"].Set("x" + stUpgrade.rate100price);
                 if (stUpgrade.rate100price <= UIManager.playerInfo.diamond)
                 {

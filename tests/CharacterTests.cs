@@ -108,6 +108,9 @@ public class CharacterTests
         Assert.True(Role(2).fightpoint > fightpoint);
         Assert.Equal(new[] { 7500, 50, 0 }, new[] { UIManager.playerInfo.coin, UIManager.playerInfo.diamond, LocalDataService.GetDyMaterialByStId(1).num });
         Assert.True(Shown("UIUpgradeEffect"));
+        // The next step "5-2" is at 55% and its 100 diamonds are more than the 50 left.
+        Assert.Equal("当前成功率:55%", Text("rate"));
+        Assert.False(Shown("confirmBg"));
 
         Gloves(1, i => { i.coin = 10000; i.vip = true; i.diamond = 0; });
         World.Run("click compose");
