@@ -1086,6 +1086,12 @@ public class WeaponUIManager : GameCtrlBase {
 		UIManager.playerInfo.coin -= ratePrice_Coin;
 		LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
 		UIManager.currentCommonPanel.UpdateUI();
+		ShowMaterial();
+		UpdateRoleReminderIcon();
+		foreach (GameObject gun in gunList)
+		{
+			gun.GetComponent<GunCtrl>().UpdateUI();
+		}
 		
 		int count = 0;
 		for (int i = 0; i < 10; i++)

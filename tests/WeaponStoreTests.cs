@@ -137,6 +137,7 @@ public class WeaponStoreTests
         Assert.Equal(4, Level(9));
         Assert.Equal(95500, LocalDataService.GetPlayerInfo().coin);
         Assert.Equal(85, Num(5));
+        Assert.Equal("[32FF16FF]85[-]/10", Text("material1Num"));
 
         World.Run("click costDiamond");
         World.Run("click upgrade");
