@@ -1057,13 +1057,14 @@ public class CharacterUIManager: GameCtrlBase
 	public void OpenWeaponPanel()
 	{
 		GameAudioManager.PlayBGM("ui_click");
-		// This panel is hidden while the weapon panel is open. The callback shows it again and
-		// reloads the gun from saved data.
+		// This panel is hidden while the weapon panel is open, which stops its free exp count. The
+		// callback shows it again, restarts the count and reloads the gun from saved data.
 		NGUITools.SetActive(this.gameObject,false);
 
 		GameObject weaponPanel=WeaponUIManager.OpenWeaponPanel(UIManager.uiRoot,curIndex,()=>
 		{
 			NGUITools.SetActive(this.gameObject,true);
+			StartCoroutine(FreeExpThread());
 			UIManager.ChangePanel(this.gameObject,true);
 			//更新枪械信息
 			curStRole=LocalDataService.GetStRoleById(int.Parse(curIndex));

@@ -76,6 +76,12 @@ public class CharacterTests
         Assert.Equal("2", Text("lv"));
         Assert.Equal("0/75", Text("saveexp"));
         Assert.Equal("50", Text("unfreePrice"));
+
+        // The weapon panel and back: the count goes on.
+        World.Run("click slot1");
+        World.Run("click back");
+        Host.Wait(61);
+        Assert.Equal("1/75", Text("saveexp"));
         Assert.Empty(Host.Errors);
     }
 
