@@ -483,7 +483,7 @@ public class CharacterUIManager: GameCtrlBase
 
 		for (int i=0;i<stars[curEquipIndex-1].Length;i++)
 		{
-			if (i<int.Parse(temp[1]))
+			if (i<int.Parse(equipInfos[curEquipIndex-1].Split('-')[1]))
 			{
 				StartCoroutine(UIEffectManager.ShowStarEffect(stars[curEquipIndex-1][i].gameObject,new Vector3(70f,70f,1f)));
 			}
