@@ -599,8 +599,7 @@ public class CharacterUIManager: GameCtrlBase
 		DyRole[] dyRoles=LocalDataService.GetAllDyRoles();
 		for (int j=0;j<dyRoles.Length;j++)
 		{
-			// Locked heroes are skipped. This only turns markers on; they are never turned off
-			// here.
+			// Locked heroes are skipped; the others' markers are turned on or off.
 			if (!dyRoles[j].unlock)
 			{
 				continue;
@@ -729,6 +728,10 @@ public class CharacterUIManager: GameCtrlBase
 			if (isUpgrade)
 			{
 				this["char"+(j+1)+"reminder"].target.gameObject.SetActive(true);
+			}
+			else
+			{
+				this["char"+(j+1)+"reminder"].target.gameObject.SetActive(false);
 			}
 		}
 	}
