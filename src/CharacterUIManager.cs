@@ -493,6 +493,8 @@ public class CharacterUIManager: GameCtrlBase
 	void RefreshEquipIconByComposeFailed()
 	{
 		UIManager.currentCommonPanel.UpdateUI();
+		ShowEquipIcon();
+		UpdateRoleReminderIcon();
 	}
 	
 	public void ShowEquipmentInfo()

@@ -130,6 +130,7 @@ public class CharacterTests
         Assert.Equal("4-5", Role(2).equip1);
         Assert.Equal(new[] { 7500, 0 }, new[] { UIManager.playerInfo.coin, LocalDataService.GetDyMaterialByStId(1).num });
         Assert.True(Shown("Effect_UpgradeFailed(Clone)"));
+        Assert.False(Shown("reminder2"));
 
         Gloves(0, i => { i.coin = 10000; i.diamond = 0; });
         World.Run("click compose");
