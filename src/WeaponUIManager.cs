@@ -323,6 +323,7 @@ public class WeaponUIManager : GameCtrlBase {
 				{
 					this["extra"].target.gameObject.SetActive(true);
                     this["confirmBg"].target.gameObject.SetActive(false);
+                    this["rate"].Set("当前成功率:" + (UIManager.playerInfo.vip ? 100 : stUpgrade.rate) + "%");
                     // The diamond price for a guaranteed upgrade uses the same 1.2^(position-1)
                     // scaling, with position 8 using 1.2^7.
                     this["rate100Price"].Set(curStGun.id % 8 == 0 ? (int)(stUpgrade.rate100price * Mathf.Pow(1.2f, 7)) : (int)(stUpgrade.rate100price * Mathf.Pow(1.2f, curStGun.id % 8 - 1)));

@@ -129,6 +129,7 @@ public class WeaponStoreTests
         Assert.Equal(4, Level(9));
         PlayerInfo saved = LocalDataService.GetPlayerInfo();
         Assert.Equal(new[] { 20, 98000, 95, 960 }, new[] { saved.diamond, saved.coin, Num(5), Num(7) });
+        Assert.Equal("当前成功率:80%", Text("rate"));
 
         int seed = 0;
         do { UnityEngine.Random.InitState(++seed); } while (UnityEngine.Random.Range(1, 101) <= 80);
