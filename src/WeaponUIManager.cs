@@ -932,7 +932,7 @@ public class WeaponUIManager : GameCtrlBase {
             {
                 StartCoroutine(OnUpgradeSuccess());
             }
-            else if (UIManager.playerInfo.diamond <= ratePrice_Diamond)
+            else if (UIManager.playerInfo.diamond < ratePrice_Diamond)
             {
                 SwitchWeapon(false);
                 DiamondPopUpManager.OpenDiamondPopUpPanel(UIManager.uiRoot, () =>
