@@ -329,8 +329,8 @@ public class WeaponUIManager : GameCtrlBase {
                     this["rate100Price"].Set(curStGun.id % 8 == 0 ? (int)(stUpgrade.rate100price * Mathf.Pow(1.2f, 7)) : (int)(stUpgrade.rate100price * Mathf.Pow(1.2f, curStGun.id % 8 - 1)));
                     ratePrice_Diamond = int.Parse(this["rate100Price"].target.GetComponent<UILabel>().text);
                     // When the player can afford it, the diamond option is switched on
-                    // automatically. CostDiamondToAddRate toggles the flag, and SelectGun has just
-                    // reset it to false, so this call turns it on.
+                    // automatically. CostDiamondToAddRate toggles the flag, and SelectGun or
+                    // OnStoreBackToWeapon has just reset it to false, so this call turns it on.
                     if (ratePrice_Diamond <= UIManager.playerInfo.diamond)
                     {
                         CostDiamondToAddRate();
@@ -1132,6 +1132,7 @@ public class WeaponUIManager : GameCtrlBase {
     {
         UpdateRoleReminderIcon();
         ShowMaterial();
+        isCostDiamond = false;
         ShowWeaponInfo();
     }
 }
