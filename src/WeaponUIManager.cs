@@ -108,6 +108,7 @@ public class WeaponUIManager : GameCtrlBase {
 	{
         NGUITools.DestroyChildren(this["gunsGrid"].target.transform);
 		gunList.Clear();
+		equipedGun = null;
 		GameObject gun = null;
         StGun[] stGuns = LocalDataService.GetStGunsByRoleId(roleId);
 		for (int i = 0; i < stGuns.Length; i++)
