@@ -58,8 +58,8 @@ public class WeaponUIManager : GameCtrlBase {
 	// Use this for initialization
     protected override void Init()
     {
-        uiComponents.Add(this["name"].target.gameObject);
         uiComponents.Add(this["fightpoint"].target.gameObject);
+        uiComponents.Add(this["name"].target.gameObject);
         uiComponents.Add(this["atk"].target.gameObject);
         uiComponents.Add(this["atkspeed"].target.gameObject);
         uiComponents.Add(this["cri"].target.gameObject);
@@ -364,9 +364,6 @@ public class WeaponUIManager : GameCtrlBase {
         {
             switch (i)
             {
-                // Case 0 sets "fightpoint" but plays the effect on uiComponents[0], which is the
-                // "name" label. Case 1 does the reverse. The label text and its effect target are
-                // therefore crossed.
                 case 0:
                     this["fightpoint"].Set(curDyGun == null ?
                                                 Tools.CalcFightPoint(float.Parse(atk[0], CultureInfo.InvariantCulture), atkratio, 0, 0, float.Parse(cri[0], CultureInfo.InvariantCulture), float.Parse(hit[0], CultureInfo.InvariantCulture), 0, quality, 0) :
