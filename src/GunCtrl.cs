@@ -140,9 +140,9 @@ public class GunCtrl : GameCtrlBase
                 }
 
                 // 所有材料满足且金币足够，开启提示
-                if (i == 9 && UIManager.playerInfo.coin >= stUpgrade.price)
+                if (i == 9)
                 {
-                    this["reminder"].target.gameObject.SetActive(true);
+                    this["reminder"].target.gameObject.SetActive(UIManager.playerInfo.coin >= stUpgrade.price);
                 }
             }
         }
