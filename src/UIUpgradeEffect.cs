@@ -55,7 +55,7 @@ public class UIUpgradeEffect : GameCtrlBase
 		GameObject.Destroy(gameObject, 1.25f);
 	}	
 
-	void OnDisabel()
+	void OnDisable()
 	{
 		GameObject.Destroy(gameObject);
 	}
