@@ -402,9 +402,9 @@ public class EventUIManager : GameCtrlBase
         // Marks today claimed locally without refetching, so a repeated tap returns early above.
         pkId = "0|1";
         GameAudioManager.PlayBGM("ui_reward");//播放音效
-        // index is the slot within the shown week; the week offset must be added back to get the
-        // table id.
-        StSignUp stSignUp = LocalDataService.GetStSignUpById(int.Parse(index) + UIManager.playerInfo.signUpDay / 7 * 7);
+        // Every unclaimed slot has a button, but the reward is the next due day's, whichever was
+        // tapped.
+        StSignUp stSignUp = LocalDataService.GetStSignUpById(UIManager.playerInfo.signUpDay + 1);
         if (stSignUp.st_id == 997)
         {
             UIManager.playerInfo.coin += stSignUp.num;
@@ -449,7 +449,7 @@ public class EventUIManager : GameCtrlBase
     private IEnumerator ShowMissionPanel()
     {
         // Missions are regenerated from the server only while isRefreshMission is false; this code
-        // only ever sets it to true.
+        // sets it to true only once the server's list arrived.
         if (!UIManager.playerInfo.isRefreshMission)
         {
             yield return StartCoroutine(RefreshMission());
@@ -560,7 +560,8 @@ public class EventUIManager : GameCtrlBase
             dyMission.isGained = false;
             LocalDataService.UpdateDyMission(dyMission);
         }
-        UIManager.playerInfo.isRefreshMission = true;
+        // A failed request leaves indexs empty, so the next open asks again.
+        UIManager.playerInfo.isRefreshMission = indexs.Count > 0;
         LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
     }
 

@@ -95,6 +95,12 @@ public class EventRankTests
         Assert.Equal(10, Saved().signUpDay);
         Assert.Equal(140, Saved().diamond);
 
+        // A later slot's button claims the next due day, day 10, not the tapped day 13.
+        Menu(i => i.signUpDay = 9);
+        Run("click Btn_Signup");
+        Run("click signupBtn6");
+        Assert.Equal(new[] { 10, 140, 0 }, new[] { Saved().signUpDay, Saved().diamond, LocalDataService.GetDyMaterialByStId(2).num });
+
         // The 28th day: the week stays on days 22-28, all claimed, and a second claim is refused.
         Menu(i => { i.signUpDay = 27; i.lastSignUpDay = DateTime.Now.Day % 28 + 1; });
         Run("click Btn_Signup");
@@ -129,7 +135,11 @@ public class EventRankTests
     [Fact]
     public void MissionTabTakesTheDaysMissionsAndClaimsEachTierOnce()
     {
-        Menu();
+        Menu(null, "http://127.0.0.1:" + FreePort() + "/");
+        Run("click Btn_Mission");
+        Assert.False(Saved().isRefreshMission);
+        WebService.url = Url;
+        Run("click back");
         Run("click Btn_Mission");
         Assert.Equal(8, EventUIManager.indexs.Count);
         for (int i = 1; i <= 8; i++)
