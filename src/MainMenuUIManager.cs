@@ -136,7 +136,7 @@ public class MainMenuUIManager : GameCtrlBase
 		this["fightpoint"].Set(fightPoint);
 		this["name"].Set(UIManager.playerInfo.teamname);
 		this["head"].Set("head" + UIManager.playerInfo.head);
-		this["endlessLock"].target.gameObject.SetActive(flag);
+		this["endlessLock"].target.gameObject.SetActive(flag && UIManager.playerInfo.guidestep != 0);
 		
 		// Clears the previous model and effect before spawning the new one.
 		NGUITools.DestroyChildren(this["RolePosition"].target.transform);
@@ -271,7 +271,8 @@ public class MainMenuUIManager : GameCtrlBase
 
 	/// <summary>
 	/// Shows the rank reminder when the player's rank number went down, meaning improved, in list 1
-	/// and then in list 2. The new rank is saved either way.
+	/// and then in list 2. The new rank is saved either way; a list without the player's row leaves
+	/// the stored rank.
 	/// </summary>
 	private IEnumerator UpdateRankReminderState()
 	{
@@ -289,12 +290,15 @@ public class MainMenuUIManager : GameCtrlBase
 				tempRankData = RankUIManager.rankData[i];
 			}
 		}
-		// A lower rank number is better, so a larger stored value means the player climbed.
-		if (UIManager.playerInfo.fightPointRank > int.Parse(tempRankData.rankNum))
+		if (tempRankData != null)
 		{
-			isRemind = true;
+			// A lower rank number is better, so a larger stored value means the player climbed.
+			if (UIManager.playerInfo.fightPointRank > int.Parse(tempRankData.rankNum))
+			{
+				isRemind = true;
+			}
+			UIManager.playerInfo.fightPointRank = int.Parse(tempRankData.rankNum);
 		}
-		UIManager.playerInfo.fightPointRank = int.Parse(tempRankData.rankNum);
 		LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
 		if (isRemind)
 		{
@@ -303,6 +307,7 @@ public class MainMenuUIManager : GameCtrlBase
 		}
 
 		yield return StartCoroutine(WebService.GetRankList(2));
+		tempRankData = null;
 		for (int i = 0; i < RankUIManager.rankData.Count; i++)
 		{
 			if (RankUIManager.rankData[i].userId.Equals(UIManager.playerInfo.userid))
@@ -310,11 +315,14 @@ public class MainMenuUIManager : GameCtrlBase
 				tempRankData = RankUIManager.rankData[i];
 			}
 		}
-		if (UIManager.playerInfo.endlessRank > int.Parse(tempRankData.rankNum))
+		if (tempRankData != null)
 		{
-			isRemind = true;
+			if (UIManager.playerInfo.endlessRank > int.Parse(tempRankData.rankNum))
+			{
+				isRemind = true;
+			}
+			UIManager.playerInfo.endlessRank = int.Parse(tempRankData.rankNum);
 		}
-		UIManager.playerInfo.endlessRank = int.Parse(tempRankData.rankNum);
 		LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
 		if (isRemind)
 		{

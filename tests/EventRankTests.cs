@@ -214,6 +214,15 @@ public class EventRankTests
         Run("click Btn_Mission");
         Run("click back");
         Assert.True(Live("missionReminder") && !Live("signupReminder") && !Live("rankReminder"));
+
+        // The server drops after the first rank list: the endless rank keeps its saved value.
+        Menu(i => i.bestNormalFloor = 30);
+        int endless = Saved().endlessRank;
+        Run("click Btn_Rank");
+        UICamera.Click(World.Find("back"));
+        WebService.url = "http://127.0.0.1:" + FreePort() + "/";
+        Settle();
+        Assert.Equal(endless, Saved().endlessRank);
     }
 
     [Fact]
