@@ -50,6 +50,9 @@ public class RankUIManager : GameCtrlBase
     private void SwitchSubPanel()
     {
         GameAudioManager.PlayBGM("ui_click");
+        // Stops the previous tab's request, so its rows do not join this tab's list.
+        StopAllCoroutines();
+        myRankData = null;
         NGUITools.DestroyChildren(this["rankGrid"].target.transform);
         UIPanel pl = this["rankPanel"].target.GetComponent<UIPanel>();
 		pl.transform.localPosition = Vector3.zero;
@@ -76,9 +79,9 @@ public class RankUIManager : GameCtrlBase
     {
         this["myhead"].Set("head" + UIManager.playerInfo.head);
         this["myname"].Set(UIManager.playerInfo.teamname);
-        this["myrank"].Set(myRankData.rankNum);
+        this["myrank"].Set(myRankData != null ? myRankData.rankNum : "-");
         this["myrankdelta"].Set("-");
-        this["mydata"].Set(myRankData.maxWave);
+        this["mydata"].Set(myRankData != null ? myRankData.maxWave : "-");
         this["btn_gain"].Set(false);
         this["diamond"].Set("x200");
     }
@@ -86,7 +89,7 @@ public class RankUIManager : GameCtrlBase
     private void ShowPVPList()
     {
         this["tag3label"].Set("PVP排名");
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < 10 && i < rankData.Count; i++)
         {
             RankItemCtrl.ShowRankItemCtrl(this["rankGrid"].target.gameObject, rankData[i]);
         }

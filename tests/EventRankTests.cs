@@ -199,6 +199,13 @@ public class EventRankTests
         Run("click tag1");
         Assert.Equal(10, World.Find("rankGrid").transform.childCount);
         Assert.True(World.Find("btn_gain").GetComponent<UIButton>().isEnabled);
+
+        // The server drops: the list comes back empty, so the own row shows no rank and PVP no rows.
+        WebService.url = "http://127.0.0.1:" + FreePort() + "/";
+        Run("click tag2");
+        Assert.Equal("-", Text("myrank"));
+        Run("click tag1");
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

@@ -43,6 +43,7 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.root == routine); }
+        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
     }
 
     public class YieldInstruction { }
