@@ -67,7 +67,7 @@ public class LoginManager : GameCtrlBase
 		// Range with int bounds excludes the upper bound, so ids fall in 1..919.
 		int nameId1 = UnityEngine.Random.Range(1, 920);
 		int nameId2 = UnityEngine.Random.Range(1, 920);
-		while (nameId1 != nameId2)
+		while (nameId1 == nameId2)
 		{
 			nameId2 = UnityEngine.Random.Range(1, 920);
 		}

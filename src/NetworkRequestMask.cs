@@ -4,6 +4,7 @@ using UnityEngine;
 public class NetworkRequestMask : MonoBehaviour {
     private float startTime;
     private GameObject panel;
+    private IEnumerator timeOut;
 
     /// <summary>
     /// While the mask is up, the 3D button, skill camera or weapon preview of the current panel is
@@ -22,7 +23,8 @@ public class NetworkRequestMask : MonoBehaviour {
             }
         }
 
-        StartCoroutine(TimeOut());
+        timeOut = TimeOut();
+        StartCoroutine(timeOut);
     }
 
     /// <summary>
@@ -57,7 +59,7 @@ public class NetworkRequestMask : MonoBehaviour {
                 panel.GetComponent<WeaponUIManager>().SwitchWeapon(true);
             }
         }
-        // StopCoroutine is handed a fresh enumerator here, not the one started in OnEnable.
-        StopCoroutine(TimeOut());
+        // Stops the loop started in OnEnable; enabling again starts a new one.
+        StopCoroutine(timeOut);
     }
 }
