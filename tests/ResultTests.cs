@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -200,10 +201,10 @@ public class ResultTests
     {
         // 499 floors cleared: every drop's rate passes 100 %; material 1 counts 5. A device that
         // writes decimals with a comma reads the data's rates and amounts all the same.
-        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try { Battle(Endless, 500); TeamDown(); }
-        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        finally { CultureInfo.CurrentCulture = culture; }
         Assert.Equal("499", Text("level"));
         Assert.Equal("400160", Text("coinNum"));
         Assert.Equal(new[] { "生命药水 x5", "铁矿石 x259", "火药 x259", "引力药剂 x154" }, Drops());
