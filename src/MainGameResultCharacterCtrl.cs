@@ -29,7 +29,7 @@ public class MainGameResultCharacterCtrl : GameCtrlBase
     private IEnumerator UpdateUI()
     {
         originLevel = dyRole.level;
-        this["head"].Set(roleSpriteNames[(int)dyRole.st_id - 1]);
+        this["head"].Set(roleSpriteNames[dyRole.st_id - 1]);
         this["level"].Set(dyRole.level);
         this["hp"].Set(dyRole.hp);
         this["hpplus"].Set(dyRole.hp);
@@ -37,7 +37,7 @@ public class MainGameResultCharacterCtrl : GameCtrlBase
         this["defplus"].Set(dyRole.def);
         this["exp"].Set(MainGameResultUIManager.Instance.settlementData.exp);
         // The bar is 428 units long and full at x = 217, e.g. half the level's exp puts it at 3.
-        this["expbar"].Set(new Vector2(217f+(-428f)*(1f-(float)dyRole.exp/(float)Tools.CalcRoleLevelUpExp(dyRole.level)),0f));
+        this["expbar"].Set(new Vector2(217f+(-428f)*(1f-(float)dyRole.exp/Tools.CalcRoleLevelUpExp(dyRole.level)),0f));
         yield return new WaitForSeconds(0.5f);//播放经验动画之前停顿0.5秒
         // Animates from the role's current exp, adding the battle exp.
         StartCoroutine(ExpChangingAnimation(dyRole.exp,MainGameResultUIManager.Instance.settlementData.exp,dyRole.level));
@@ -59,7 +59,7 @@ public class MainGameResultCharacterCtrl : GameCtrlBase
             while (endTime < 1f)
             {
                 endTime = (Time.time - startTime) / 1f;
-                this["expbar"].Set(new Vector2(Mathf.Lerp(217f + (-428f) * (1f - (float)exp/ levelUpExp), 217f + (-428f) * (1f - (float)totalExp / levelUpExp), endTime), 0f));
+                this["expbar"].Set(new Vector2(Mathf.Lerp(217f + (-428f) * (1f - exp/ levelUpExp), 217f + (-428f) * (1f - totalExp / levelUpExp), endTime), 0f));
                 yield return new WaitForFixedUpdate();
             }
             Tools.LevelUp(exp, expPlus, level, dyRole);
@@ -75,7 +75,7 @@ public class MainGameResultCharacterCtrl : GameCtrlBase
             while (endTime < 1f)
             {
                 endTime = (Time.time - startTime) / 1f;
-                this["expbar"].Set(new Vector2(Mathf.Lerp(217f + (-428f) * (1f - (float)exp/ levelUpExp), 217f + (-428f) * (1f - levelUpExp / levelUpExp), endTime), 0f));
+                this["expbar"].Set(new Vector2(Mathf.Lerp(217f + (-428f) * (1f - exp/ levelUpExp), 217f + (-428f) * (1f - levelUpExp / levelUpExp), endTime), 0f));
                 yield return new WaitForFixedUpdate();
             }
             Tools.LevelUp(exp, (int)levelUpExp-exp, level, dyRole);
