@@ -52,14 +52,14 @@ public class MainGameResultCharacterCtrl : GameCtrlBase
         float levelUpExp = Tools.CalcRoleLevelUpExp(level);
 
         float startTime = Time.time;
-        float endTime = 0f;
+        float progress = 0f;
         // The bar is lerped over one second of game time.
         if (totalExp < levelUpExp)
         {
-            while (endTime < 1f)
+            while (progress < 1f)
             {
-                endTime = (Time.time - startTime) / 1f;
-                this["expbar"].Set(new Vector2(Mathf.Lerp(217f + (-428f) * (1f - exp/ levelUpExp), 217f + (-428f) * (1f - totalExp / levelUpExp), endTime), 0f));
+                progress = (Time.time - startTime) / 1f;
+                this["expbar"].Set(new Vector2(Mathf.Lerp(217f + (-428f) * (1f - exp/ levelUpExp), 217f + (-428f) * (1f - totalExp / levelUpExp), progress), 0f));
                 yield return new WaitForFixedUpdate();
             }
             Tools.LevelUp(exp, expPlus, level, dyRole);
@@ -72,10 +72,10 @@ public class MainGameResultCharacterCtrl : GameCtrlBase
         }
         else
         {
-            while (endTime < 1f)
+            while (progress < 1f)
             {
-                endTime = (Time.time - startTime) / 1f;
-                this["expbar"].Set(new Vector2(Mathf.Lerp(217f + (-428f) * (1f - exp/ levelUpExp), 217f + (-428f) * (1f - levelUpExp / levelUpExp), endTime), 0f));
+                progress = (Time.time - startTime) / 1f;
+                this["expbar"].Set(new Vector2(Mathf.Lerp(217f + (-428f) * (1f - exp/ levelUpExp), 217f + (-428f) * (1f - levelUpExp / levelUpExp), progress), 0f));
                 yield return new WaitForFixedUpdate();
             }
             Tools.LevelUp(exp, (int)levelUpExp-exp, level, dyRole);
