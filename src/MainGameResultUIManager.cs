@@ -323,7 +323,7 @@ public class MainGameResultUIManager : GameCtrlBase
                 SettleData data = LevelManager.Instance.GetResultData();
                 // Star 1 compares remaining HP as a percent of max HP, so star1 is a percentage
                 // such as 50. The three checks are independent, so starCount ends between 0 and 3.
-                if ((float)data.Hp / (float)PlayerControllerBase.curPlayer.DataMaxHp * 100 >= stMap.star1)
+                if ((float)data.Hp / PlayerControllerBase.curPlayer.DataMaxHp * 100 >= stMap.star1)
                 {
                     starCount++;
                 }
@@ -336,8 +336,8 @@ public class MainGameResultUIManager : GameCtrlBase
                     starCount++;
                 }
 
-                this["target1"].target.GetComponent<UILabel>().color = ((float)data.Hp / (float)PlayerControllerBase.curPlayer.DataMaxHp * 100 >= stMap.star1) ? Color.green : Color.gray;
-                this["target1icon"].target.gameObject.SetActive(((float)data.Hp / (float)PlayerControllerBase.curPlayer.DataMaxHp * 100 >= stMap.star1));
+                this["target1"].target.GetComponent<UILabel>().color = ((float)data.Hp / PlayerControllerBase.curPlayer.DataMaxHp * 100 >= stMap.star1) ? Color.green : Color.gray;
+                this["target1icon"].target.gameObject.SetActive(((float)data.Hp / PlayerControllerBase.curPlayer.DataMaxHp * 100 >= stMap.star1));
                 this["target2"].target.GetComponent<UILabel>().color = (data.PlayTime <= stMap.star2) ? Color.green : Color.gray;
                 this["target2icon"].target.gameObject.SetActive((data.PlayTime <= stMap.star2));
                 this["target3"].target.GetComponent<UILabel>().color = (data.ComboMax >= stMap.star3) ? Color.green : Color.gray;
