@@ -266,23 +266,23 @@ public class MainGameResultUIManager : GameCtrlBase
                     // roles 1 and 4 and guns 25 and 17 must already exist in local data.
                     UnlockRolePopUpManager.OpenUnlockRolePopUpPanel(GameObject.Find("UI Root"), delegate
                     {
-                        DyRole role7 = LocalDataService.GetDyRoleByStId(1);
-                        role7.unlock = true;
+                        DyRole role1 = LocalDataService.GetDyRoleByStId(1);
+                        role1.unlock = true;
                         // Stamps the unlock time as the role's last experience gain time, as a
                         // string in the device's current culture.
-                        role7.lastGainExpTime = DateTime.Now.ToString();
-                        LocalDataService.UpdateDyRole(role7);
-                        DyGun gun7 = LocalDataService.GetDyGunByStId(25);
-                        gun7.level = 7;
-                        LocalDataService.UpdateDyGun(gun7);
+                        role1.lastGainExpTime = DateTime.Now.ToString();
+                        LocalDataService.UpdateDyRole(role1);
+                        DyGun gun25 = LocalDataService.GetDyGunByStId(25);
+                        gun25.level = 7;
+                        LocalDataService.UpdateDyGun(gun25);
 
-                        DyRole role9 = LocalDataService.GetDyRoleByStId(4);
-                        role9.unlock = true;
-                        role9.lastGainExpTime = DateTime.Now.ToString();
-                        LocalDataService.UpdateDyRole(role9);
-                        DyGun gun9 = LocalDataService.GetDyGunByStId(17);
-                        gun9.level = 7;
-                        LocalDataService.UpdateDyGun(gun9);
+                        DyRole role4 = LocalDataService.GetDyRoleByStId(4);
+                        role4.unlock = true;
+                        role4.lastGainExpTime = DateTime.Now.ToString();
+                        LocalDataService.UpdateDyRole(role4);
+                        DyGun gun17 = LocalDataService.GetDyGunByStId(17);
+                        gun17.level = 7;
+                        LocalDataService.UpdateDyGun(gun17);
                     }, null);
                     break;
             }
