@@ -209,8 +209,8 @@ public class EnemyLeftOrRightFind : MonoBehaviour, ITakeDamage
     {
         bool isFind = false;
         // NameToLayer gives a layer index; shifting builds the one-bit mask the ray needs.
-        int layerMask = LayerMask.NameToLayer("Player");
-        LayerMask mask = 1 << layerMask;
+        int playerLayer = LayerMask.NameToLayer("Player");
+        LayerMask mask = 1 << playerLayer;
 
 
         Vector3 pos = m_EnemyControll.GetColliderCenter();
@@ -295,8 +295,8 @@ public class EnemyLeftOrRightFind : MonoBehaviour, ITakeDamage
         {
             // Range(1, 101) yields 1–100, so critical is a percentage; at 25 a roll of 1–25
             // doubles damage before defense.
-            int isCrit = Random.Range(1, 101);
-            if (isCrit <= critical)
+            int critRoll = Random.Range(1, 101);
+            if (critRoll <= critical)
             {
                 damage *= 2;
                 damageType = DAMAGE_TYPE_ENUM.damage_type_critical;

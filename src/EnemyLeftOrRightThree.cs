@@ -195,9 +195,9 @@ public class EnemyLeftOrRightThree : MonoBehaviour, ITakeDamage
     protected void CheckFindTarget()//检测玩家
     {
         bool isFind = false;
-        int layerMask = LayerMask.NameToLayer("Player");
+        int playerLayer = LayerMask.NameToLayer("Player");
         // NameToLayer returns an index; shifting makes the single-layer mask.
-        LayerMask mask = 1 << layerMask;
+        LayerMask mask = 1 << playerLayer;
 
 
         Vector3 pos = m_EnemyControll.GetColliderCenter();
@@ -274,8 +274,8 @@ public class EnemyLeftOrRightThree : MonoBehaviour, ITakeDamage
         if (isHit)
         {
             // Roll 1–100 against critical as a percent; a crit doubles damage before defense.
-            int isCrit = Random.Range(1, 101);
-            if (isCrit <= critical)
+            int critRoll = Random.Range(1, 101);
+            if (critRoll <= critical)
             {
                 damage *= 2;
                 damageType = DAMAGE_TYPE_ENUM.damage_type_critical;
