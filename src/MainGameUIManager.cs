@@ -643,8 +643,7 @@ public class MainGameUIManager : GameCtrlBase
     public void ChangePeople(string head)
     {
         // Keeps the current lead id so it can be moved into the bench slot that was picked.
-        int temp = 0;
-        temp = LevelManager.Instance.playerInfo.character1id;
+        int oldLeadId = LevelManager.Instance.playerInfo.character1id;
         switch (head)
         {
             case "head2":
@@ -653,7 +652,7 @@ public class MainGameUIManager : GameCtrlBase
                 if (LevelManager.Instance.ChangePeople((Player_Type_Enum)LevelManager.Instance.playerInfo.character2id))
                 {
                     LevelManager.Instance.playerInfo.character1id = LevelManager.Instance.playerInfo.character2id;
-                    LevelManager.Instance.playerInfo.character2id = temp;
+                    LevelManager.Instance.playerInfo.character2id = oldLeadId;
                     this["head2icon"].Set(roleSpriteNames[LevelManager.Instance.playerInfo.character2id - 1]);
                 }
                 else
@@ -664,7 +663,7 @@ public class MainGameUIManager : GameCtrlBase
                 if (LevelManager.Instance.ChangePeople((Player_Type_Enum)LevelManager.Instance.playerInfo.character3id))
                 {
                     LevelManager.Instance.playerInfo.character1id = LevelManager.Instance.playerInfo.character3id;
-                    LevelManager.Instance.playerInfo.character3id = temp;
+                    LevelManager.Instance.playerInfo.character3id = oldLeadId;
                     this["head3icon"].Set(roleSpriteNames[LevelManager.Instance.playerInfo.character3id - 1]);
                 }
                 else
@@ -675,7 +674,7 @@ public class MainGameUIManager : GameCtrlBase
                 if (LevelManager.Instance.ChangePeople((Player_Type_Enum)LevelManager.Instance.playerInfo.character4id))
                 {
                     LevelManager.Instance.playerInfo.character1id = LevelManager.Instance.playerInfo.character4id;
-                    LevelManager.Instance.playerInfo.character4id = temp;
+                    LevelManager.Instance.playerInfo.character4id = oldLeadId;
                     this["head4icon"].Set(roleSpriteNames[LevelManager.Instance.playerInfo.character4id - 1]);
                 }
                 else
