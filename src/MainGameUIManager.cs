@@ -352,8 +352,7 @@ public class MainGameUIManager : GameCtrlBase
             return;
         // Type 0 and 2 count as press or hold and start firing. Every other type counts as release
         // and cancels it.
-        bool doing = (type == 0 || type == 2);
-        if (doing)
+        if (type == 0 || type == 2)
         {
             if (PlayerControllerBase.curPlayer != null)
                 PlayerControllerBase.curPlayer.InputNormalAttack();
@@ -404,8 +403,7 @@ public class MainGameUIManager : GameCtrlBase
         if (!LevelManager.Instance.CanInput)
             return;
         // Any release type is ignored here, so nothing cancels the continuous attack.
-        bool doing = (type == 0 || type == 2);
-        if (doing)
+        if (type == 0 || type == 2)
         {
             // Unlike the other handlers, curPlayer is used here without a null check.
             PlayerControllerBase.curPlayer.InputConAttack();
@@ -426,8 +424,7 @@ public class MainGameUIManager : GameCtrlBase
         if (!LevelManager.Instance.CanInput)
             return;
         // On release the stick is reset to zero, so the player stops when the finger lifts.
-        bool doing = (type == 0 || type == 2);
-        if (doing)
+        if (type == 0 || type == 2)
         {
             if (PlayerControllerBase.curPlayer != null)
                 PlayerControllerBase.curPlayer.InputJoystick(position);
