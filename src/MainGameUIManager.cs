@@ -1064,7 +1064,7 @@ public class MainGameUIManager : GameCtrlBase
     /// </summary>
     public void ShowBuffIcon()
     {
-        int num = 0;
+        int activeCount = 0;
         for (int i = 0; i < 10; i++)
         {
             Buff_Type_Enum type = (Buff_Type_Enum)i;
@@ -1073,7 +1073,7 @@ public class MainGameUIManager : GameCtrlBase
             float allTime = LevelManager.Instance.MWeaponBackpack[type];
             // Active buffs fill the slots from b1 in turn; an inactive one's name is overwritten or
             // hidden.
-            UISprite sprite = this["buffs"].target.gameObject.transform.Find("b" + (num + 1)).gameObject.GetComponent<UISprite>();
+            UISprite sprite = this["buffs"].target.gameObject.transform.Find("b" + (activeCount + 1)).gameObject.GetComponent<UISprite>();
             string spriteName = string.Empty;
             if (type == Buff_Type_Enum.E_Accuracy)
             {
@@ -1118,16 +1118,16 @@ public class MainGameUIManager : GameCtrlBase
             sprite.spriteName = spriteName;
             if (allTime > 0)
             {
-                num++;
+                activeCount++;
             }
         }
 
-        // Slot b(i+1) is shown when i < num, so with num active buffs, b1 through b(num) are
-        // visible.
+        // Slot b(i+1) is shown when i < activeCount, so with activeCount active buffs, b1 through
+        // b(activeCount) are visible.
         for (int i = 0; i <= 9; i++)
         {
             UISprite sprite = this["buffs"].target.gameObject.transform.Find("b" + (i + 1)).gameObject.GetComponent<UISprite>();
-            if (i < num)
+            if (i < activeCount)
             {
                 sprite.gameObject.SetActive(true);
             }
