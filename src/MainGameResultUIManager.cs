@@ -296,8 +296,8 @@ public class MainGameResultUIManager : GameCtrlBase
     {
         if (LevelManager.Instance.GameState == Game_State_Enum.S_Win)
         {
-            // Back and restart buttons are hidden on a win. In the shown code only
-            // SwitchBottomButton can turn them back on.
+            // Back and restart buttons are hidden on a win. Only SwitchBottomButton can turn them
+            // back on.
             SwitchBottomButton(false);
             if (LevelManager.Instance.MPlayMode == PLAY_MODE_ENUM.play_mode_customs)
             {
