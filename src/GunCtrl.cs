@@ -62,7 +62,7 @@ public class GunCtrl : GameCtrlBase
 
         string actionIDStr = string.Empty;
         StUpgrade stUpgrade = null;
-        List<int> stMaterialIDs = new List<int>();
+        List<int> materials = new List<int>();
 
         // 根据升级进度从升级表中获取升级响应的材料和金币信息
         DyGun dyGun = LocalDataService.GetDyGunByStId(stGun.id);
@@ -111,28 +111,28 @@ public class GunCtrl : GameCtrlBase
         
         if (stUpgrade != null)
         {
-            stMaterialIDs = new List<int>();
-            stMaterialIDs.Add(stUpgrade.material1);
-            stMaterialIDs.Add(stUpgrade.material2);
-            stMaterialIDs.Add(stUpgrade.material3);
-            stMaterialIDs.Add(stUpgrade.material4);
-            stMaterialIDs.Add(stUpgrade.material5);
-            stMaterialIDs.Add(stUpgrade.material6);
-            stMaterialIDs.Add(stUpgrade.material7);
-            stMaterialIDs.Add(stUpgrade.material8);
-            stMaterialIDs.Add(stUpgrade.material9);
-            stMaterialIDs.Add(stUpgrade.material10);
+            materials = new List<int>();
+            materials.Add(stUpgrade.material1);
+            materials.Add(stUpgrade.material2);
+            materials.Add(stUpgrade.material3);
+            materials.Add(stUpgrade.material4);
+            materials.Add(stUpgrade.material5);
+            materials.Add(stUpgrade.material6);
+            materials.Add(stUpgrade.material7);
+            materials.Add(stUpgrade.material8);
+            materials.Add(stUpgrade.material9);
+            materials.Add(stUpgrade.material10);
 
             // 未满级，判断是否可升级
             for (int i=0; i<10; i++)
             {
                 // 材料不足，不可升级
-                if (stMaterialIDs[i] != 0)
+                if (materials[i] != 0)
                 {
                     DyMaterial dyMaterial = LocalDataService.GetDyMaterialByStId(i + 1);
                     // A missing or short material hides the reminder and breaks out, so the i == 9
                     // check below is never reached.
-                    if (dyMaterial == null || dyMaterial.num < stMaterialIDs[i])
+                    if (dyMaterial == null || dyMaterial.num < materials[i])
                     {
                         this["reminder"].target.gameObject.SetActive(false);
                         break;
