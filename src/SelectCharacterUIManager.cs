@@ -64,7 +64,7 @@ public class SelectCharacterUIManager : GameCtrlBase
     public void UpdateUI()
     {
         int index = 0;
-        bool unlock = false;
+        bool isCurrent = false;
         for (int i = 0; i < 4; i++)
         {
             // Ids are 1-based, so i == character1id - 1 is the main character, which gets no
@@ -72,7 +72,7 @@ public class SelectCharacterUIManager : GameCtrlBase
             if (i != UIManager.playerInfo.character1id - 1)//弹出窗口中主战角色不显示
             {
                 index++;
-                unlock = false;
+                isCurrent = false;
                 roleIndexs.Add(i + 1);
                 dyRole = LocalDataService.GetDyRoleByStId(i + 1);
                 // Marks the role already held by the slot being edited; && binds tighter than ||,
@@ -81,13 +81,13 @@ public class SelectCharacterUIManager : GameCtrlBase
                     curRoleIndex == 2 && dyRole.id == UIManager.playerInfo.character3id ||
                     curRoleIndex == 3 && dyRole.id == UIManager.playerInfo.character4id)
                 {
-                    unlock = true;
+                    isCurrent = true;
                 }
                 this["char" + index + "head"].Set(roleSpriteNames[i]);
                 this["char" + index + "level"].Set(dyRole.unlock ? dyRole.level : 0);
                 // Unlocked roles show "current selection" only when held by this slot; locked
                 // roles show "not yet unlocked".
-                this["char" + index + "lock"].Set(dyRole.unlock ? unlock ? "当前选择" : string.Empty : "尚未解锁");
+                this["char" + index + "lock"].Set(dyRole.unlock ? isCurrent ? "当前选择" : string.Empty : "尚未解锁");
                 if (dyRole.unlock)
                 {
                     switch (index)
