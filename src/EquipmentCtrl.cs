@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class EquipmentCtrl : GameCtrlBase
 {
-    private GameObject parent;
+    private GameObject effectParent;
     private int equipIndex;
     //当前装备信息
     private string oldequipmentInfo;
@@ -31,7 +31,7 @@ public class EquipmentCtrl : GameCtrlBase
         GameObject equipCtrl = NGUITools.AddChild(_parent, Resources.Load<GameObject>("UIPrefabs/Character/EquipCtrl"));
         equipCtrl.name = "Equip" + (index + 1);
         EquipmentCtrl script = equipCtrl.GetComponent<EquipmentCtrl>();
-        script.parent = effectParent;
+        script.effectParent = effectParent;
         script.equipIndex = index + 1;
         script.dyRole = _dyRole;
         script.equipmentInfo = _equipmentInfo;
@@ -519,7 +519,7 @@ public class EquipmentCtrl : GameCtrlBase
             {
                 OnComposeFailed();
                 GameAudioManager.PlayBGM("ui_error");
-                StartCoroutine(UIEffectManager.ShowUpgradeFailedEffect(parent));
+                StartCoroutine(UIEffectManager.ShowUpgradeFailedEffect(effectParent));
             }
         }
         else
@@ -585,11 +585,11 @@ public class EquipmentCtrl : GameCtrlBase
         // step.
         if (oldequipmentInfo.Equals("null") || action.Split('-')[1].Equals("1"))
         {
-            UIEffectManager.ShowSuccessEffect(parent, "Compose", int.Parse(this["nextfightpoint"].target.GetComponent<UILabel>().text) - int.Parse(this["fightpoint"].target.GetComponent<UILabel>().text));
+            UIEffectManager.ShowSuccessEffect(effectParent, "Compose", int.Parse(this["nextfightpoint"].target.GetComponent<UILabel>().text) - int.Parse(this["fightpoint"].target.GetComponent<UILabel>().text));
         }
         else
         {
-            UIEffectManager.ShowSuccessEffect(parent, "Upgrade", int.Parse(this["nextfightpoint"].target.GetComponent<UILabel>().text) - int.Parse(this["fightpoint"].target.GetComponent<UILabel>().text));
+            UIEffectManager.ShowSuccessEffect(effectParent, "Upgrade", int.Parse(this["nextfightpoint"].target.GetComponent<UILabel>().text) - int.Parse(this["fightpoint"].target.GetComponent<UILabel>().text));
         }
         // The callback receives the code the slot held before this step.
         onComposeSuccess(dyRole, oldequipmentInfo);
