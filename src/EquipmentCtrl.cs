@@ -126,11 +126,11 @@ public class EquipmentCtrl : GameCtrlBase
                 this["star" + i].Set(new Color(53f / 255f, 16f / 255f, 0f, 1f));
             }
         }
-        string[] temp1 = stEquipment.property.Split(',');
+        string[] currentProperty = stEquipment.property.Split(',');
         // Stat value is base + growth * stars^exponent, from the "base,growth,exponent" list in
         // property; e.g. "10,4,2" at 3 stars gives 10 + 4*9 = 46, truncated toward zero by the int
         // cast.
-        int currentPropertyNum = (int)(float.Parse(temp1[0], CultureInfo.InvariantCulture) + float.Parse(temp1[1], CultureInfo.InvariantCulture) * Mathf.Pow(float.Parse(temp[1], CultureInfo.InvariantCulture), float.Parse(temp1[2], CultureInfo.InvariantCulture)));
+        int currentPropertyNum = (int)(float.Parse(currentProperty[0], CultureInfo.InvariantCulture) + float.Parse(currentProperty[1], CultureInfo.InvariantCulture) * Mathf.Pow(float.Parse(temp[1], CultureInfo.InvariantCulture), float.Parse(currentProperty[2], CultureInfo.InvariantCulture)));
         this["propertyNum"].Set(currentPropertyNum);
         if (stEquipment.propertyType.Equals("evd"))
         {
@@ -140,27 +140,27 @@ public class EquipmentCtrl : GameCtrlBase
         {
             this["propertyPlusNum"].Set(currentPropertyNum);
         }
-        StEquipment stEquipment1;
+        StEquipment nextStEquipment;
         // At 5 stars on an id not divisible by 5 the next step is a tier-up, so the preview reads
         // the next id's stats at 1 star; an id divisible by 5 at 5 stars has no next tier and
         // previews its own row.
         if (int.Parse(temp[1]) == 5 && int.Parse(temp[0]) % 5 != 0) { 
-            stEquipment1 = LocalDataService.GetStEquipmentById(int.Parse(temp[0]) + 1);
+            nextStEquipment = LocalDataService.GetStEquipmentById(int.Parse(temp[0]) + 1);
         }
         else
         {
-            stEquipment1 = LocalDataService.GetStEquipmentById(int.Parse(temp[0]));
+            nextStEquipment = LocalDataService.GetStEquipmentById(int.Parse(temp[0]));
         }
-        string[] temp2 = stEquipment1.property.Split(',');
+        string[] nextProperty = nextStEquipment.property.Split(',');
         int nextPropertyNum;
         if (int.Parse(temp[1]) == 5 && int.Parse(temp[0]) % 5 != 0)
         {
             // Pow(1, x) is always 1, so the tier-up preview is base + growth of the next item.
-            nextPropertyNum = (int)(float.Parse(temp2[0], CultureInfo.InvariantCulture) + float.Parse(temp2[1], CultureInfo.InvariantCulture) * Mathf.Pow(1, float.Parse(temp2[2], CultureInfo.InvariantCulture)));
+            nextPropertyNum = (int)(float.Parse(nextProperty[0], CultureInfo.InvariantCulture) + float.Parse(nextProperty[1], CultureInfo.InvariantCulture) * Mathf.Pow(1, float.Parse(nextProperty[2], CultureInfo.InvariantCulture)));
         }
         else
         {
-            nextPropertyNum = (int)(float.Parse(temp2[0], CultureInfo.InvariantCulture) + float.Parse(temp2[1], CultureInfo.InvariantCulture) * Mathf.Pow(int.Parse(temp[1]) + 1, float.Parse(temp2[2], CultureInfo.InvariantCulture)));
+            nextPropertyNum = (int)(float.Parse(nextProperty[0], CultureInfo.InvariantCulture) + float.Parse(nextProperty[1], CultureInfo.InvariantCulture) * Mathf.Pow(int.Parse(temp[1]) + 1, float.Parse(nextProperty[2], CultureInfo.InvariantCulture)));
         }
         switch (stEquipment.propertyType)
         {
@@ -412,18 +412,18 @@ public class EquipmentCtrl : GameCtrlBase
     {
         // The target code after this step: the chosen item for a first craft, the next id at 1
         // star after 5 stars, otherwise one more star.
-        string action2 = string.Empty;
+        string newEquipmentInfo = string.Empty;
         if (oldequipmentInfo.Equals("null"))
         {
-            action2 = equipmentInfo;
+            newEquipmentInfo = equipmentInfo;
         }
         else if(int.Parse(equipmentInfo.Split('-')[1]) == 5)
         {
-            action2 = int.Parse(equipmentInfo.Split('-')[0]) + 1 + "-1";
+            newEquipmentInfo = int.Parse(equipmentInfo.Split('-')[0]) + 1 + "-1";
         }
         else
         {
-            action2 = equipmentInfo.Split('-')[0] + "-" + (int.Parse(equipmentInfo.Split('-')[1]) + 1);
+            newEquipmentInfo = equipmentInfo.Split('-')[0] + "-" + (int.Parse(equipmentInfo.Split('-')[1]) + 1);
         }
         // Short materials stop the attempt before any coin check; the popup's buy callback adds a
         // fixed bundle of each material plus coins and diamonds and refreshes the screen.
@@ -431,14 +431,14 @@ public class EquipmentCtrl : GameCtrlBase
         {
             MaterialPopUpManager.OpenMaterialPopUpPanel(UIManager.uiRoot, () =>
             {
-                List<int> materials1;
-                List<int> materials2;
-                materials1 = new List<int> {1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
-                materials2 = new List<int>() { 10,50,50,50,50,50,50,50,50,50 };
-                for (int i = 0; i < materials1.Count; i++)
+                List<int> ids;
+                List<int> nums;
+                ids = new List<int> {1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
+                nums = new List<int>() { 10,50,50,50,50,50,50,50,50,50 };
+                for (int i = 0; i < ids.Count; i++)
                 {
-                    DyMaterial dyMaterial = LocalDataService.GetDyMaterialByStId(materials1[i]);
-                    dyMaterial.num += materials2[i];
+                    DyMaterial dyMaterial = LocalDataService.GetDyMaterialByStId(ids[i]);
+                    dyMaterial.num += nums[i];
                     LocalDataService.UpdateDyMaterial(dyMaterial);
                 }
                 UIManager.playerInfo.coin += 10000;
@@ -446,7 +446,7 @@ public class EquipmentCtrl : GameCtrlBase
                 LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
                 CharacterUIManager.instance.OnStoreBackToCharacter();
                 UIManager.currentCommonPanel.UpdateUI();
-            }, null, action2, materials, dyRole, int.Parse(this["fightpoint"].target.GetComponent<UILabel>().text), int.Parse(this["nextfightpoint"].target.GetComponent<UILabel>().text), false);
+            }, null, newEquipmentInfo, materials, dyRole, int.Parse(this["fightpoint"].target.GetComponent<UILabel>().text), int.Parse(this["nextfightpoint"].target.GetComponent<UILabel>().text), false);
             return;
         }
         // The order matters: diamond spend, then VIP, then a roll; only the roll can fail.
@@ -454,7 +454,7 @@ public class EquipmentCtrl : GameCtrlBase
         {
             if (UIManager.playerInfo.coin >= stUpgrade.price && UIManager.playerInfo.diamond >= stUpgrade.rate100price)
             {
-                equipmentInfo = action2;
+                equipmentInfo = newEquipmentInfo;
                 OnComposeSuccess();
             }
             else if (UIManager.playerInfo.diamond < stUpgrade.rate100price)
@@ -489,7 +489,7 @@ public class EquipmentCtrl : GameCtrlBase
         {
             if (UIManager.playerInfo.coin >= stUpgrade.price)
             {
-                equipmentInfo = action2;
+                equipmentInfo = newEquipmentInfo;
                 OnComposeSuccess();
             }
             else
@@ -512,7 +512,7 @@ public class EquipmentCtrl : GameCtrlBase
             int num = Random.Range(1, 101);
             if (num <= stUpgrade.rate)
             {
-                equipmentInfo = action2;
+                equipmentInfo = newEquipmentInfo;
                 OnComposeSuccess();
             }
             else
