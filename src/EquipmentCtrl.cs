@@ -507,10 +507,9 @@ public class EquipmentCtrl : GameCtrlBase
         }
         else if (UIManager.playerInfo.coin >= stUpgrade.price)
         {
-            // Random.Range with ints excludes the upper bound, so num is 1..100 and a rate of r
+            // Random.Range with ints excludes the upper bound, so the roll is 1..100 and a rate of r
             // succeeds r times in 100.
-            int num = Random.Range(1, 101);
-            if (num <= stUpgrade.rate)
+            if (Random.Range(1, 101) <= stUpgrade.rate)
             {
                 equipmentInfo = newEquipmentInfo;
                 OnComposeSuccess();

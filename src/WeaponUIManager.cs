@@ -983,8 +983,7 @@ public class WeaponUIManager : GameCtrlBase {
 		{
             // Random.Range with int bounds excludes the upper bound, so this gives 1–100. A rate
             // of 40 succeeds on 1–40, which is 40%.
-            int tempRate = UnityEngine.Random.Range(1, 101);
-            if (tempRate <= stUpgrade.rate)
+            if (UnityEngine.Random.Range(1, 101) <= stUpgrade.rate)
 			{
                 StartCoroutine(OnUpgradeSuccess());
 			}
