@@ -139,8 +139,8 @@ public class CharacterUIManager: GameCtrlBase
 			// Lock icons for all four heroes are refreshed, not just the selected one.
 			for (int i=0;i<4;i++)
 			{
-				DyRole temp=LocalDataService.GetDyRoleByStId(i+1);
-				if (temp.unlock)
+				DyRole dyRole=LocalDataService.GetDyRoleByStId(i+1);
+				if (dyRole.unlock)
 				{
 					this["char"+(i+1).ToString()+"lock"].target.gameObject.SetActive(false);
 				}else
@@ -341,20 +341,20 @@ public class CharacterUIManager: GameCtrlBase
 					StUpgrade stUpgrade=null;
 					for (int n=0;n<stUpgrades.Length;n++)
 					{
-						string[] temp2=stUpgrades[n].actionIDs.Split(',');
-						for (int j=0;j<temp2.Length;j++)
+						string[] ids=stUpgrades[n].actionIDs.Split(',');
+						for (int j=0;j<ids.Length;j++)
 						{
 							// A step that goes to 1 star from a real item is a tier upgrade, so
 							// the row is matched on the next equipment id (id + 1). Every other
 							// step is matched on the current id.
 							if (action.Split('-')[1].Equals("1")&&!oldequipmentInfo.Equals("null"))
 							{
-								if (int.Parse(temp2[j])==int.Parse(temp[0])+1)
+								if (int.Parse(ids[j])==int.Parse(temp[0])+1)
 								{
 									stUpgrade=stUpgrades[n];
 									break;
 								}
-							}else if (int.Parse(temp2[j])==int.Parse(temp[0]))
+							}else if (int.Parse(ids[j])==int.Parse(temp[0]))
 							{
 								stUpgrade=stUpgrades[n];
 								break;
@@ -386,8 +386,8 @@ public class CharacterUIManager: GameCtrlBase
 					{
 						if (materials[j]!=0)
 						{
-							DyMaterial tempDyMaterial=LocalDataService.GetDyMaterialByStId(j+1);
-							if (tempDyMaterial==null||tempDyMaterial.num<materials[j])
+							DyMaterial dyMaterial=LocalDataService.GetDyMaterialByStId(j+1);
+							if (dyMaterial==null||dyMaterial.num<materials[j])
 							{
 								break;
 							}
@@ -672,18 +672,18 @@ public class CharacterUIManager: GameCtrlBase
 					StUpgrade stUpgrade=null;
 					for (int n=0;n<stUpgrades.Length;n++)
 					{
-						string[] temp2=stUpgrades[n].actionIDs.Split(',');
-						for (int k=0;k<temp2.Length;k++)
+						string[] ids=stUpgrades[n].actionIDs.Split(',');
+						for (int k=0;k<ids.Length;k++)
 						{
 							//如果原装备槽为空，没有星级信息，action没有用装备的星级查，而是设为默认信息
 							if (action.Split('-')[1].Equals("1")&&!oldequipmentInfo.Equals("null"))
 							{
-								if (int.Parse(temp2[k])==int.Parse(temp[0])+1)
+								if (int.Parse(ids[k])==int.Parse(temp[0])+1)
 								{
 									stUpgrade=stUpgrades[n];
 									break;
 								}
-							}else if (int.Parse(temp2[k])==int.Parse(temp[0]))
+							}else if (int.Parse(ids[k])==int.Parse(temp[0]))
 							{
 								stUpgrade=stUpgrades[n];
 								break;
@@ -712,8 +712,8 @@ public class CharacterUIManager: GameCtrlBase
 					{
 						if (materials[k]!=0)
 						{
-							DyMaterial tempDyMaterial=LocalDataService.GetDyMaterialByStId(k+1);
-							if (tempDyMaterial==null||tempDyMaterial.num<materials[k])
+							DyMaterial dyMaterial=LocalDataService.GetDyMaterialByStId(k+1);
+							if (dyMaterial==null||dyMaterial.num<materials[k])
 							{
 								break;
 							}
@@ -853,27 +853,27 @@ public class CharacterUIManager: GameCtrlBase
 		UnlockRolePopUpManager.OpenUnlockRolePopUpPanel(UIManager.uiRoot,()=>
 		{
 			// Unlocking opens heroes 1 and 4 together and sets guns 25 and 17 to level 7.
-			DyRole temp=LocalDataService.GetDyRoleByStId(1);
-			temp.unlock=true;
-			temp.lastGainExpTime=DateTime.Now.ToString();
-			lastGainExpTimes[3]=Convert.ToDateTime(temp.lastGainExpTime);
-			LocalDataService.UpdateDyRole(temp);
+			DyRole role1=LocalDataService.GetDyRoleByStId(1);
+			role1.unlock=true;
+			role1.lastGainExpTime=DateTime.Now.ToString();
+			lastGainExpTimes[3]=Convert.ToDateTime(role1.lastGainExpTime);
+			LocalDataService.UpdateDyRole(role1);
 			DyGun gun2=LocalDataService.GetDyGunByStId(25);
 			gun2.level=7;
 			LocalDataService.UpdateDyGun(gun2);
 			this["char"+1+"lock"].target.gameObject.SetActive(false);
-			DyRole temp2=LocalDataService.GetDyRoleByStId(4);
-			temp2.unlock=true;
-			temp2.lastGainExpTime=DateTime.Now.ToString();
-			lastGainExpTimes[3]=Convert.ToDateTime(temp2.lastGainExpTime);
-			LocalDataService.UpdateDyRole(temp2);
+			DyRole role4=LocalDataService.GetDyRoleByStId(4);
+			role4.unlock=true;
+			role4.lastGainExpTime=DateTime.Now.ToString();
+			lastGainExpTimes[3]=Convert.ToDateTime(role4.lastGainExpTime);
+			LocalDataService.UpdateDyRole(role4);
 			DyGun gun=LocalDataService.GetDyGunByStId(17);
 			gun.level=7;
 			LocalDataService.UpdateDyGun(gun);
 			this["char"+4+"lock"].target.gameObject.SetActive(false);
 			// Only heroes 1 or 4 can be selected while locked, so the shown hero is one of these
 			// two.
-			curDyRole=curIndex.Equals("1")?temp:temp2;
+			curDyRole=curIndex.Equals("1")?role1:role4;
 			ShowPropertyInfo();
 			ShowEquipIcon();
 			this["propertymiddle"].target.gameObject.SetActive(true);
@@ -927,12 +927,12 @@ public class CharacterUIManager: GameCtrlBase
 	void InitFreeExp()
 	{
 		AllRoles=LocalDataService.GetAllDyRoles();
-		foreach(DyRole temp in AllRoles)
+		foreach(DyRole role in AllRoles)
 		{
-			lastGainExpTimes.Add(Convert.ToDateTime(temp.lastGainExpTime));
+			lastGainExpTimes.Add(Convert.ToDateTime(role.lastGainExpTime));
 			// The cap is worked out once when the panel opens. A level-up made later does not
 			// change it here.
-			maxGainExp.Add(Tools.CalcRoleLevelUpExp(temp.level)/2);
+			maxGainExp.Add(Tools.CalcRoleLevelUpExp(role.level)/2);
 		}
 		//根据总时间算出每个角色新的经验和计数值，然后存入本地数据
 		for (int i=0;i<lastGainExpTimes.Count;i++)
