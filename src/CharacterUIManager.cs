@@ -840,7 +840,7 @@ public class CharacterUIManager: GameCtrlBase
 				this["evd"].Set(curDyRole.evd+"%");
 				break;
 			}
-			UIRefreshEffect.ShowUIRefreshEffect(uiComponents[i],new Vector3((float)(-uiComponents[i].GetComponent<UILabel>().width/2),0,0),UIRefreshEffect.Alignment.Left,uiComponents[i].GetComponent<UILabel>().height);
+			UIRefreshEffect.ShowUIRefreshEffect(uiComponents[i],new Vector3(-uiComponents[i].GetComponent<UILabel>().width/2,0,0),UIRefreshEffect.Alignment.Left,uiComponents[i].GetComponent<UILabel>().height);
 			// A 0.075 s step between fields makes the refresh effect ripple down the list.
 			yield return new WaitForSeconds(0.075f);
 		}
