@@ -482,10 +482,10 @@ public class WeaponUIManager : GameCtrlBase {
 
                     // Clears the "enough" corner effect left on this slot by an earlier refresh,
                     // before the effect may be added again below.
-                    Transform materialBg = this["material" + count].target.transform.Find("Effect_Upgrade_Quality(Clone)");
-                    if (materialBg != null)
+                    Transform oldMaterialCorner = this["material" + count].target.transform.Find("Effect_Upgrade_Quality(Clone)");
+                    if (oldMaterialCorner != null)
                     {
-                        Destroy(materialBg.gameObject);
+                        Destroy(oldMaterialCorner.gameObject);
                     }
 					
 					// A missing material record counts as zero owned.
