@@ -22,7 +22,7 @@ public class EquipmentCtrl : GameCtrlBase
     private bool materialIsEnough = true;
     private System.Action<DyRole, string> onComposeSuccess;
     private System.Action onComposeFailed;
-    private string[] temp;
+    private string[] idAndStars;
     /// <summary>
     /// 初始化装备操作界面
     /// </summary>
@@ -93,8 +93,8 @@ public class EquipmentCtrl : GameCtrlBase
                     break;
             }
         }
-        temp = equipmentInfo.Split('-');
-        stEquipment = LocalDataService.GetStEquipmentById(int.Parse(temp[0]));
+        idAndStars = equipmentInfo.Split('-');
+        stEquipment = LocalDataService.GetStEquipmentById(int.Parse(idAndStars[0]));
         this["name"].Set(stEquipment.name);
         this["icon"].Set("equipment" + stEquipment.id);
         switch (stEquipment.quality)
@@ -117,7 +117,7 @@ public class EquipmentCtrl : GameCtrlBase
         }
         for (int i = 1; i <= 5; i++)
         {
-            if (i <= int.Parse(temp[1]))
+            if (i <= int.Parse(idAndStars[1]))
             {
                 this["star" + i].Set(Color.white);
             }
@@ -130,7 +130,7 @@ public class EquipmentCtrl : GameCtrlBase
         // Stat value is base + growth * stars^exponent, from the "base,growth,exponent" list in
         // property; e.g. "10,4,2" at 3 stars gives 10 + 4*9 = 46, truncated toward zero by the int
         // cast.
-        int currentPropertyNum = (int)(float.Parse(currentProperty[0], CultureInfo.InvariantCulture) + float.Parse(currentProperty[1], CultureInfo.InvariantCulture) * Mathf.Pow(float.Parse(temp[1], CultureInfo.InvariantCulture), float.Parse(currentProperty[2], CultureInfo.InvariantCulture)));
+        int currentPropertyNum = (int)(float.Parse(currentProperty[0], CultureInfo.InvariantCulture) + float.Parse(currentProperty[1], CultureInfo.InvariantCulture) * Mathf.Pow(float.Parse(idAndStars[1], CultureInfo.InvariantCulture), float.Parse(currentProperty[2], CultureInfo.InvariantCulture)));
         this["propertyNum"].Set(currentPropertyNum);
         if (stEquipment.propertyType.Equals("evd"))
         {
@@ -144,23 +144,23 @@ public class EquipmentCtrl : GameCtrlBase
         // At 5 stars on an id not divisible by 5 the next step is a tier-up, so the preview reads
         // the next id's stats at 1 star; an id divisible by 5 at 5 stars has no next tier and
         // previews its own row.
-        if (int.Parse(temp[1]) == 5 && int.Parse(temp[0]) % 5 != 0) { 
-            nextStEquipment = LocalDataService.GetStEquipmentById(int.Parse(temp[0]) + 1);
+        if (int.Parse(idAndStars[1]) == 5 && int.Parse(idAndStars[0]) % 5 != 0) { 
+            nextStEquipment = LocalDataService.GetStEquipmentById(int.Parse(idAndStars[0]) + 1);
         }
         else
         {
-            nextStEquipment = LocalDataService.GetStEquipmentById(int.Parse(temp[0]));
+            nextStEquipment = LocalDataService.GetStEquipmentById(int.Parse(idAndStars[0]));
         }
         string[] nextProperty = nextStEquipment.property.Split(',');
         int nextPropertyNum;
-        if (int.Parse(temp[1]) == 5 && int.Parse(temp[0]) % 5 != 0)
+        if (int.Parse(idAndStars[1]) == 5 && int.Parse(idAndStars[0]) % 5 != 0)
         {
             // Pow(1, x) is always 1, so the tier-up preview is base + growth of the next item.
             nextPropertyNum = (int)(float.Parse(nextProperty[0], CultureInfo.InvariantCulture) + float.Parse(nextProperty[1], CultureInfo.InvariantCulture) * Mathf.Pow(1, float.Parse(nextProperty[2], CultureInfo.InvariantCulture)));
         }
         else
         {
-            nextPropertyNum = (int)(float.Parse(nextProperty[0], CultureInfo.InvariantCulture) + float.Parse(nextProperty[1], CultureInfo.InvariantCulture) * Mathf.Pow(int.Parse(temp[1]) + 1, float.Parse(nextProperty[2], CultureInfo.InvariantCulture)));
+            nextPropertyNum = (int)(float.Parse(nextProperty[0], CultureInfo.InvariantCulture) + float.Parse(nextProperty[1], CultureInfo.InvariantCulture) * Mathf.Pow(int.Parse(idAndStars[1]) + 1, float.Parse(nextProperty[2], CultureInfo.InvariantCulture)));
         }
         switch (stEquipment.propertyType)
         {
@@ -192,19 +192,19 @@ public class EquipmentCtrl : GameCtrlBase
         // The action key is "tier-star" of the next step, with the tier taken as id % 5 and a
         // remainder of 0 read as tier 5; e.g. id 23 at 2 stars gives "3-3", id 23 at 5 stars gives
         // "4-1", id 25 at 5 stars gives "max".
-        if (int.Parse(temp[0]) % 5 != 0 && int.Parse(temp[1]) != 5)
+        if (int.Parse(idAndStars[0]) % 5 != 0 && int.Parse(idAndStars[1]) != 5)
         {
-            action = (int.Parse(temp[0]) % 5) + "-" + (int.Parse(temp[1]) + 1);
+            action = (int.Parse(idAndStars[0]) % 5) + "-" + (int.Parse(idAndStars[1]) + 1);
         }
-        else if (int.Parse(temp[0]) % 5 != 0 && int.Parse(temp[1]) == 5)
+        else if (int.Parse(idAndStars[0]) % 5 != 0 && int.Parse(idAndStars[1]) == 5)
         {
-            action = (int.Parse(temp[0]) % 5 + 1) + "-1";
+            action = (int.Parse(idAndStars[0]) % 5 + 1) + "-1";
         }
-        else if (int.Parse(temp[0]) % 5 == 0 && int.Parse(temp[1]) != 5)
+        else if (int.Parse(idAndStars[0]) % 5 == 0 && int.Parse(idAndStars[1]) != 5)
         {
-            action = 5 + "-" + (int.Parse(temp[1]) + 1);
+            action = 5 + "-" + (int.Parse(idAndStars[1]) + 1);
         }
-        else if (int.Parse(temp[0]) % 5 == 0 && int.Parse(temp[1]) == 5)
+        else if (int.Parse(idAndStars[0]) % 5 == 0 && int.Parse(idAndStars[1]) == 5)
         {
             action = "max";
         }
@@ -228,7 +228,7 @@ public class EquipmentCtrl : GameCtrlBase
                     // the next id (current + 1); crafting and star-ups match the current id.
                     if (action.Split('-')[1].Equals("1") && !oldequipmentInfo.Equals("null"))
                     {
-                        if (int.Parse(ids[j]) == int.Parse(temp[0]) + 1)
+                        if (int.Parse(ids[j]) == int.Parse(idAndStars[0]) + 1)
                         {
                             stUpgrade = stUpgrades[i];
                             break;
@@ -236,7 +236,7 @@ public class EquipmentCtrl : GameCtrlBase
                     }
                     else
                     {
-                        if (int.Parse(ids[j]) == int.Parse(temp[0]))
+                        if (int.Parse(ids[j]) == int.Parse(idAndStars[0]))
                         {
                             stUpgrade = stUpgrades[i];
                             break;
@@ -652,11 +652,11 @@ public class EquipmentCtrl : GameCtrlBase
         {
             StartCoroutine(UIEffectManager.ShowUpgradeStarEffect(this["icon"].target.gameObject, new Vector3(330f, 330f, 1f)));
         }
-        // temp is refreshed from the new code so the star effects match the stars just reached.
-        temp = equipmentInfo.Split('-');
+        // idAndStars is refreshed from the new code so the star effects match the stars just reached.
+        idAndStars = equipmentInfo.Split('-');
         for (int i = 1; i <= 5; i++)
         {
-            if (i <= int.Parse(temp[1]))
+            if (i <= int.Parse(idAndStars[1]))
             {
                 StartCoroutine(UIEffectManager.ShowStarEffect(this["star" + i].target.gameObject, Vector3.zero));
             }
