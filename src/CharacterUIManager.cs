@@ -26,7 +26,7 @@ public class CharacterUIManager: GameCtrlBase
 	private StRole curStRole;
 	private StGun curStGun;
 	private DyGun curDyGun;
-	private string[] temp;
+	private string[] idAndStars;
 
 	private List<DateTime> lastGainExpTimes=new List<DateTime>();
 	private List<int> maxGainExp=new List<int>();
@@ -310,21 +310,21 @@ public class CharacterUIManager: GameCtrlBase
 					}
 				}
 				bool isUpgrade=false;
-				temp=equipmentInfo.Split('-');
+				idAndStars=equipmentInfo.Split('-');
 				// Works out the upgrade step key used to look up the table. id % 5 is the tier
 				// position, and the second part is the star count, from 1 to 5. For example,
 				// "13-2" gives "3-3". "13-5" moves up a tier to "4-1". "15-3" gives "5-4". "15-5"
 				// is fully upgraded, so it gives "max".
-				if ((int.Parse(temp[0])%5)!=0&&int.Parse(temp[1])!=5)
+				if ((int.Parse(idAndStars[0])%5)!=0&&int.Parse(idAndStars[1])!=5)
 				{
-					action=(int.Parse(temp[0])%5).ToString()+"-"+(int.Parse(temp[1])+1);
-				}else if ((int.Parse(temp[0])%5)!=0&&int.Parse(temp[1])==5)
+					action=(int.Parse(idAndStars[0])%5).ToString()+"-"+(int.Parse(idAndStars[1])+1);
+				}else if ((int.Parse(idAndStars[0])%5)!=0&&int.Parse(idAndStars[1])==5)
 				{
-					action=((int.Parse(temp[0])%5)+1).ToString()+"-1";
-				}else if ((int.Parse(temp[0])%5)==0&&int.Parse(temp[1])!=5)
+					action=((int.Parse(idAndStars[0])%5)+1).ToString()+"-1";
+				}else if ((int.Parse(idAndStars[0])%5)==0&&int.Parse(idAndStars[1])!=5)
 				{
-					action="5-"+(int.Parse(temp[1])+1);
-				}else if ((int.Parse(temp[0])%5)==0&&int.Parse(temp[1])==5)
+					action="5-"+(int.Parse(idAndStars[1])+1);
+				}else if ((int.Parse(idAndStars[0])%5)==0&&int.Parse(idAndStars[1])==5)
 				{
 					action="max";
 				}
@@ -349,12 +349,12 @@ public class CharacterUIManager: GameCtrlBase
 							// step is matched on the current id.
 							if (action.Split('-')[1].Equals("1")&&!oldequipmentInfo.Equals("null"))
 							{
-								if (int.Parse(ids[j])==int.Parse(temp[0])+1)
+								if (int.Parse(ids[j])==int.Parse(idAndStars[0])+1)
 								{
 									stUpgrade=stUpgrades[n];
 									break;
 								}
-							}else if (int.Parse(ids[j])==int.Parse(temp[0]))
+							}else if (int.Parse(ids[j])==int.Parse(idAndStars[0]))
 							{
 								stUpgrade=stUpgrades[n];
 								break;
@@ -420,8 +420,8 @@ public class CharacterUIManager: GameCtrlBase
 					this["stars"+(i+1)].target.gameObject.SetActive(false);
 				}else
 				{
-					StEquipment stEquipment=LocalDataService.GetStEquipmentById(int.Parse(temp[0]));
-					this["icon"+(i+1)].Set("equipment"+temp[0]);
+					StEquipment stEquipment=LocalDataService.GetStEquipmentById(int.Parse(idAndStars[0]));
+					this["icon"+(i+1)].Set("equipment"+idAndStars[0]);
 					this["label"+(i+1)].target.gameObject.SetActive(false);
 					switch (stEquipment.quality)
 					{
@@ -445,7 +445,7 @@ public class CharacterUIManager: GameCtrlBase
 					for (int j=0;j<stars[i-1].Length;j++)
 					{
 						// Shows only the first N stars, where N is the star part of "id-stars".
-						if (j>=int.Parse(temp[1]))
+						if (j>=int.Parse(idAndStars[1]))
 						{
 							stars[i-1][j].gameObject.SetActive(false);
 						}else
@@ -643,18 +643,18 @@ public class CharacterUIManager: GameCtrlBase
 					}
 				}
 				
-				string[] temp=equipmentInfo.Split('-');
+				string[] idAndStars=equipmentInfo.Split('-');
 				//计算需要强化的action，用于查表
-				if ((int.Parse(temp[0])%5)!=0&&int.Parse(temp[1])!=5)
+				if ((int.Parse(idAndStars[0])%5)!=0&&int.Parse(idAndStars[1])!=5)
 				{
-					action=(int.Parse(temp[0])%5).ToString()+"-"+(int.Parse(temp[1])+1);
-				}else if ((int.Parse(temp[0])%5)!=0&&int.Parse(temp[1])==5)
+					action=(int.Parse(idAndStars[0])%5).ToString()+"-"+(int.Parse(idAndStars[1])+1);
+				}else if ((int.Parse(idAndStars[0])%5)!=0&&int.Parse(idAndStars[1])==5)
 				{
-					action=((int.Parse(temp[0])%5)+1).ToString()+"-1";
-				}else if ((int.Parse(temp[0])%5)==0&&int.Parse(temp[1])!=5)
+					action=((int.Parse(idAndStars[0])%5)+1).ToString()+"-1";
+				}else if ((int.Parse(idAndStars[0])%5)==0&&int.Parse(idAndStars[1])!=5)
 				{
-					action="5-"+(int.Parse(temp[1])+1);
-				}else if ((int.Parse(temp[0])%5)==0&&int.Parse(temp[1])==5)
+					action="5-"+(int.Parse(idAndStars[1])+1);
+				}else if ((int.Parse(idAndStars[0])%5)==0&&int.Parse(idAndStars[1])==5)
 				{
 					action="max";
 				}
@@ -678,12 +678,12 @@ public class CharacterUIManager: GameCtrlBase
 							//如果原装备槽为空，没有星级信息，action没有用装备的星级查，而是设为默认信息
 							if (action.Split('-')[1].Equals("1")&&!oldequipmentInfo.Equals("null"))
 							{
-								if (int.Parse(ids[k])==int.Parse(temp[0])+1)
+								if (int.Parse(ids[k])==int.Parse(idAndStars[0])+1)
 								{
 									stUpgrade=stUpgrades[n];
 									break;
 								}
-							}else if (int.Parse(ids[k])==int.Parse(temp[0]))
+							}else if (int.Parse(ids[k])==int.Parse(idAndStars[0]))
 							{
 								stUpgrade=stUpgrades[n];
 								break;
