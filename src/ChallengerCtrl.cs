@@ -9,8 +9,8 @@ public class ChallengerCtrl : GameCtrlBase
             Resources.Load<GameObject>("UIPrefabs/PVP/ChallengerCtrl"));
         // _index only names the object; Init gives the entry no content.
         ui.name = "Challenger" + _index;
-        ChallengerCtrl gameUIManager = ui.GetComponent<ChallengerCtrl>();
-        gameUIManager.Init();
+        ChallengerCtrl challengerCtrl = ui.GetComponent<ChallengerCtrl>();
+        challengerCtrl.Init();
         return ui;
     }
 

@@ -9,8 +9,8 @@ public class PVPRecordCtrl : GameCtrlBase
             Resources.Load<GameObject>("UIPrefabs/PVP/PVPRecordCtrl"));
         // _index only names the object; Init gives the entry no content.
         ui.name = "Record" + _index;
-        PVPRecordCtrl gameUIManager = ui.GetComponent<PVPRecordCtrl>();
-        gameUIManager.Init();
+        PVPRecordCtrl recordCtrl = ui.GetComponent<PVPRecordCtrl>();
+        recordCtrl.Init();
         return ui;
     }
 

@@ -13,9 +13,9 @@ public class PVPUIManager : GameCtrlBase
         GameObject ui = NGUITools.AddChild(parent,
             Resources.Load<GameObject>("UIPrefabs/PVP/PVPPanel"));
         ui.name = "PVPPanel";
-        PVPUIManager freeMapUIManager = ui.GetComponent<PVPUIManager>();
-        freeMapUIManager.onClose = _onClose;
-        freeMapUIManager.Init();
+        PVPUIManager pvpUIManager = ui.GetComponent<PVPUIManager>();
+        pvpUIManager.onClose = _onClose;
+        pvpUIManager.Init();
 
         return ui;
     }
