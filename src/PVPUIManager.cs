@@ -62,18 +62,18 @@ public class PVPUIManager : GameCtrlBase
 
     void ShowFightPoint()
     {
-        int num = 0;
+        int unlockedCount = 0;
         // Counts the unlocked slots; "unlockAll" hides only when none is -1, and nothing in this
         // method shows it again.
         if (UIManager.playerInfo.character1id != -1)
-            num++;
+            unlockedCount++;
         if (UIManager.playerInfo.character2id != -1)
-            num++;
+            unlockedCount++;
         if (UIManager.playerInfo.character3id != -1)
-            num++;
+            unlockedCount++;
         if (UIManager.playerInfo.character4id != -1)
-            num++;
-        if (num == 4)
+            unlockedCount++;
+        if (unlockedCount == 4)
             this["unlockAll"].target.gameObject.SetActive(false);
 
         // Total combat power of the team, skipping locked and empty slots.
