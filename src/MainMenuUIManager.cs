@@ -110,7 +110,7 @@ public class MainMenuUIManager : GameCtrlBase
 			curIndex = index;
 			this["char" + curIndex + "bg"].Set("六边形白框");
 		}
-		bool flag = true;
+		bool endlessLocked = true;
 		int fightPoint = 0;
 		// Roles use static ids 1 to 4. Power sums unlocked roles only. Example: unlocked roles
 		// with 120 and 80 give 200.
@@ -129,14 +129,14 @@ public class MainMenuUIManager : GameCtrlBase
 			// Endless mode stays locked until any role, locked or not, reaches level 10.
 			if (dyRole.level >= 10)
 			{
-				flag = false;
+				endlessLocked = false;
 			}
 		}
 		UIManager.playerInfo.totalFightPoint = fightPoint;
 		this["fightpoint"].Set(fightPoint);
 		this["name"].Set(UIManager.playerInfo.teamname);
 		this["head"].Set("head" + UIManager.playerInfo.head);
-		this["endlessLock"].target.gameObject.SetActive(flag && UIManager.playerInfo.guidestep != 0);
+		this["endlessLock"].target.gameObject.SetActive(endlessLocked && UIManager.playerInfo.guidestep != 0);
 		
 		// Clears the previous model and effect before spawning the new one.
 		NGUITools.DestroyChildren(this["RolePosition"].target.transform);
@@ -415,7 +415,7 @@ public class MainMenuUIManager : GameCtrlBase
 	/// </summary>
 	private void UpdateEquipmentReminderState()
 	{
-		bool flag = false;
+		bool canUpgrade = false;
 		List<string> equipList = new List<string>();
 		string nextLevel = string.Empty;
 		string[] currentLevel = new string[0];
@@ -423,7 +423,7 @@ public class MainMenuUIManager : GameCtrlBase
 		List<int> materialPriceList = new List<int>();
 		for (int i = 0; i < dyRoles.Length; i++)
 		{
-			if (flag)
+			if (canUpgrade)
 			{
 				break;
 			}
@@ -438,7 +438,7 @@ public class MainMenuUIManager : GameCtrlBase
 			equipList.Add(dyRoles[i].equip4);
 			for (int j = 0; j < equipList.Count; j++)
 			{
-				if (flag)
+				if (canUpgrade)
 				{
 					break;
 				}
@@ -546,14 +546,14 @@ public class MainMenuUIManager : GameCtrlBase
 						{
 							if (UIManager.playerInfo.coin >= goodDes.price)
 							{
-								flag = true;
+								canUpgrade = true;
 							}
 						}
 					}
 				}
 			}
 		}
-		if (flag)
+		if (canUpgrade)
 		{
 			this["characterReminder"].target.gameObject.SetActive(true);
 		}
@@ -565,7 +565,7 @@ public class MainMenuUIManager : GameCtrlBase
 	/// </summary>
 	private void UpdateWeaponReminderState()
 	{
-		bool flag = false;
+		bool canUpgrade = false;
 		string nextLevel = string.Empty;
 		StUpgrade goodDes = null;
 		List<int> materialPriceList = new List<int>();
@@ -573,7 +573,7 @@ public class MainMenuUIManager : GameCtrlBase
 		StGun[] stGuns = LocalDataService.GetAllStGuns();
 		for (int i = 0; i < stGuns.Length; i++)
 		{
-			if (flag)
+			if (canUpgrade)
 			{
 				break;
 			}
@@ -657,13 +657,13 @@ public class MainMenuUIManager : GameCtrlBase
 					{
 						if (UIManager.playerInfo.coin >= goodDes.price)
 						{
-							flag = true;
+							canUpgrade = true;
 						}
 					}
 				}
 			}
 		}
-		if (flag)
+		if (canUpgrade)
 		{
 			this["weaponReminder"].target.gameObject.SetActive(true);
 		}
