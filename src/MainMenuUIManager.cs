@@ -277,7 +277,7 @@ public class MainMenuUIManager : GameCtrlBase
 	private IEnumerator UpdateRankReminderState()
 	{
 		bool isRemind = false;
-		RankData tempRankData = null;
+		RankData myRankData = null;
 		yield return StartCoroutine(WebService.GetRankList(1));
 		if (RankUIManager.rankData.Count == 0)
 		{
@@ -287,17 +287,17 @@ public class MainMenuUIManager : GameCtrlBase
 		{
 			if (RankUIManager.rankData[i].userId.Equals(UIManager.playerInfo.userid))
 			{
-				tempRankData = RankUIManager.rankData[i];
+				myRankData = RankUIManager.rankData[i];
 			}
 		}
-		if (tempRankData != null)
+		if (myRankData != null)
 		{
 			// A lower rank number is better, so a larger stored value means the player climbed.
-			if (UIManager.playerInfo.fightPointRank > int.Parse(tempRankData.rankNum))
+			if (UIManager.playerInfo.fightPointRank > int.Parse(myRankData.rankNum))
 			{
 				isRemind = true;
 			}
-			UIManager.playerInfo.fightPointRank = int.Parse(tempRankData.rankNum);
+			UIManager.playerInfo.fightPointRank = int.Parse(myRankData.rankNum);
 		}
 		LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
 		if (isRemind)
@@ -307,21 +307,21 @@ public class MainMenuUIManager : GameCtrlBase
 		}
 
 		yield return StartCoroutine(WebService.GetRankList(2));
-		tempRankData = null;
+		myRankData = null;
 		for (int i = 0; i < RankUIManager.rankData.Count; i++)
 		{
 			if (RankUIManager.rankData[i].userId.Equals(UIManager.playerInfo.userid))
 			{
-				tempRankData = RankUIManager.rankData[i];
+				myRankData = RankUIManager.rankData[i];
 			}
 		}
-		if (tempRankData != null)
+		if (myRankData != null)
 		{
-			if (UIManager.playerInfo.endlessRank > int.Parse(tempRankData.rankNum))
+			if (UIManager.playerInfo.endlessRank > int.Parse(myRankData.rankNum))
 			{
 				isRemind = true;
 			}
-			UIManager.playerInfo.endlessRank = int.Parse(tempRankData.rankNum);
+			UIManager.playerInfo.endlessRank = int.Parse(myRankData.rankNum);
 		}
 		LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
 		if (isRemind)
@@ -442,7 +442,7 @@ public class MainMenuUIManager : GameCtrlBase
 				{
 					break;
 				}
-				string tempStr = equipList[j];
+				string savedEquip = equipList[j];
 				// 如果该装备为默认
 				if (equipList[j].Equals("null"))
 				{
@@ -485,7 +485,7 @@ public class MainMenuUIManager : GameCtrlBase
 					 nextLevel = "max";
 				}
 				// 由null到1-1
-				if (tempStr.Equals("null"))
+				if (savedEquip.Equals("null"))
 				{
 					nextLevel = "1-1";
 				}
@@ -499,7 +499,7 @@ public class MainMenuUIManager : GameCtrlBase
 						string[] actionIds = stUpgrade[k].actionIDs.Split(',');
 						for (int l = 0; l < actionIds.Length; l++)
 						{
-							if (nextLevel.Split('-')[1].Equals("1") && !tempStr.Equals("null"))
+							if (nextLevel.Split('-')[1].Equals("1") && !savedEquip.Equals("null"))
 							{
 								if (int.Parse(actionIds[l]) == int.Parse(currentLevel[0]) + 1)
 								{
