@@ -727,9 +727,9 @@ public class MainMenuUIManager : GameCtrlBase
 		{
 			RaycastHit hit;
 			Ray ray = Camera.allCameras[0].ScreenPointToRay(Input.mousePosition);
-			int layerMask = LayerMask.NameToLayer("3DUI");
+			int layer = LayerMask.NameToLayer("3DUI");
 			// NameToLayer returns a layer index, which is turned into a bitmask for Raycast.
-			LayerMask mask = 1 << layerMask;
+			LayerMask mask = 1 << layer;
 			if (Physics.Raycast(ray, out hit, 100f, mask.value))
 			{
 				if (hit.collider.name.Equals("Btn_PVP"))
