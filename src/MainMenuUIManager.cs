@@ -805,17 +805,17 @@ public class MainMenuUIManager : GameCtrlBase
 	{
 		// With no button name, the sign-up state chooses the page. Otherwise "Btn_Signup" chooses
 		// "2" and any other name chooses "3".
-		string endLevel;
+		string tabIndex;
 		if (name.Equals(string.Empty))
 		{
-			endLevel = UIManager.playerInfo.isSignUped ? "3" : "2";
+			tabIndex = UIManager.playerInfo.isSignUped ? "3" : "2";
 		}
 		else
 		{
-			endLevel = name.Equals("Btn_Signup") ? "2" : "3";
+			tabIndex = name.Equals("Btn_Signup") ? "2" : "3";
 		}
 		GameAudioManager.PlayBGM("ui_click");
-		GameObject go = EventUIManager.OpenEventUI(UIManager.uiRoot, endLevel, () =>
+		GameObject go = EventUIManager.OpenEventUI(UIManager.uiRoot, tabIndex, () =>
 			{
 				GameObject gameObject = MainMenuUIManager.OpenMainMenuPanel(UIManager.uiRoot);
 				UIManager.ChangePanel(gameObject, true);
