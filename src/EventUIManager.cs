@@ -11,7 +11,7 @@ public class EventUIManager : GameCtrlBase
 
     private string curPanel = string.Empty;
     private int curPanelIndex;
-    private int tempIndex;
+    private int reachedMilestones;
     /// <summary>
     /// Order matters: tab N (1-based, as passed to SelectSubPanel) maps to subPanels[N-1], and the
     /// highlight position below is computed from the same index.
@@ -484,9 +484,9 @@ public class EventUIManager : GameCtrlBase
             this["missionPoint" + (i + 1)].Set(stMission.point);
         }
 
-        // tempIndex counts the point milestones reached (20, 40, 60, 80), 0 to 4;
+        // reachedMilestones counts the point milestones reached (20, 40, 60, 80), 0 to 4;
         // UpdateMissionRewardState uses it to unlock reward buttons.
-        tempIndex = 0;
+        reachedMilestones = 0;
 
         // The bar is piecewise: each 20-point stretch has its own length and start, with fixed
         // values at exact milestones. For example, 30 points gives 373 + 244 * 10 / 20 = 495.
@@ -494,49 +494,49 @@ public class EventUIManager : GameCtrlBase
         {
             this["missionCompletion"].Set(237f * UIManager.playerInfo.missionPoint / 20f);
             this["curMissionPoint"].Set(new Vector3(-875f + 237f * UIManager.playerInfo.missionPoint / 20f, 0f, 0f));
-            tempIndex = 0;
+            reachedMilestones = 0;
         }
         else if (UIManager.playerInfo.missionPoint == 20)
         {
             this["missionCompletion"].Set(300f);
             this["curMissionPoint"].Set(new Vector3(-570f, 0f, 0f));
-            tempIndex = 1;
+            reachedMilestones = 1;
         }
         else if (UIManager.playerInfo.missionPoint > 20 && UIManager.playerInfo.missionPoint < 40)
         {
             this["missionCompletion"].Set(373f + 244f * (UIManager.playerInfo.missionPoint - 20f) / 20f);
             this["curMissionPoint"].Set(new Vector3(-500f + 245f * (UIManager.playerInfo.missionPoint - 20f) / 20f, 0f, 0f));
-            tempIndex = 1;
+            reachedMilestones = 1;
         }
         else if (UIManager.playerInfo.missionPoint == 40)
         {
             this["missionCompletion"].Set(680f);
             this["curMissionPoint"].Set(new Vector3(-190f, 0f, 0f));
-            tempIndex = 2;
+            reachedMilestones = 2;
         }
         else if (UIManager.playerInfo.missionPoint > 40 && UIManager.playerInfo.missionPoint < 60)
         {
             this["missionCompletion"].Set(752f + 245f * (UIManager.playerInfo.missionPoint - 40f) / 20f);
             this["curMissionPoint"].Set(new Vector3(-122f + 244f * (UIManager.playerInfo.missionPoint - 40f) / 20f, 0f, 0f));
-            tempIndex = 2;
+            reachedMilestones = 2;
         }
         else if (UIManager.playerInfo.missionPoint == 60)
         {
             this["missionCompletion"].Set(1060f);
             this["curMissionPoint"].Set(new Vector3(190f, 0f, 0f));
-            tempIndex = 3;
+            reachedMilestones = 3;
         }
         else if (UIManager.playerInfo.missionPoint > 60 && UIManager.playerInfo.missionPoint < 80)
         {
             this["missionCompletion"].Set(1132f + 245f * (UIManager.playerInfo.missionPoint - 60f) / 20f);
             this["curMissionPoint"].Set(new Vector3(256f + 247f * (UIManager.playerInfo.missionPoint - 60f) / 20f, 0f, 0f));
-            tempIndex = 3;
+            reachedMilestones = 3;
         }
         else if (UIManager.playerInfo.missionPoint >= 80)
         {
             this["missionCompletion"].Set(1733f);
             this["curMissionPoint"].Set(new Vector3(570f, 0f, 0f));
-            tempIndex = 4;
+            reachedMilestones = 4;
         }
         this["missionPoint"].Set(UIManager.playerInfo.missionPoint);
         LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
@@ -580,7 +580,7 @@ public class EventUIManager : GameCtrlBase
         // isMission flag, otherwise it is grey and has no button.
         for (int i = 1; i < 5; i++)
         {
-            if (i <= tempIndex)
+            if (i <= reachedMilestones)
             {
                 this["missionRewardBg" + i].Set(new Color(251f / 255f, 1f, 0));
                 this["missionRewardNum" + i].Set(new Color(255f / 255f, 174f / 255f, 0));
