@@ -84,7 +84,6 @@ public class EndlessUIManager : GameCtrlBase {
                 UIManager.playerInfo.diamond += 500;
                 LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
                 UIManager.currentCommonPanel.UpdateUI();
-                return;
             }, null);
             return;
         }
@@ -97,7 +96,6 @@ public class EndlessUIManager : GameCtrlBase {
         GameObject obj = ConfigureUIManager.OpenConfigurePanel(UIManager.uiRoot, null, best,curDifficult,delegate() {
             NGUITools.SetActive(this.gameObject, true);
             UIManager.ChangePanel(this.gameObject, true);
-            return;
         });
         UIManager.ChangePanel(obj, true);
     }
@@ -111,7 +109,6 @@ public class EndlessUIManager : GameCtrlBase {
         GameObject obj = ConfigureUIManager.OpenConfigurePanel(UIManager.uiRoot, null,1,curDifficult,delegate() {
             NGUITools.SetActive(this.gameObject, true);
             UIManager.ChangePanel(this.gameObject, true);
-            return;
         });
         UIManager.ChangePanel(obj, true);
     }
@@ -125,7 +122,6 @@ public class EndlessUIManager : GameCtrlBase {
         GameObject obj = RankUIManager.OpenRankUIPanel(UIManager.uiRoot, "3", delegate() {
             NGUITools.SetActive(this.gameObject, true);
             UIManager.ChangePanel(this.gameObject, true);
-            return;
         });
         UIManager.ChangePanel(obj, true);
     }

@@ -92,10 +92,8 @@ public class MapUIManager : GameCtrlBase {
                         LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
                         UIManager.currentCommonPanel.UpdateUI();
                         SwitchEnemy(true);
-                        return;
                     }, delegate() {
                         SwitchEnemy(true);
-                        return;
                     });
                     break;
                 case 2:
@@ -105,10 +103,8 @@ public class MapUIManager : GameCtrlBase {
                         LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
                         UIManager.currentCommonPanel.UpdateUI();
                         SwitchEnemy(true);
-                        return;
                     }, delegate() {
                         SwitchEnemy(true);
-                        return;
                     });
                     break;
                 case 3:
@@ -153,10 +149,8 @@ public class MapUIManager : GameCtrlBase {
                             LocalDataService.UpdateDyGun(jsg);
                         }
                         SwitchEnemy(true);
-                        return;
                     }, delegate() {
                         SwitchEnemy(true);
-                        return;
                     });
                     break;
                 case 4:
@@ -195,10 +189,8 @@ public class MapUIManager : GameCtrlBase {
                             LocalDataService.InsertDyGun(lxjg);
                         }
                         SwitchEnemy(true);
-                        return;
                     }, delegate() {
                         SwitchEnemy(true);
-                        return;
                     });
                     break;
                 case 5:
@@ -218,10 +210,8 @@ public class MapUIManager : GameCtrlBase {
                             LocalDataService.UpdateDyPurchase(purchases[i]);
                         }
                         SwitchEnemy(true);
-                        return;
                     }, delegate() {
                         SwitchEnemy(true);
-                        return;
                     });
                     break;
                 case 6:
@@ -244,10 +234,8 @@ public class MapUIManager : GameCtrlBase {
                         rjsz.level = 7;
                         LocalDataService.UpdateDyGun(rjsz);
                         SwitchEnemy(true);
-                        return;
                     }, delegate() {
                         SwitchEnemy(true);
-                        return;
                     });
                     break;
             }
@@ -505,7 +493,6 @@ public class MapUIManager : GameCtrlBase {
         GameObject obj = ConfigureUIManager.OpenConfigurePanel(UIManager.uiRoot,curStMap,0,Difficulty_Type_Enum.E_Normal,delegate() {   
             NGUITools.SetActive(this.gameObject, true);
             UIManager.ChangePanel(this.gameObject, true);
-            return;
         });
         UIManager.ChangePanel(obj, true);
     }
