@@ -112,41 +112,41 @@ public class MapUIManager : GameCtrlBase {
                     // Creates or upgrades each of the four guns to level 9, so the gift is
                     // complete whichever ones were already owned.
                     WeaponPopUpManager.OpenWeaponPopUpPanel(UIManager.uiRoot, delegate() {
-                        DyGun jhg=LocalDataService.GetDyGunByStId(8);
-                        if(jhg==null){
-                            jhg = new DyGun{stgun_id=8,level=9};
-                            LocalDataService.InsertDyGun(jhg);
+                        DyGun gun8=LocalDataService.GetDyGunByStId(8);
+                        if(gun8==null){
+                            gun8 = new DyGun{stgun_id=8,level=9};
+                            LocalDataService.InsertDyGun(gun8);
                         }
                         else{
-                            jhg.level = 9;
-                            LocalDataService.UpdateDyGun(jhg);
+                            gun8.level = 9;
+                            LocalDataService.UpdateDyGun(gun8);
                         }
-                        DyGun ssjg = LocalDataService.GetDyGunByStId(16);
-                        if(ssjg==null){
-                            ssjg = new DyGun{stgun_id=16,level=9};
-                            LocalDataService.InsertDyGun(ssjg);
-                        }
-                        else{
-                            ssjg.level = 9;
-                            LocalDataService.UpdateDyGun(ssjg);
-                        }
-                        DyGun bhbg = LocalDataService.GetDyGunByStId(24);
-                        if(bhbg==null){
-                            bhbg = new DyGun{stgun_id=24,level=9};
-                            LocalDataService.InsertDyGun(bhbg);
+                        DyGun gun16 = LocalDataService.GetDyGunByStId(16);
+                        if(gun16==null){
+                            gun16 = new DyGun{stgun_id=16,level=9};
+                            LocalDataService.InsertDyGun(gun16);
                         }
                         else{
-                            bhbg.level = 9;
-                            LocalDataService.UpdateDyGun(bhbg);
+                            gun16.level = 9;
+                            LocalDataService.UpdateDyGun(gun16);
                         }
-                        DyGun jsg = LocalDataService.GetDyGunByStId(32);
-                        if(jsg == null){
-                            jsg = new DyGun{stgun_id=32,level=9};
-                            LocalDataService.InsertDyGun(jsg);
+                        DyGun gun24 = LocalDataService.GetDyGunByStId(24);
+                        if(gun24==null){
+                            gun24 = new DyGun{stgun_id=24,level=9};
+                            LocalDataService.InsertDyGun(gun24);
                         }
                         else{
-                            jsg.level = 9;
-                            LocalDataService.UpdateDyGun(jsg);
+                            gun24.level = 9;
+                            LocalDataService.UpdateDyGun(gun24);
+                        }
+                        DyGun gun32 = LocalDataService.GetDyGunByStId(32);
+                        if(gun32 == null){
+                            gun32 = new DyGun{stgun_id=32,level=9};
+                            LocalDataService.InsertDyGun(gun32);
+                        }
+                        else{
+                            gun32.level = 9;
+                            LocalDataService.UpdateDyGun(gun32);
                         }
                         SwitchEnemy(true);
                     }, delegate() {
@@ -163,30 +163,30 @@ public class MapUIManager : GameCtrlBase {
                         UIManager.currentCommonPanel.UpdateUI();
                         // Material 9 is read without a null check, so its record must already
                         // exist.
-                        DyMaterial acct = LocalDataService.GetDyMaterialByStId(9);
-                        acct.num +=30;
-                        LocalDataService.UpdateDyMaterial(acct);
-                        DyGun sxjg=LocalDataService.GetDyGunByStId(5);
+                        DyMaterial material9 = LocalDataService.GetDyMaterialByStId(9);
+                        material9.num +=30;
+                        LocalDataService.UpdateDyMaterial(material9);
+                        DyGun gun5=LocalDataService.GetDyGunByStId(5);
                         // These guns are only added at level 0 when missing. Guns the player
                         // already owns keep their level.
-                        if(sxjg == null){
-                            sxjg = new DyGun{stgun_id=5,level=0};
-                            LocalDataService.InsertDyGun(sxjg);
+                        if(gun5 == null){
+                            gun5 = new DyGun{stgun_id=5,level=0};
+                            LocalDataService.InsertDyGun(gun5);
                         }
-                        DyGun jxjg=LocalDataService.GetDyGunByStId(13);
-                        if(jxjg == null){
-                            jxjg = new DyGun{stgun_id=13,level=0};
-                            LocalDataService.InsertDyGun(jxjg);
+                        DyGun gun13=LocalDataService.GetDyGunByStId(13);
+                        if(gun13 == null){
+                            gun13 = new DyGun{stgun_id=13,level=0};
+                            LocalDataService.InsertDyGun(gun13);
                         }
-                        DyGun tljg = LocalDataService.GetDyGunByStId(21);
-                        if(tljg == null){
-                            tljg = new DyGun{stgun_id=21,level=0};
-                            LocalDataService.InsertDyGun(tljg);
+                        DyGun gun21 = LocalDataService.GetDyGunByStId(21);
+                        if(gun21 == null){
+                            gun21 = new DyGun{stgun_id=21,level=0};
+                            LocalDataService.InsertDyGun(gun21);
                         }
-                        DyGun lxjg = LocalDataService.GetDyGunByStId(29);
-                        if(lxjg == null){
-                            lxjg = new DyGun{stgun_id=29,level=0};
-                            LocalDataService.InsertDyGun(lxjg);
+                        DyGun gun29 = LocalDataService.GetDyGunByStId(29);
+                        if(gun29 == null){
+                            gun29 = new DyGun{stgun_id=29,level=0};
+                            LocalDataService.InsertDyGun(gun29);
                         }
                         SwitchEnemy(true);
                     }, delegate() {
@@ -217,22 +217,22 @@ public class MapUIManager : GameCtrlBase {
                 case 6:
                     SwitchEnemy(false);
                     UnlockRolePopUpManager.OpenUnlockRolePopUpPanel(UIManager.uiRoot,delegate() {
-                        DyRole rds = LocalDataService.GetDyRoleByStId(1);
-                        rds.unlock =true;
+                        DyRole role1 = LocalDataService.GetDyRoleByStId(1);
+                        role1.unlock =true;
                         // Both roles and guns 25 and 17 are updated without null checks, so these
                         // records must already exist.
-                        rds.lastGainExpTime = System.DateTime.Now.ToString();
-                        LocalDataService.UpdateDyRole(rds);
-                        DyGun eqf=LocalDataService.GetDyGunByStId(25);
-                        eqf.level = 7;
-                        LocalDataService.UpdateDyGun(eqf);
-                        DyRole jcsh = LocalDataService.GetDyRoleByStId(4);
-                        jcsh.unlock = true;
-                        jcsh.lastGainExpTime = System.DateTime.Now.ToString();
-                        LocalDataService.UpdateDyRole(jcsh);
-                        DyGun rjsz = LocalDataService.GetDyGunByStId(17);
-                        rjsz.level = 7;
-                        LocalDataService.UpdateDyGun(rjsz);
+                        role1.lastGainExpTime = System.DateTime.Now.ToString();
+                        LocalDataService.UpdateDyRole(role1);
+                        DyGun gun25=LocalDataService.GetDyGunByStId(25);
+                        gun25.level = 7;
+                        LocalDataService.UpdateDyGun(gun25);
+                        DyRole role4 = LocalDataService.GetDyRoleByStId(4);
+                        role4.unlock = true;
+                        role4.lastGainExpTime = System.DateTime.Now.ToString();
+                        LocalDataService.UpdateDyRole(role4);
+                        DyGun gun17 = LocalDataService.GetDyGunByStId(17);
+                        gun17.level = 7;
+                        LocalDataService.UpdateDyGun(gun17);
                         SwitchEnemy(true);
                     }, delegate() {
                         SwitchEnemy(true);
