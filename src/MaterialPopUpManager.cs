@@ -96,8 +96,8 @@ public class MaterialPopUpManager : PopUpManager
         else
         {
             this["level"].target.gameObject.SetActive(false);
-            string[] weapon = equipmentInfo.Split('-');
-            StEquipment stEquipment = LocalDataService.GetStEquipmentById(int.Parse(weapon[0]));
+            string[] equipment = equipmentInfo.Split('-');
+            StEquipment stEquipment = LocalDataService.GetStEquipmentById(int.Parse(equipment[0]));
             this["equipment"].Set("equipment" + stEquipment.id);
             switch (stEquipment.quality)
             {
@@ -117,7 +117,7 @@ public class MaterialPopUpManager : PopUpManager
             // Stars beyond the count in equipmentInfo are hidden, and the grid is packed again.
             for (int i = 0; i <= this["stars"].target.transform.childCount - 1; i++)
             {
-                if (i >= int.Parse(weapon[1]))
+                if (i >= int.Parse(equipment[1]))
                 {
                     this["stars"].target.transform.GetChild(i).gameObject.SetActive(false);
                 }
