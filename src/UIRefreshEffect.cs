@@ -20,11 +20,11 @@ public class UIRefreshEffect : GameCtrlBase
 	{
 		GameObject ui = NGUITools.AddChild(parent, Resources.Load<GameObject>("Effects/Effect_UIRefresh"));
 		ui.name = "UIRefreshEffect";
-		UIRefreshEffect uiBE = ui.GetComponent<UIRefreshEffect>();
-		uiBE.pos = _pos;
-		uiBE.alignment = _alignment;
-		uiBE.height = _height;
-		uiBE.Init();
+		UIRefreshEffect uiRE = ui.GetComponent<UIRefreshEffect>();
+		uiRE.pos = _pos;
+		uiRE.alignment = _alignment;
+		uiRE.height = _height;
+		uiRE.Init();
 
 		return ui;
 	}
