@@ -22,7 +22,7 @@ public class EventUIManager : GameCtrlBase
     /// <summary>
     /// Filled by WebService.GetMissionList; entry i is the static mission id for slot i+1.
     /// </summary>
-    public static List<int> indexs = new List<int>();
+    public static List<int> missionIds = new List<int>();
     /// <summary>
     /// Check-in state from the server, read as "x|flag"; flag "1" means today's check-in was
     /// already claimed. Empty means the request failed.
@@ -549,19 +549,19 @@ public class EventUIManager : GameCtrlBase
     private IEnumerator RefreshMission()
     {
         yield return StartCoroutine(WebService.GetMissionList());
-        // indexs comes from the server; slot i+1 gets mission indexs[i] with progress and claim
+        // missionIds comes from the server; slot i+1 gets mission missionIds[i] with progress and claim
         // state reset.
-        for (int i = 0; i < indexs.Count; i++)
+        for (int i = 0; i < missionIds.Count; i++)
         {
-            StMission stMission = LocalDataService.GetStMissionById(indexs[i]);
+            StMission stMission = LocalDataService.GetStMissionById(missionIds[i]);
             DyMission dyMission = LocalDataService.GetDyMissionById(i + 1);
             dyMission.st_id = stMission.id;
             dyMission.num = 0;
             dyMission.isGained = false;
             LocalDataService.UpdateDyMission(dyMission);
         }
-        // A failed request leaves indexs empty, so the next open asks again.
-        UIManager.playerInfo.isRefreshMission = indexs.Count > 0;
+        // A failed request leaves missionIds empty, so the next open asks again.
+        UIManager.playerInfo.isRefreshMission = missionIds.Count > 0;
         LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
     }
 

@@ -57,16 +57,16 @@ public static class WebService
     }
 
     /// <summary>
-    /// Fills EventUIManager.indexs with the day's mission ids.
+    /// Fills EventUIManager.missionIds with the day's mission ids.
     /// </summary>
     public static IEnumerator GetMissionList()
     {
-        EventUIManager.indexs.Clear();
+        EventUIManager.missionIds.Clear();
         yield return Request("mission", Form(), text =>
         {
             foreach (string id in text.Split(','))
             {
-                EventUIManager.indexs.Add(int.Parse(id));
+                EventUIManager.missionIds.Add(int.Parse(id));
             }
         });
     }

@@ -141,10 +141,10 @@ public class EventRankTests
         WebService.url = Url;
         Run("click back");
         Run("click Btn_Mission");
-        Assert.Equal(8, EventUIManager.indexs.Count);
+        Assert.Equal(8, EventUIManager.missionIds.Count);
         for (int i = 1; i <= 8; i++)
         {
-            StMission st = LocalDataService.GetStMissionById(EventUIManager.indexs[i - 1]);
+            StMission st = LocalDataService.GetStMissionById(EventUIManager.missionIds[i - 1]);
             Assert.Equal(st.id, LocalDataService.GetDyMissionById(i).st_id);
             Assert.Equal(st.content + "    (0/" + st.num + ")", Text("missionInfo" + i));
             Assert.Equal("进行中", Text("missionTitle" + i));
